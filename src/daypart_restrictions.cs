@@ -1,0 +1,869 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Windows.Forms;
+using System.Data.SQLite;
+using System.Data.Common;
+
+namespace VisualSegueEditorv2
+{
+    public partial class daypart_restrictions : Form
+    {
+        private readonly string _connectionString;
+        private IContainer components;
+        private TabControl tabControl1;
+        private TabPage tabPage1;
+        private Label label28;
+        private ComboBox comboBoxTemplates;
+        private Label label26;
+        private Label label25;
+        private CheckBox checkBoxActiveV6Below;
+        private TextBox textBoxSunTo;
+        private TextBox textBoxSunFrom;
+        private TextBox textBoxSatTo;
+        private TextBox textBoxSatFrom;
+        private TextBox textBoxFriTo;
+        private TextBox textBoxFriFrom;
+        private TextBox textBoxThuTo;
+        private TextBox textBoxThuFrom;
+        private TextBox textBoxWedTo;
+        private TextBox textBoxWedFrom;
+        private TextBox textBoxTueTo;
+        private TextBox textBoxTueFrom;
+        private TextBox textBoxMonTo;
+        private TextBox textBoxMonFrom;
+        private TabPage tabPage2;
+        private CheckBox checkBoxActiveV61Above;
+        private Label label1;
+        private CheckBox checkBox_D6_H23;
+        private CheckBox checkBox_D0_H00;
+        private CheckBox checkBox_D6_H22;
+        private Label label2;
+        private CheckBox checkBox_D6_H21;
+        private Label label4;
+        private CheckBox checkBox_D6_H20;
+        private Label label3;
+        private CheckBox checkBox_D6_H19;
+        private Label label8;
+        private CheckBox checkBox_D6_H18;
+        private Label label7;
+        private CheckBox checkBox_D6_H17;
+        private Label label6;
+        private CheckBox checkBox_D6_H16;
+        private Label label5;
+        private CheckBox checkBox_D6_H15;
+        private Label label16;
+        private CheckBox checkBox_D6_H14;
+        private Label label15;
+        private CheckBox checkBox_D6_H13;
+        private Label label14;
+        private CheckBox checkBox_D6_H12;
+        private Label label13;
+        private CheckBox checkBox_D6_H11;
+        private Label label12;
+        private CheckBox checkBox_D6_H10;
+        private Label label11;
+        private CheckBox checkBox_D6_H09;
+        private Label label10;
+        private CheckBox checkBox_D6_H08;
+        private Label label9;
+        private CheckBox checkBox_D6_H07;
+        private Label label24;
+        private CheckBox checkBox_D6_H06;
+        private Label label23;
+        private CheckBox checkBox_D6_H05;
+        private Label label22;
+        private CheckBox checkBox_D6_H04;
+        private Label label21;
+        private CheckBox checkBox_D6_H03;
+        private Label label20;
+        private CheckBox checkBox_D6_H02;
+        private Label label19;
+        private CheckBox checkBox_D6_H01;
+        private Label label18;
+        private CheckBox checkBox_D6_H00;
+        private Label label17;
+        private CheckBox checkBox_D5_H23;
+        private CheckBox checkBox_D0_H01;
+        private CheckBox checkBox_D5_H22;
+        private CheckBox checkBox_D0_H02;
+        private CheckBox checkBox_D5_H21;
+        private CheckBox checkBox_D0_H03;
+        private CheckBox checkBox_D5_H20;
+        private CheckBox checkBox_D0_H04;
+        private CheckBox checkBox_D5_H19;
+        private CheckBox checkBox_D0_H05;
+        private CheckBox checkBox_D5_H18;
+        private CheckBox checkBox_D0_H06;
+        private CheckBox checkBox_D5_H17;
+        private CheckBox checkBox_D0_H07;
+        private CheckBox checkBox_D5_H16;
+        private CheckBox checkBox_D0_H08;
+        private CheckBox checkBox_D5_H15;
+        private CheckBox checkBox_D0_H09;
+        private CheckBox checkBox_D5_H14;
+        private CheckBox checkBox_D0_H10;
+        private CheckBox checkBox_D5_H13;
+        private CheckBox checkBox_D0_H11;
+        private CheckBox checkBox_D5_H12;
+        private CheckBox checkBox_D0_H12;
+        private CheckBox checkBox_D5_H11;
+        private CheckBox checkBox_D0_H13;
+        private CheckBox checkBox_D5_H10;
+        private CheckBox checkBox_D0_H14;
+        private CheckBox checkBox_D5_H09;
+        private CheckBox checkBox_D0_H15;
+        private CheckBox checkBox_D5_H08;
+        private CheckBox checkBox_D0_H16;
+        private CheckBox checkBox_D5_H07;
+        private CheckBox checkBox_D0_H17;
+        private CheckBox checkBox_D5_H06;
+        private CheckBox checkBox_D0_H18;
+        private CheckBox checkBox_D5_H05;
+        private CheckBox checkBox_D0_H19;
+        private CheckBox checkBox_D5_H04;
+        private CheckBox checkBox_D0_H20;
+        private CheckBox checkBox_D5_H03;
+        private CheckBox checkBox_D0_H21;
+        private CheckBox checkBox_D5_H02;
+        private CheckBox checkBox_D0_H22;
+        private CheckBox checkBox_D5_H01;
+        private CheckBox checkBox_D0_H23;
+        private CheckBox checkBox_D5_H00;
+        private CheckBox checkBox_D1_H00;
+        private CheckBox checkBox_D4_H23;
+        private CheckBox checkBox_D1_H01;
+        private CheckBox checkBox_D4_H22;
+        private CheckBox checkBox_D1_H02;
+        private CheckBox checkBox_D4_H21;
+        private CheckBox checkBox_D1_H03;
+        private CheckBox checkBox_D4_H20;
+        private CheckBox checkBox_D1_H04;
+        private CheckBox checkBox_D4_H19;
+        private CheckBox checkBox_D1_H05;
+        private CheckBox checkBox_D4_H18;
+        private CheckBox checkBox_D1_H06;
+        private CheckBox checkBox_D4_H17;
+        private CheckBox checkBox_D1_H07;
+        private CheckBox checkBox_D4_H16;
+        private CheckBox checkBox_D1_H08;
+        private CheckBox checkBox_D4_H15;
+        private CheckBox checkBox_D1_H09;
+        private CheckBox checkBox_D4_H14;
+        private CheckBox checkBox_D1_H10;
+        private CheckBox checkBox_D4_H13;
+        private CheckBox checkBox_D1_H11;
+        private CheckBox checkBox_D4_H12;
+        private CheckBox checkBox_D1_H12;
+        private CheckBox checkBox_D4_H11;
+        private CheckBox checkBox_D1_H13;
+        private CheckBox checkBox_D4_H10;
+        private CheckBox checkBox_D1_H14;
+        private CheckBox checkBox_D4_H09;
+        private CheckBox checkBox_D1_H15;
+        private CheckBox checkBox_D4_H08;
+        private CheckBox checkBox_D1_H16;
+        private CheckBox checkBox_D4_H07;
+        private CheckBox checkBox_D1_H17;
+        private CheckBox checkBox_D4_H06;
+        private CheckBox checkBox_D1_H18;
+        private CheckBox checkBox_D4_H05;
+        private CheckBox checkBox_D1_H19;
+        private CheckBox checkBox_D4_H04;
+        private CheckBox checkBox_D1_H20;
+        private CheckBox checkBox_D4_H03;
+        private CheckBox checkBox_D1_H21;
+        private CheckBox checkBox_D4_H02;
+        private CheckBox checkBox_D1_H22;
+        private CheckBox checkBox_D4_H01;
+        private CheckBox checkBox_D1_H23;
+        private CheckBox checkBox_D4_H00;
+        private CheckBox checkBox_D2_H00;
+        private CheckBox checkBox_D3_H23;
+        private CheckBox checkBox_D2_H01;
+        private CheckBox checkBox_D3_H22;
+        private CheckBox checkBox_D2_H02;
+        private CheckBox checkBox_D3_H21;
+        private CheckBox checkBox_D2_H03;
+        private CheckBox checkBox_D3_H20;
+        private CheckBox checkBox_D2_H04;
+        private CheckBox checkBox_D3_H19;
+        private CheckBox checkBox_D2_H05;
+        private CheckBox checkBox_D3_H18;
+        private CheckBox checkBox_D2_H06;
+        private CheckBox checkBox_D3_H17;
+        private CheckBox checkBox_D2_H07;
+        private CheckBox checkBox_D3_H16;
+        private CheckBox checkBox_D2_H08;
+        private CheckBox checkBox_D3_H15;
+        private CheckBox checkBox_D2_H09;
+        private CheckBox checkBox_D3_H14;
+        private CheckBox checkBox_D2_H10;
+        private CheckBox checkBox_D3_H13;
+        private CheckBox checkBox_D2_H11;
+        private CheckBox checkBox_D3_H12;
+        private CheckBox checkBox_D2_H12;
+        private CheckBox checkBox_D3_H11;
+        private CheckBox checkBox_D2_H13;
+        private CheckBox checkBox_D3_H10;
+        private CheckBox checkBox_D2_H14;
+        private CheckBox checkBox_D3_H09;
+        private CheckBox checkBox_D2_H15;
+        private CheckBox checkBox_D3_H08;
+        private CheckBox checkBox_D2_H16;
+        private CheckBox checkBox_D3_H07;
+        private CheckBox checkBox_D2_H17;
+        private CheckBox checkBox_D3_H06;
+        private CheckBox checkBox_D2_H18;
+        private CheckBox checkBox_D3_H05;
+        private CheckBox checkBox_D2_H19;
+        private CheckBox checkBox_D3_H04;
+        private CheckBox checkBox_D2_H20;
+        private CheckBox checkBox_D3_H03;
+        private CheckBox checkBox_D2_H21;
+        private CheckBox checkBox_D3_H02;
+        private CheckBox checkBox_D2_H22;
+        private CheckBox checkBox_D3_H01;
+        private CheckBox checkBox_D2_H23;
+        private CheckBox checkBox_D3_H00;
+        private DateTimePicker textBoxDateRangeTo;
+        private Label labelTimeFrom;
+        private Label labelTimeTo;
+        private Label label30;
+        private Label label29;
+        private TextBox textBoxTimeTo;
+        private ToolTip toolTip1;
+        private TextBox textBoxTimeFrom;
+        private Button button4;
+        private Button button3;
+        private CheckBox checkBox_Sunday_Active;
+        private CheckBox checkBox_Saturday_Active;
+        private CheckBox checkBox_Friday_Active;
+        private CheckBox checkBox_Thursday_Active;
+        private CheckBox checkBox_Wednesday_Active;
+        private CheckBox checkBox_Tuesday_Active;
+        private CheckBox checkBox_Monday_Active;
+        private DateTimePicker textBoxDateRangeFrom;
+        private Button buttonSaveTemplate;
+        private Button buttonTemplateNew;
+        private Button button6;
+        private Button button1;
+        private Button button2;
+        private Button button5;
+        private ComboBox comboBox1;
+        private Label label31;
+        private TextBox textBox2;
+        private Label label27;
+        private TextBox textBoxTemplateName6Plus;
+        private Button button7;
+        private Button button8;
+        private Button buttonTemplateDelete;
+        private Button buttonTemplateLoad;
+
+        public daypart_restrictions()
+        {
+            // InitializeComponent must run first so the controls exist before anything else
+            // touches the form.
+            InitializeComponent();
+            string databasePath = AppPaths.DatabaseFile("dptemplate.db");
+            Global.ShowDebug("Database Path: " + databasePath);
+            // Version=3 is the SQLite file-format keyword that System.Data.SQLite expects in its
+            // connection string. The string is built once and stored in the readonly field, so
+            // every later command opens the same database file.
+            _connectionString = $"Data Source={databasePath};Version=3;";
+            // The table is created here, before Load runs, so the dropdown query in the Load
+            // handler finds the table even on a brand-new database file.
+            InitializeDatabase();
+        }
+
+        private void daypart_restrictions_Load(object sender, EventArgs e)
+        {
+            // One page is removed as soon as the form loads, which leaves only the other tab
+            // visible and shifts the remaining pages down by one index.
+            tabControl1.TabPages.Remove(tabPage1);
+            // 0 is passed straight to GetTemplateDates, which decides which templates are listed.
+            // The delete handler rebuilds the list with the same value.
+            PopulateTemplateDropdown(0);
+        }
+
+        // -------------------------------
+        // DATABASE INITIALIZATION
+        // -------------------------------
+        private void InitializeDatabase()
+        {
+            // CREATE TABLE IF NOT EXISTS makes this safe to run every time the form is
+            // constructed, and an existing table and its rows are kept. It never alters an
+            // existing table, so columns added to this statement later will not appear in a
+            // database file that already exists.
+            using (var conn = new SQLiteConnection(_connectionString))
+            {
+                conn.Open();
+
+                // The table has one row per template. Each of the 168 hour cells D0_H00…D6_H23 and
+                // each weekday Active column is an INTEGER that defaults to 0, so a row inserted
+                // without them has all days and hours switched off. StartDate and StopDate are
+                // TEXT, so any ordering or range test on them compares strings, not dates.
+                string sql = @"
+            CREATE TABLE IF NOT EXISTS Templates_61 (
+
+            Id INTEGER PRIMARY KEY AUTOINCREMENT,
+            TemplateName TEXT NOT NULL,
+            StartDate TEXT,
+            StopDate TEXT,
+            MonActive INTEGER NOT NULL DEFAULT 0,
+            TueActive INTEGER NOT NULL DEFAULT 0,
+            WedActive INTEGER NOT NULL DEFAULT 0,
+            ThuActive INTEGER NOT NULL DEFAULT 0,
+            FriActive INTEGER NOT NULL DEFAULT 0,
+            SatActive INTEGER NOT NULL DEFAULT 0,
+            SunActive INTEGER NOT NULL DEFAULT 0,        
+  
+            D0_H00 INTEGER NOT NULL DEFAULT 0,
+            D0_H01 INTEGER NOT NULL DEFAULT 0,
+            D0_H02 INTEGER NOT NULL DEFAULT 0,
+            D0_H03 INTEGER NOT NULL DEFAULT 0,
+            D0_H04 INTEGER NOT NULL DEFAULT 0,
+            D0_H05 INTEGER NOT NULL DEFAULT 0,
+            D0_H06 INTEGER NOT NULL DEFAULT 0,
+            D0_H07 INTEGER NOT NULL DEFAULT 0,
+            D0_H08 INTEGER NOT NULL DEFAULT 0,
+            D0_H09 INTEGER NOT NULL DEFAULT 0,
+            D0_H10 INTEGER NOT NULL DEFAULT 0,
+            D0_H11 INTEGER NOT NULL DEFAULT 0,
+            D0_H12 INTEGER NOT NULL DEFAULT 0,
+            D0_H13 INTEGER NOT NULL DEFAULT 0,
+            D0_H14 INTEGER NOT NULL DEFAULT 0,
+            D0_H15 INTEGER NOT NULL DEFAULT 0,
+            D0_H16 INTEGER NOT NULL DEFAULT 0,
+            D0_H17 INTEGER NOT NULL DEFAULT 0,
+            D0_H18 INTEGER NOT NULL DEFAULT 0,
+            D0_H19 INTEGER NOT NULL DEFAULT 0,
+            D0_H20 INTEGER NOT NULL DEFAULT 0,
+            D0_H21 INTEGER NOT NULL DEFAULT 0,
+            D0_H22 INTEGER NOT NULL DEFAULT 0,
+            D0_H23 INTEGER NOT NULL DEFAULT 0,
+
+            D1_H00 INTEGER NOT NULL DEFAULT 0,
+            D1_H01 INTEGER NOT NULL DEFAULT 0,
+            D1_H02 INTEGER NOT NULL DEFAULT 0,
+            D1_H03 INTEGER NOT NULL DEFAULT 0,
+            D1_H04 INTEGER NOT NULL DEFAULT 0,
+            D1_H05 INTEGER NOT NULL DEFAULT 0,
+            D1_H06 INTEGER NOT NULL DEFAULT 0,
+            D1_H07 INTEGER NOT NULL DEFAULT 0,
+            D1_H08 INTEGER NOT NULL DEFAULT 0,
+            D1_H09 INTEGER NOT NULL DEFAULT 0,
+            D1_H10 INTEGER NOT NULL DEFAULT 0,
+            D1_H11 INTEGER NOT NULL DEFAULT 0,
+            D1_H12 INTEGER NOT NULL DEFAULT 0,
+            D1_H13 INTEGER NOT NULL DEFAULT 0,
+            D1_H14 INTEGER NOT NULL DEFAULT 0,
+            D1_H15 INTEGER NOT NULL DEFAULT 0,
+            D1_H16 INTEGER NOT NULL DEFAULT 0,
+            D1_H17 INTEGER NOT NULL DEFAULT 0,
+            D1_H18 INTEGER NOT NULL DEFAULT 0,
+            D1_H19 INTEGER NOT NULL DEFAULT 0,
+            D1_H20 INTEGER NOT NULL DEFAULT 0,
+            D1_H21 INTEGER NOT NULL DEFAULT 0,
+            D1_H22 INTEGER NOT NULL DEFAULT 0,
+            D1_H23 INTEGER NOT NULL DEFAULT 0,
+
+            D2_H00 INTEGER NOT NULL DEFAULT 0,
+            D2_H01 INTEGER NOT NULL DEFAULT 0,
+            D2_H02 INTEGER NOT NULL DEFAULT 0,
+            D2_H03 INTEGER NOT NULL DEFAULT 0,
+            D2_H04 INTEGER NOT NULL DEFAULT 0,
+            D2_H05 INTEGER NOT NULL DEFAULT 0,
+            D2_H06 INTEGER NOT NULL DEFAULT 0,
+            D2_H07 INTEGER NOT NULL DEFAULT 0,
+            D2_H08 INTEGER NOT NULL DEFAULT 0,
+            D2_H09 INTEGER NOT NULL DEFAULT 0,
+            D2_H10 INTEGER NOT NULL DEFAULT 0,
+            D2_H11 INTEGER NOT NULL DEFAULT 0,
+            D2_H12 INTEGER NOT NULL DEFAULT 0,
+            D2_H13 INTEGER NOT NULL DEFAULT 0,
+            D2_H14 INTEGER NOT NULL DEFAULT 0,
+            D2_H15 INTEGER NOT NULL DEFAULT 0,
+            D2_H16 INTEGER NOT NULL DEFAULT 0,
+            D2_H17 INTEGER NOT NULL DEFAULT 0,
+            D2_H18 INTEGER NOT NULL DEFAULT 0,
+            D2_H19 INTEGER NOT NULL DEFAULT 0,
+            D2_H20 INTEGER NOT NULL DEFAULT 0,
+            D2_H21 INTEGER NOT NULL DEFAULT 0,
+            D2_H22 INTEGER NOT NULL DEFAULT 0,
+            D2_H23 INTEGER NOT NULL DEFAULT 0,
+
+            D3_H00 INTEGER NOT NULL DEFAULT 0,
+            D3_H01 INTEGER NOT NULL DEFAULT 0,
+            D3_H02 INTEGER NOT NULL DEFAULT 0,
+            D3_H03 INTEGER NOT NULL DEFAULT 0,
+            D3_H04 INTEGER NOT NULL DEFAULT 0,
+            D3_H05 INTEGER NOT NULL DEFAULT 0,
+            D3_H06 INTEGER NOT NULL DEFAULT 0,
+            D3_H07 INTEGER NOT NULL DEFAULT 0,
+            D3_H08 INTEGER NOT NULL DEFAULT 0,
+            D3_H09 INTEGER NOT NULL DEFAULT 0,
+            D3_H10 INTEGER NOT NULL DEFAULT 0,
+            D3_H11 INTEGER NOT NULL DEFAULT 0,
+            D3_H12 INTEGER NOT NULL DEFAULT 0,
+            D3_H13 INTEGER NOT NULL DEFAULT 0,
+            D3_H14 INTEGER NOT NULL DEFAULT 0,
+            D3_H15 INTEGER NOT NULL DEFAULT 0,
+            D3_H16 INTEGER NOT NULL DEFAULT 0,
+            D3_H17 INTEGER NOT NULL DEFAULT 0,
+            D3_H18 INTEGER NOT NULL DEFAULT 0,
+            D3_H19 INTEGER NOT NULL DEFAULT 0,
+            D3_H20 INTEGER NOT NULL DEFAULT 0,
+            D3_H21 INTEGER NOT NULL DEFAULT 0,
+            D3_H22 INTEGER NOT NULL DEFAULT 0,
+            D3_H23 INTEGER NOT NULL DEFAULT 0,
+
+            D4_H00 INTEGER NOT NULL DEFAULT 0,
+            D4_H01 INTEGER NOT NULL DEFAULT 0,
+            D4_H02 INTEGER NOT NULL DEFAULT 0,
+            D4_H03 INTEGER NOT NULL DEFAULT 0,
+            D4_H04 INTEGER NOT NULL DEFAULT 0,
+            D4_H05 INTEGER NOT NULL DEFAULT 0,
+            D4_H06 INTEGER NOT NULL DEFAULT 0,
+            D4_H07 INTEGER NOT NULL DEFAULT 0,
+            D4_H08 INTEGER NOT NULL DEFAULT 0,
+            D4_H09 INTEGER NOT NULL DEFAULT 0,
+            D4_H10 INTEGER NOT NULL DEFAULT 0,
+            D4_H11 INTEGER NOT NULL DEFAULT 0,
+            D4_H12 INTEGER NOT NULL DEFAULT 0,
+            D4_H13 INTEGER NOT NULL DEFAULT 0,
+            D4_H14 INTEGER NOT NULL DEFAULT 0,
+            D4_H15 INTEGER NOT NULL DEFAULT 0,
+            D4_H16 INTEGER NOT NULL DEFAULT 0,
+            D4_H17 INTEGER NOT NULL DEFAULT 0,
+            D4_H18 INTEGER NOT NULL DEFAULT 0,
+            D4_H19 INTEGER NOT NULL DEFAULT 0,
+            D4_H20 INTEGER NOT NULL DEFAULT 0,
+            D4_H21 INTEGER NOT NULL DEFAULT 0,
+            D4_H22 INTEGER NOT NULL DEFAULT 0,
+            D4_H23 INTEGER NOT NULL DEFAULT 0,
+
+            D5_H00 INTEGER NOT NULL DEFAULT 0,
+            D5_H01 INTEGER NOT NULL DEFAULT 0,
+            D5_H02 INTEGER NOT NULL DEFAULT 0,
+            D5_H03 INTEGER NOT NULL DEFAULT 0,
+            D5_H04 INTEGER NOT NULL DEFAULT 0,
+            D5_H05 INTEGER NOT NULL DEFAULT 0,
+            D5_H06 INTEGER NOT NULL DEFAULT 0,
+            D5_H07 INTEGER NOT NULL DEFAULT 0,
+            D5_H08 INTEGER NOT NULL DEFAULT 0,
+            D5_H09 INTEGER NOT NULL DEFAULT 0,
+            D5_H10 INTEGER NOT NULL DEFAULT 0,
+            D5_H11 INTEGER NOT NULL DEFAULT 0,
+            D5_H12 INTEGER NOT NULL DEFAULT 0,
+            D5_H13 INTEGER NOT NULL DEFAULT 0,
+            D5_H14 INTEGER NOT NULL DEFAULT 0,
+            D5_H15 INTEGER NOT NULL DEFAULT 0,
+            D5_H16 INTEGER NOT NULL DEFAULT 0,
+            D5_H17 INTEGER NOT NULL DEFAULT 0,
+            D5_H18 INTEGER NOT NULL DEFAULT 0,
+            D5_H19 INTEGER NOT NULL DEFAULT 0,
+            D5_H20 INTEGER NOT NULL DEFAULT 0,
+            D5_H21 INTEGER NOT NULL DEFAULT 0,
+            D5_H22 INTEGER NOT NULL DEFAULT 0,
+            D5_H23 INTEGER NOT NULL DEFAULT 0,
+    
+            D6_H00 INTEGER NOT NULL DEFAULT 0,
+            D6_H01 INTEGER NOT NULL DEFAULT 0,
+            D6_H02 INTEGER NOT NULL DEFAULT 0,
+            D6_H03 INTEGER NOT NULL DEFAULT 0,
+            D6_H04 INTEGER NOT NULL DEFAULT 0,
+            D6_H05 INTEGER NOT NULL DEFAULT 0,
+            D6_H06 INTEGER NOT NULL DEFAULT 0,
+            D6_H07 INTEGER NOT NULL DEFAULT 0,
+            D6_H08 INTEGER NOT NULL DEFAULT 0,
+            D6_H09 INTEGER NOT NULL DEFAULT 0,
+            D6_H10 INTEGER NOT NULL DEFAULT 0,
+            D6_H11 INTEGER NOT NULL DEFAULT 0,
+            D6_H12 INTEGER NOT NULL DEFAULT 0,
+            D6_H13 INTEGER NOT NULL DEFAULT 0,
+            D6_H14 INTEGER NOT NULL DEFAULT 0,
+            D6_H15 INTEGER NOT NULL DEFAULT 0,
+            D6_H16 INTEGER NOT NULL DEFAULT 0,
+            D6_H17 INTEGER NOT NULL DEFAULT 0,
+            D6_H18 INTEGER NOT NULL DEFAULT 0,
+            D6_H19 INTEGER NOT NULL DEFAULT 0,
+            D6_H20 INTEGER NOT NULL DEFAULT 0,
+            D6_H21 INTEGER NOT NULL DEFAULT 0,
+            D6_H22 INTEGER NOT NULL DEFAULT 0,
+            D6_H23 INTEGER NOT NULL DEFAULT 0
+        );";
+
+                // A single statement needs no transaction. The connection is closed when the using
+                // block ends, so the file is not held open between calls.
+                using (var cmd = new SQLiteCommand(sql, conn))
+                    cmd.ExecuteNonQuery();
+            }
+        }
+
+        // -------------------------------
+        // POPULATE TEMPLATE DROPDOWN
+        // -------------------------------
+        private void PopulateTemplateDropdown(int v)
+        {
+            var templates = GetTemplateDates(v);
+            // Each item in the bound list must have public DisplayName and Value properties,
+            // because the combo box reads them by these string names. A misspelled name shows the
+            // item's ToString text instead and gives no error.
+            comboBoxTemplates.DataSource = templates;
+            comboBoxTemplates.DisplayMember = "DisplayName";
+            comboBoxTemplates.ValueMember = "Value";
+        }
+
+        private void buttonTemplateNew_Click(object sender, EventArgs e)
+        {
+            // Only when the tab at index 1 is showing does this clear the full grid of 7 days × 24
+            // hours = 168 hour check boxes. The other branch resets just the name, flag, time and
+            // date fields and leaves every hour box untouched.
+            if (tabControl1.SelectedIndex == 1)
+            {
+                textBoxTemplateName6Plus.Text = string.Empty;
+                checkBoxActiveV6Below.Checked = false;
+                textBoxTimeFrom.Text = string.Empty;
+                textBoxTimeTo.Text = string.Empty;
+                // .Date drops the time of day, so both pickers start at midnight today. The new
+                // template then begins with a range of zero length, From equal to To.
+                textBoxDateRangeFrom.Value = DateTime.Now.Date;
+                textBoxDateRangeTo.Value = DateTime.Now.Date;
+
+                // The boxes are named D<day>_H<hour>, with day 0–6 and hour 00–23. These match the
+                // column names in Templates_61 one for one, so a box must be renamed together with
+                // its column.
+                checkBox_D6_H00.Checked = false;
+                checkBox_D6_H01.Checked = false;
+                checkBox_D6_H02.Checked = false;
+                checkBox_D6_H03.Checked = false;
+                checkBox_D6_H04.Checked = false;
+                checkBox_D6_H05.Checked = false;
+                checkBox_D6_H06.Checked = false;
+                checkBox_D6_H07.Checked = false;
+                checkBox_D6_H08.Checked = false;
+                checkBox_D6_H09.Checked = false;
+                checkBox_D6_H10.Checked = false;
+                checkBox_D6_H11.Checked = false;
+                checkBox_D6_H12.Checked = false;
+                checkBox_D6_H13.Checked = false;
+                checkBox_D6_H14.Checked = false;
+                checkBox_D6_H15.Checked = false;
+                checkBox_D6_H16.Checked = false;
+                checkBox_D6_H17.Checked = false;
+                checkBox_D6_H18.Checked = false;
+                checkBox_D6_H19.Checked = false;
+                checkBox_D6_H20.Checked = false;
+                checkBox_D6_H21.Checked = false;
+                checkBox_D6_H22.Checked = false;
+                checkBox_D6_H23.Checked = false;
+                
+                checkBox_D5_H00.Checked = false;
+                checkBox_D5_H01.Checked = false;
+                checkBox_D5_H02.Checked = false;
+                checkBox_D5_H03.Checked = false;
+                checkBox_D5_H04.Checked = false;
+                checkBox_D5_H05.Checked = false;
+                checkBox_D5_H06.Checked = false;
+                checkBox_D5_H07.Checked = false;
+                checkBox_D5_H08.Checked = false;
+                checkBox_D5_H09.Checked = false;
+                checkBox_D5_H10.Checked = false;
+                checkBox_D5_H11.Checked = false;
+                checkBox_D5_H12.Checked = false;
+                checkBox_D5_H13.Checked = false;
+                checkBox_D5_H14.Checked = false;
+                checkBox_D5_H15.Checked = false;
+                checkBox_D5_H16.Checked = false;
+                checkBox_D5_H17.Checked = false;
+                checkBox_D5_H18.Checked = false;
+                checkBox_D5_H19.Checked = false;
+                checkBox_D5_H20.Checked = false;
+                checkBox_D5_H21.Checked = false;
+                checkBox_D5_H22.Checked = false;
+                checkBox_D5_H23.Checked = false;
+
+                checkBox_D4_H00.Checked = false;
+                checkBox_D4_H01.Checked = false;
+                checkBox_D4_H02.Checked = false;
+                checkBox_D4_H03.Checked = false;
+                checkBox_D4_H04.Checked = false;
+                checkBox_D4_H05.Checked = false;
+                checkBox_D4_H06.Checked = false;
+                checkBox_D4_H07.Checked = false;
+                checkBox_D4_H08.Checked = false;
+                checkBox_D4_H09.Checked = false;
+                checkBox_D4_H10.Checked = false;
+                checkBox_D4_H11.Checked = false;
+                checkBox_D4_H12.Checked = false;
+                checkBox_D4_H13.Checked = false;
+                checkBox_D4_H14.Checked = false;
+                checkBox_D4_H15.Checked = false;
+                checkBox_D4_H16.Checked = false;
+                checkBox_D4_H17.Checked = false;
+                checkBox_D4_H18.Checked = false;
+                checkBox_D4_H19.Checked = false;
+                checkBox_D4_H20.Checked = false;
+                checkBox_D4_H21.Checked = false;
+                checkBox_D4_H22.Checked = false;
+                checkBox_D4_H23.Checked = false;
+
+                checkBox_D3_H00.Checked = false;
+                checkBox_D3_H01.Checked = false;
+                checkBox_D3_H02.Checked = false;
+                checkBox_D3_H03.Checked = false;
+                checkBox_D3_H04.Checked = false;
+                checkBox_D3_H05.Checked = false;
+                checkBox_D3_H06.Checked = false;
+                checkBox_D3_H07.Checked = false;
+                checkBox_D3_H08.Checked = false;
+                checkBox_D3_H09.Checked = false;
+                checkBox_D3_H10.Checked = false;
+                checkBox_D3_H11.Checked = false;
+                checkBox_D3_H12.Checked = false;
+                checkBox_D3_H13.Checked = false;
+                checkBox_D3_H14.Checked = false;
+                checkBox_D3_H15.Checked = false;
+                checkBox_D3_H16.Checked = false;
+                checkBox_D3_H17.Checked = false;
+                checkBox_D3_H18.Checked = false;
+                checkBox_D3_H19.Checked = false;
+                checkBox_D3_H20.Checked = false;
+                checkBox_D3_H21.Checked = false;
+                checkBox_D3_H22.Checked = false;
+                checkBox_D3_H23.Checked = false;
+
+                checkBox_D2_H00.Checked = false;
+                checkBox_D2_H01.Checked = false;
+                checkBox_D2_H02.Checked = false;
+                checkBox_D2_H03.Checked = false;
+                checkBox_D2_H04.Checked = false;
+                checkBox_D2_H05.Checked = false;
+                checkBox_D2_H06.Checked = false;
+                checkBox_D2_H07.Checked = false;
+                checkBox_D2_H08.Checked = false;
+                checkBox_D2_H09.Checked = false;
+                checkBox_D2_H10.Checked = false;
+                checkBox_D2_H11.Checked = false;
+                checkBox_D2_H12.Checked = false;
+                checkBox_D2_H13.Checked = false;
+                checkBox_D2_H14.Checked = false;
+                checkBox_D2_H15.Checked = false;
+                checkBox_D2_H16.Checked = false;
+                checkBox_D2_H17.Checked = false;
+                checkBox_D2_H18.Checked = false;
+                checkBox_D2_H19.Checked = false;
+                checkBox_D2_H20.Checked = false;
+                checkBox_D2_H21.Checked = false;
+                checkBox_D2_H22.Checked = false;
+                checkBox_D2_H23.Checked = false;
+
+                checkBox_D1_H00.Checked = false;
+                checkBox_D1_H01.Checked = false;
+                checkBox_D1_H02.Checked = false;
+                checkBox_D1_H03.Checked = false;
+                checkBox_D1_H04.Checked = false;
+                checkBox_D1_H05.Checked = false;
+                checkBox_D1_H06.Checked = false;
+                checkBox_D1_H07.Checked = false;
+                checkBox_D1_H08.Checked = false;
+                checkBox_D1_H09.Checked = false;
+                checkBox_D1_H10.Checked = false;
+                checkBox_D1_H11.Checked = false;
+                checkBox_D1_H12.Checked = false;
+                checkBox_D1_H13.Checked = false;
+                checkBox_D1_H14.Checked = false;
+                checkBox_D1_H15.Checked = false;
+                checkBox_D1_H16.Checked = false;
+                checkBox_D1_H17.Checked = false;
+                checkBox_D1_H18.Checked = false;
+                checkBox_D1_H19.Checked = false;
+                checkBox_D1_H20.Checked = false;
+                checkBox_D1_H21.Checked = false;
+                checkBox_D1_H22.Checked = false;
+                checkBox_D1_H23.Checked = false;
+
+                checkBox_D0_H00.Checked = false;
+                checkBox_D0_H01.Checked = false;
+                checkBox_D0_H02.Checked = false;
+                checkBox_D0_H03.Checked = false;
+                checkBox_D0_H04.Checked = false;
+                checkBox_D0_H05.Checked = false;
+                checkBox_D0_H06.Checked = false;
+                checkBox_D0_H07.Checked = false;
+                checkBox_D0_H08.Checked = false;
+                checkBox_D0_H09.Checked = false;
+                checkBox_D0_H10.Checked = false;
+                checkBox_D0_H11.Checked = false;
+                checkBox_D0_H12.Checked = false;
+                checkBox_D0_H13.Checked = false;
+                checkBox_D0_H14.Checked = false;
+                checkBox_D0_H15.Checked = false;
+                checkBox_D0_H16.Checked = false;
+                checkBox_D0_H17.Checked = false;
+                checkBox_D0_H18.Checked = false;
+                checkBox_D0_H19.Checked = false;
+                checkBox_D0_H20.Checked = false;
+                checkBox_D0_H21.Checked = false;
+                checkBox_D0_H22.Checked = false;
+                checkBox_D0_H23.Checked = false;
+            }
+            else
+            {
+                textBoxTemplateName6Plus.Text = string.Empty;
+                // This branch clears checkBoxActiveV61Above, while the branch above clears
+                // checkBoxActiveV6Below. Each branch resets only its own active flag.
+                checkBoxActiveV61Above.Checked = false;
+                textBoxTimeFrom.Text = string.Empty;
+                textBoxTimeTo.Text = string.Empty;
+                textBoxDateRangeFrom.Value = DateTime.Now.Date;
+                textBoxDateRangeTo.Value = DateTime.Now.Date;
+            }
+        }
+
+        private void buttonTemplateLoad_Click(object sender, EventArgs e)
+        {
+            // SelectedItem is read as dynamic, so Value, Tag and DisplayName are looked up only at
+            // run time. Every item that GetTemplateDates supplies must carry those members with
+            // those exact names. A missing member throws at run time, not at compile time.
+            dynamic selected = comboBoxTemplates.SelectedItem;
+            if (selected == null)
+                return;
+
+            // Value is assigned straight to an int with no conversion, so items must hold it as an
+            // int. Tag goes through Convert.ToInt32 and also accepts a boxed long or a numeric
+            // string.
+            int templateId = selected.Value;
+            int templateType = Convert.ToInt32(selected.Tag);
+
+            // Tag value 61 sends the dialog to the tab at index 1 and every other tag to index 0.
+            // Tab indexes count only the pages still in the control, and the Load handler removes
+            // one page before any template can be picked.
+            tabControl1.SelectedIndex = templateType == 61 ? 1 : 0;
+
+            // The same tag picks the flag passed to LoadTemplate61: true for type 61, false for
+            // anything else. The tab switch above runs first, so the target page is already
+            // showing while it is filled.
+            if (templateType == 61)
+            {
+                LoadTemplate61(templateId, true);
+            }
+            else
+            {
+                LoadTemplate61(templateId, false);
+            }
+        }
+
+        private void buttonTemplateDelete_Click(object sender, EventArgs e)
+        {
+            dynamic selected = comboBoxTemplates.SelectedItem;
+            if (selected == null)
+                return;
+
+            int templateId = selected.Value;
+            // This line assigns Tag straight to an int with no Convert call. The item's Tag must
+            // already be an int here, or the runtime binder throws before DeleteTemplate runs.
+            int templateType = selected.Tag;
+
+            // The template is deleted first. The fields are then cleared and the dropdown rebuilt,
+            // so the removed template no longer shows in the list or in the editor.
+            DeleteTemplate(templateId, templateType);
+            textBoxTemplateName6Plus.Text = string.Empty;
+            checkBoxActiveV61Above.Checked = false;
+            textBoxTimeFrom.Text = string.Empty;
+            textBoxTimeTo.Text = string.Empty;
+            textBoxDateRangeFrom.Value = DateTime.Now.Date;
+            textBoxDateRangeTo.Value = DateTime.Now.Date;
+            // The dropdown is rebuilt with the same argument 0 that the Load handler uses, so
+            // after a delete it lists the same set as on first opening.
+            PopulateTemplateDropdown(0);
+        }
+
+        private void buttonSaveTemplate_Click(object sender, EventArgs e)
+        {
+            // The name of the selected dropdown item decides between update and insert. A
+            // non-blank name means an existing template is selected and is updated in place. With
+            // no selection, ?. yields null, the text box becomes empty and the name prompt below
+            // appears.
+            dynamic selectedTemplate = comboBoxTemplates.SelectedItem;
+            // textBox2 carries the template name to UpdateTemplate61 and InsertTemplate61. It is
+            // overwritten on every save, so anything typed there earlier is lost.
+            textBox2.Text = selectedTemplate?.DisplayName;
+
+            if (!string.IsNullOrWhiteSpace(textBox2.Text))
+            {
+                // true selects one of the two variants handled by UpdateTemplate61. The 61 handler
+                // below passes false for the same call.
+                UpdateTemplate61(selectedTemplate, true);
+
+            }
+            else
+            {
+                // The using block disposes the prompt form once it closes, whatever result it
+                // returned.
+                using (var inputForm = new template_name_input())
+                {
+                    // Only an OK result with a non-blank name inserts. Cancel or closing the
+                    // prompt leaves the database and the fields as they were, with no message.
+                    if (inputForm.ShowDialog() == DialogResult.OK)
+                    {
+                        if (!string.IsNullOrWhiteSpace(inputForm.ResultText))
+                        {
+                            // The name must be in the text box before InsertTemplate61 runs,
+                            // because the insert takes its name from this form's controls.
+                            textBox2.Text = inputForm.ResultText; // set original name                            
+                            InsertTemplate61(true);
+                        }
+                        else
+                        {
+                            // This message shows only after OK is pressed with an empty or
+                            // whitespace-only name.
+                            MessageBox.Show("Please enter a template name or edit one that already exists before saving..", "Notification", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                        }
+                    }
+
+                }
+            }
+        }
+
+        private void buttonSaveTemplate61Above_Click(object sender, EventArgs e)
+        {
+            // This handler follows the same update-or-insert rule as buttonSaveTemplate_Click. It
+            // uses textBoxTemplateName6Plus as the name holder and passes false as the variant
+            // flag.
+            dynamic selectedTemplate = comboBoxTemplates.SelectedItem;
+
+            // The selected item's DisplayName overwrites whatever the user typed into the name
+            // box. A new name can only come from the prompt, and only when nothing is selected.
+            textBoxTemplateName6Plus.Text = selectedTemplate?.DisplayName;
+
+            if (!string.IsNullOrWhiteSpace(textBoxTemplateName6Plus.Text))
+            {
+                UpdateTemplate61(selectedTemplate, false);
+
+            }
+            else
+            {
+                using (var inputForm = new template_name_input())
+                {
+                    if (inputForm.ShowDialog() == DialogResult.OK)
+                    {
+                        if (!string.IsNullOrWhiteSpace(inputForm.ResultText))
+                        {
+                            textBoxTemplateName6Plus.Text = inputForm.ResultText; // set original name                            
+                            // As in the other save handler, the typed name is put into the text
+                            // box before the insert so the insert can read it.
+                            InsertTemplate61(false);
+                        }
+                        else
+                        {
+                            MessageBox.Show("Please enter a template name or edit one that already exists before saving..", "Notification", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                        }
+                    }
+
+                }
+            }
+        }    
+    }
+}
