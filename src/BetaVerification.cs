@@ -2,8 +2,6 @@ using NAudio.Dsp;
 using NAudio.Wave;
 using Microsoft.Win32;
 using System.Text;
-using CSCore.Codecs.MP3;
-using CSCore.SoundOut;
 using System.Text.Json;
 using Spectrogram;
 using System.Data.SQLite;

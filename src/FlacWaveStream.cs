@@ -1,6 +1,5 @@
 using NAudio.Wave;
 using CSCore.Codecs.FLAC;
-using CSWaveFormat = CSCore.WaveFormat;
 
 namespace VisualSegueEditorv2
 {

@@ -9,21 +9,7 @@ namespace VisualSegueEditorv2
 {
     public partial class Form1 : Form
     {
-        public int restartwavepainting { get; set; }
 
-        public static IWavePlayer output;
-        public ScottPlot.Plottables.VerticalLine vLine_PlayHead;
-        private Button playButton;
-        private Button pauseButton;
-        private Button buttonPlayHook;
-        private Button buttonPlayHookLoop;
-        private Button buttonStop;
-        private PictureBox pictureBox_ScottPlot_Mouse_Cursor;
-        private CustomWaveViewer customWaveViewer1;
-        private Button playFromStartButton;
-        private Button playButtonFromPlayhead;
-        public string global_File_selected;
-        public string Audio_Filename1;
 
         /// <summary>
         /// Behaves in two ways. When Global.stream is set, it only clears and disposes the current

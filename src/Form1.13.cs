@@ -537,7 +537,7 @@ namespace VisualSegueEditorv2
                     {
                         // Old spectrogram resources are released before the generator is replaced,
                         // so only one spectrogram is held in memory at a time.
-                        DisposeSpectralResources();
+                        DisposeSpectralResources(true);
                         // Frequencies above 3000 Hz are left out of the image, so the full bitmap
                         // height covers 0 to 3000 Hz.
                         Global.sg = new Spectrogram.SpectrogramGenerator(sampleRate, fftSize, stepCount, maxFreq: 3000);
@@ -687,7 +687,7 @@ namespace VisualSegueEditorv2
 
                 // If the cue points cannot be read, the method stops here. The play buttons stay
                 // as they were, and the save button stays disabled.
-                bool cuereadworked = ReadCuePointsOnly(Audio_Filename1, 0);
+                bool cuereadworked = ReadCuePointsOnly(Audio_Filename1, 0) == 1;
                 if (cuereadworked == false)
                 {
                     return;

@@ -1,5 +1,6 @@
 using NAudio.Wave;
 using ScottPlot;
+using Color = System.Drawing.Color;
 using ScottPlot.AxisRules;
 using ScottPlot.Plottables;
 using System.Diagnostics;
@@ -610,8 +611,7 @@ namespace VisualSegueEditorv2
             string captureoutput = "";
             Process proc = new Process();
             proc.StartInfo.FileName = Global.executablePath;
-            proc.StartInfo.ArgumentList.Add("--remove");
-            proc.StartInfo.ArgumentList.Add(fileName);
+            proc.StartInfo.Arguments = "--remove \"" + fileName + "\"";
             proc.StartInfo.UseShellExecute = false;
             proc.StartInfo.RedirectStandardOutput = true;
             proc.StartInfo.RedirectStandardError = true;
@@ -672,8 +672,7 @@ namespace VisualSegueEditorv2
             string captureoutput = "";
             Process proc = new Process();
             proc.StartInfo.FileName = Global.executablePath;
-            proc.StartInfo.ArgumentList.Add("--remove");
-            proc.StartInfo.ArgumentList.Add(filename);
+            proc.StartInfo.Arguments = "--remove \"" + filename + "\"";
             proc.StartInfo.UseShellExecute = false;
             proc.StartInfo.RedirectStandardOutput = true;
             proc.StartInfo.RedirectStandardError = true;
@@ -856,6 +855,14 @@ namespace VisualSegueEditorv2
             return bytes;
         }
 
+        /// <summary>
+        /// Space-separated hex such as "0A FF" as bytes, the form the tag's XRestrictionsHex holds.
+        /// </summary>
+        public static byte[] HexStringToByteArray(string hex)
+        {
+            return ConvertHexToByteArray(hex.Replace(" ", ""));
+        }
+
         private bool IsFileLocked(string filename)
         {
             try
@@ -1000,9 +1007,7 @@ namespace VisualSegueEditorv2
             captureoutput = "";
             Process proc = new Process();
             proc.StartInfo.FileName = Global.executablePath;
-            proc.StartInfo.ArgumentList.Add("--ape2");
-            proc.StartInfo.ArgumentList.Add(filename);
-            proc.StartInfo.ArgumentList.Add("--nocheck");
+            proc.StartInfo.Arguments = "--ape2 \"" + filename + "\" --nocheck";
             proc.StartInfo.UseShellExecute = false;
             proc.StartInfo.RedirectStandardOutput = true;
             proc.StartInfo.RedirectStandardError = true;

@@ -5,6 +5,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using ScottPlot;
+using Image = ScottPlot.Image;
 
 namespace VisualSegueEditorv2
 {
@@ -14,49 +15,15 @@ namespace VisualSegueEditorv2
     {
 
 
-        private ScottPlot.Plottables.ImageRect imgTop;   // persistent overlay image
-        private ScottPlot.Plottables.Signal dataX1_plot;
-        private ScottPlot.Plottables.Signal dataX2_plot;
-
-
-        bool _tickRelabelSubscribed;
-
-
-        private System.Drawing.Bitmap spectralBaseBitmap;   // base image (alpha=1)
-        private double lastSpectralAlphaApplied = -1;       // remember last alpha
 
 
 
-        public ScottPlot.Plottables.VerticalLine vLine_cue;
-        public ScottPlot.Plottables.VerticalLine vLine_overlap;
-        public ScottPlot.Plottables.VerticalLine vLine_intro;
-        public ScottPlot.Plottables.VerticalLine vLine_hook_start;
-        public ScottPlot.Plottables.VerticalLine vLine_hook_len;
-        public ScottPlot.Plottables.VerticalLine vLine_outro;
 
-        public ScottPlot.Plottables.VerticalLine vLine_segue;
-        public ScottPlot.Plottables.HorizontalSpan vLineCueMinus;
-        public ScottPlot.Plottables.HorizontalSpan vLineHookSpan;
-        private ScottPlot.WinForms.FormsPlot formsPlot2;
-        private ToolStripMenuItem dBLevelsToolStripMenuItem;
-        private ToolStripMenuItem dBSpectralToolStripMenuItem;
-        private ToolStripMenuItem spectralToolStripMenuItem;
-        private ToolStripMenuItem splitWaveSpectralToolStripMenuItem;
-        private ToolStripMenuItem argoToolStripMenuItem;
-        private ToolStripMenuItem bluesToolStripMenuItem;
-        private ToolStripMenuItem greyscaleToolStripMenuItem;
-        private ToolStripMenuItem greyscaleInvertedToolStripMenuItem;
-        private ToolStripMenuItem greensToolStripMenuItem;
-        private ToolStripMenuItem infernoToolStripMenuItem;
-        private ToolStripMenuItem loporaToolStripMenuItem;
-        private ToolStripMenuItem magmaToolStripMenuItem;
-        private ToolStripMenuItem plasmaToolStripMenuItem;
-        private ToolStripMenuItem turboToolStripMenuItem;
-        private ToolStripMenuItem viridisToolStripMenuItem;
-        private TrackBar trackBarSpectralWaveMix;
-        public string Audio_Filename1;
 
-        private string spectralLoadedForFile;     // last file we built …
+
+
+
+
 
         public static string ExtractTagValue_psu(string filePath, string keyword)
         {

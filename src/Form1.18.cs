@@ -805,7 +805,7 @@ namespace VisualSegueEditorv2
                         dataX2_plot.Data.Period = 16 / sampleRatePerDay;
                         formsPlot2.Plot.Axes.AutoScale();
                         formsPlot2.Plot.Axes.RectifyX();
-                        Global.ShowDebug(formsPlot2.Plot.Axes.ToString);
+                        Global.ShowDebug(formsPlot2.Plot.Axes.ToString());
                         var limits = formsPlot2.Plot.Axes.GetLimits();
                         Global.SampleMaxLimit_Calculated = limits.Right;
                         // Vertical limits are locked to the autoscaled range, so only horizontal

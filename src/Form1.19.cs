@@ -12,7 +12,6 @@ using System.Text.Json.Serialization;
 using System.Windows.Forms;
 using Label = System.Windows.Forms.Label;
 using static System.Linq.Enumerable;
-using static Config;
 
 namespace VisualSegueEditorv2
 {

@@ -9,14 +9,12 @@ using System.Data.SqlClient;
 using Newtonsoft.Json;
 using System.Text.Json;
 using System.Security.Policy;
-using NAudio.Gui;
 using System.Security.Cryptography;
 using System.Drawing.Drawing2D;
 using System.Security.Authentication;
 using System.Runtime.InteropServices;
 using System.Media;
 using static System.Windows.Forms.VisualStyles.VisualStyleElement;
-using Microsoft.Data.Sqlite;
 using System.Data.SQLite;
 using System.Reflection;
 using TagLib;
@@ -24,9 +22,7 @@ using TagLib.Id3v2;
 using TagLib.Matroska;
 using TagLib.Riff;
 using System.Web;
-using static VisualSegueEditorv2.HelperFunctions;
 using NAudio.Wasapi;
-using NAudio.WinMM;
 using System.Net.Mail;
 using NAudio.Dsp;
 using ScottPlot;
@@ -39,6 +35,14 @@ namespace VisualSegueEditorv2
 {
     public partial class Form1 : Form
     {
+        /// <summary>
+        /// What the beta and telemetry services are told about this program.
+        /// </summary>
+        private static readonly string VersionNumber = Application.ProductVersion;
+        private const string ServerValidation = "https://beta.vendor.example";
+        private const string ApplicationName = "VisualSegueEditor";
+        private const string ApplicationId = "VSE2";
+
         private async void Form1_Load(object sender, EventArgs e)
         {
             // A relative file name resolves against the current working directory, not necessarily

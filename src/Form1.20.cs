@@ -81,6 +81,17 @@ namespace VisualSegueEditorv2
             return swapped;
         }
 
+        /// <summary>
+        /// Reads the first 8 hex digits as one SPL date value, the way v61lower_DecodeHexToDate
+        /// reads its first value, and gives the year and the day of that year.
+        /// </summary>
+        private static (int, int) DecodeSplHex1996(string hex)
+        {
+            string digits = hex.Replace(" ", "");
+            (DateTime date, _) = v61lower_DecodeHexToDate(digits.Substring(0, Math.Min(8, digits.Length)));
+            return (date.Year, date.DayOfYear);
+        }
+
 
 
 
@@ -859,6 +870,20 @@ namespace VisualSegueEditorv2
             // Enable paste item only if there's something in the clipboard
             menuItemPaste.Enabled = Clipboard.ContainsText();
         }
+
+        /// <summary>
+        /// The file list's cue columns and the APE keys their values are kept under.
+        /// </summary>
+        private static readonly Dictionary<string, string> CueColumns = new Dictionary<string, string>
+        {
+            { "_main_Cue", "Cue" },
+            { "_main_Overlap", "CueOverlap" },
+            { "_main_Intro", "Intro" },
+            { "_main_HookStart", "HookStart" },
+            { "_main_HookLength", "HookLen" },
+            { "_main_Outro", "Outro" },
+            { "_main_Segue", "Segue" }
+        };
 
         private void menuItemEditCueValue_Click(object? sender, EventArgs e)
         {

@@ -2,7 +2,6 @@ using System.Diagnostics;
 using System.Linq.Expressions;
 using System.Text;
 using NAudio.Wave;
-using VisualSegueEditorv2.Properties;
 
 namespace VisualSegueEditorv2;
 
@@ -248,7 +247,7 @@ public partial class Form1 : Form
                 double dB = averageSampleValue > 0 ? 20 * Math.Log10(averageSampleValue) : -80;
 
                 // Normalize dB to 0-255
-                int normalizedDb = (int)Math.Clamp((dB + 80.0) * (255.0 / 80.0), 0, 255);
+                int normalizedDb = (int)Math.Max(0, Math.Min((dB + 80.0) * (255.0 / 80.0), 255));
                 sumDb += normalizedDb;
                 count++;
             }
@@ -305,7 +304,7 @@ public partial class Form1 : Form
                 double dB = averageSampleValue > 0 ? 20 * Math.Log10(averageSampleValue) : -80;
 
                 // Normalize dB to 0-255
-                int normalizedDb = (int)Math.Clamp((dB + 80.0) * (255.0 / 80.0), 0, 255);
+                int normalizedDb = (int)Math.Max(0, Math.Min((dB + 80.0) * (255.0 / 80.0), 255));
                 sumDb += normalizedDb;
                 count++;
             }
@@ -453,7 +452,8 @@ public partial class Form1 : Form
             // This is the end index of the chunk, clamped to the array. The last chunk may be
             // shorter than a full segment.
             int remainingBytes = Math.Min(index + bytesPerSegment, waveData.Length);
-            byte[] chunkData = waveData[index..remainingBytes];
+            byte[] chunkData = new byte[remainingBytes - index];
+            Array.Copy(waveData, index, chunkData, 0, chunkData.Length);
 
             // Calculate the average amplitude of this segment
             float avgAmplitude = GetAmplitude(chunkData, bitsPerSample, channels, encoding);

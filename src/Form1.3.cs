@@ -1,10 +1,6 @@
 using System;
 using System.Numerics;
 using Spectrogram;
-using CSCore.DSP;
-using CSCore;
-using CSCore.Streams;
-using CSCore.Utils;
 
 using ScottPlot.Plottables;
 using ScottPlot;
@@ -13,7 +9,6 @@ using System.Drawing;
 using System.Runtime.CompilerServices;
 using ScottPlot.AxisPanels;
 
-using CSCore.Codecs;
 using System.Drawing.Imaging;
 using System.Security.Cryptography;
 using System.Text;
@@ -25,7 +20,6 @@ using NAudio.Wave;
 using System.ComponentModel;
 using Microsoft.Win32;
 using System.Runtime.Versioning;
-using CSCore.SoundOut;
 using System.Data.SQLite;
 
 namespace VisualSegueEditorv2;
@@ -261,7 +255,7 @@ public partial class Form1 : Form
         notificationTimer.Stop();
     }
 
-    public void ShowNotification(string notificationmessage, int messagetype)
+    public void ShowNotification(string notificationmessage, int messagetype = 0)
     {
         // The label starts fully above the top edge, and the animation below slides it down 1
         // pixel per 100 ms tick. A 30-pixel label therefore takes about 3 seconds to settle at Top
@@ -427,7 +421,7 @@ public partial class Form1 : Form
             {
                 Global.Meta_CueOverlap_ms[index] = 0;
                 Global.Meta_CueOverlap_time[index] = "";
-                itemText_Cue.Text = ("");
+                itemText_CueOverLap.Text = ("");
                 vLine_overlap.IsVisible = false;
             }
             if (vLine_intro.X <= mouseX + width && vLine_intro.X >= mouseX - width)
@@ -469,6 +463,31 @@ public partial class Form1 : Form
                 vLine_segue.IsVisible = false;
             }
         }       
+    }
+    /// <summary>
+    /// Clears the one marker whose remove button was pressed, the way Ctrl+click on its line does.
+    /// Emptying its box marks the save button through the box's TextChanged handler.
+    /// </summary>
+    private void buttonRemoveTime_Click(object sender, EventArgs e)
+    {
+        var markers = new Dictionary<object, (int[] Ms, string[] Time, TextBox Box, VerticalLine Line)>
+        {
+            { buttonRemoveTimeCue, (Global.Meta_Cue_ms, Global.Meta_Cue_time, itemText_Cue, vLine_cue) },
+            { buttonRemoveTimeOverLap, (Global.Meta_CueOverlap_ms, Global.Meta_CueOverlap_time, itemText_CueOverLap, vLine_overlap) },
+            { buttonRemoveTimeIntro, (Global.Meta_Intro_ms, Global.Meta_Intro_time, itemText_Intro, vLine_intro) },
+            { buttonRemoveTimeHookStart, (Global.Meta_HookStart_ms, Global.Meta_HookStart_time, itemText_HookStart, vLine_hook_start) },
+            { buttonRemoveTimeHookLen, (Global.Meta_HookLen_ms, Global.Meta_HookLen_time, itemText_HookLen, vLine_hook_len) },
+            { buttonRemoveTimeOutro, (Global.Meta_Outro_ms, Global.Meta_Outro_time, itemText_Outro, vLine_outro) },
+            { buttonRemoveTimeSegue, (Global.Meta_Segue_ms, Global.Meta_Segue_time, itemText_Segue, vLine_segue) }
+        };
+        var marker = markers[sender];
+        marker.Ms[0] = 0;
+        marker.Time[0] = "";
+        marker.Box.Text = "";
+        marker.Line.IsVisible = false;
+        if (sender == buttonRemoveTimeHookStart || sender == buttonRemoveTimeHookLen)
+            vLineHookSpan.IsVisible = false;
+        formsPlot2.Refresh();
     }
     public void formsPlot2_MouseEnter(object? sender, MouseEventArgs e)
     {

@@ -1,5 +1,3 @@
-using CSCore;
-using CSCore.DSP;
 using NAudio.Wave;
 using ScottPlot;
 using ScottPlot.Plottables;
@@ -21,32 +19,17 @@ namespace VisualSegueEditorv2
 {
     public partial class Form1 : Form
     {
-        private PictureBox pictureBox_ScottPlot_Mouse_Cursor;
-
-        public VerticalLine vLine_cue;
-        public VerticalLine vLine_overlap;
-        public VerticalLine vLine_intro;
-
-        public VerticalLine vLine_hook_start;
-        public VerticalLine vLine_hook_len;
-        public VerticalLine vLine_outro;
-        public VerticalLine vLine_segue;
-
-        public VerticalLine vLine_PlayHead;
 
 
 
 
-        public HorizontalSpan vLineCueMinus = new HorizontalSpan();
-        public HorizontalSpan vLineHookSpan = new HorizontalSpan();
-
-        private ScottPlot.Plottables.AxisLine PlottableBeingDragged;
-        private Point mousePos;
-
-        public static NAudio.Wave.IWavePlayer? output;
 
 
-        public int mousestartx;
+
+
+
+
+
 
         public void formsPlot2_MouseUp(object sender, MouseEventArgs e)
         {
@@ -685,48 +668,15 @@ namespace VisualSegueEditorv2
         {
             return Math.Round(value / precision) * precision;
         }
-        private ScottPlot.WinForms.FormsPlot formsPlot2;
-        private Button playButton;
-
-
-        public string Audio_Filename1;
-        private Button buttonPlayHook;
-        private Label label_Name_Cue;
-        private Label label_Name_CueOverLap;
-        private Label label_Name_Intro;
-        private Label label_Name_HookStart;
-        private Label label_Name_HookLen;
-        private Label label_Name_Outro;
-        private Label label_Name_Segue;
-        private Button buttonSetCue;
-        private Button buttonSetOverlap;
-        private Button buttonSetIntro;
-        private Button buttonSetHookStart;
-        private Button buttonSetHookLen;
-        private Button buttonSetOutro;
-        private Button buttonSetSegue;
-        private ToolStripStatusLabel toolStripStatusLabel_Cursor;
-        private CustomWaveViewer customWaveViewer1;
 
 
 
 
-        public TextBox itemText_Cue;
-        public TextBox itemText_CueOverLap;
-        public TextBox itemText_Intro;
 
 
 
-        public TextBox itemText_HookStart;
-        public TextBox itemText_HookLen;
 
-        public TextBox itemText_Outro;
-        public TextBox itemText_Segue;
-        public Button button_APE_SaveData;
-        private Button playButtonFromPlayhead;
-        /// <summary>
-        /// Playhead position in ms, set by a plain click while audio is stopped.
-        /// </summary>
-        double playheadPositionMs;
+
+
     }
 }

@@ -3,8 +3,6 @@ using System.Data;
 using System.Diagnostics;
 using System.Net.Http;
 using System.Runtime.InteropServices;
-using CSCore;
-using CSCore.SoundOut;
 using Spectrogram;
 using MySqlConnector;
 using NAudio.Dsp;
@@ -25,57 +23,17 @@ namespace VisualSegueEditorv2;
 
 public partial class Form1 : Form
 {
-    private const int DWMWA_USE_IMMERSIVE_DARK_MODE = 20;
-
-    public bool LoadDirectoryAbort;
-    private double plotposition;
-
-    public VerticalLine vLine_cue;
-    public VerticalLine vLine_overlap;
-    public VerticalLine vLine_intro;
-    public VerticalLine vLine_hook_start;
-    public VerticalLine vLine_hook_len;
-    public VerticalLine vLine_outro;
-    public VerticalLine vLine_segue;
-
-    public HorizontalSpan vLineCueMinus;
-    public HorizontalSpan vLineHookSpan;
-
-    public VerticalLine vLine_PlayHead;
-
-    private AxisLine PlottableBeingDragged;
-
-    private ScottPlot.WinForms.FormsPlot formsPlot2;
-    private Button btnLoadDirectory;
-    private MenuStrip menuStrip1;
-    private FolderBrowserDialog folderBrowserDialog1;
-    private ToolTip toolTip1;
-    private Label label_Name_Cue;
-    private Label label_Name_CueOverLap;
-    private Label label_Name_Intro;
-    private Label label_Name_HookStart;
-    private Label label_Name_HookLen;
-    private Label label_Name_Outro;
-    private Label label_Name_Segue;
-    private ToolStripProgressBar toolStripProgressBar1;
-    private ToolStripProgressBar toolStripProgressBar2;
-    private CheckBox checkBox_includeSubFolders;
-
-    public TextBox itemText_Cue;
-    public TextBox itemText_CueOverLap;
-    public TextBox itemText_Intro;
-    public TextBox itemText_HookStart;
-    public TextBox itemText_HookLen;
-    public TextBox itemText_Outro;
-    public TextBox itemText_Segue;
-    public Button button_APE_SaveData;
-    private ComboBox cmbDirectoryPath;
 
 
-    string lasteditedplot;
+
+
+
+
+
+
+
    
 
-    public List<string> allowedExtensions;
 
     private void formsPlot2_MouseDragPlottable(object s, MouseEventArgs e)
     {

@@ -8,11 +8,7 @@ using System.Net.Http;
 using System.Security.Cryptography;
 using System.Windows.Forms;
 using Microsoft.Win32;
-using CSCore;
-using CSCore.Codecs;
-using CSCore.SoundOut; // For playback when needed
 using NAudio.Wave; // For visualization (WaveStream/WaveChannel32)
-using VisualSegue;
 using static VisualSegueEditorv2.Form1;
 
 #endregion

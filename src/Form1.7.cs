@@ -15,23 +15,16 @@ using static System.Windows.Forms.VisualStyles.VisualStyleElement;
 using System.Text.Json;
 using System.Drawing.Drawing2D;
 using Newtonsoft.Json;
-using CSCore.Codecs.FLAC;
 using System.Text;
 using TagLib;
 using System.Net.Http;
 using System.Data.SQLite;
 using MySqlConnector;
 using ScottPlot;
-using ScottPlot.LegendItems;
-using ScottPlot.Interfaces;
 using ScottPlot.WinForms;
-using ScottPlot.Image;
 using ScottPlot.Plottables;
 using ScottPlot.DataSources;
 using ScottPlot.TickGenerators;
-using static VisualSegueEditorv2.SpectogramCache;
-using CSCore.Codecs.OGG;
-using Tools;
 using Color = ScottPlot.Color;
 
 

@@ -339,7 +339,7 @@ namespace VisualSegueEditorv2
         /// Formats as hh:mm:ss.fff. Example: 3723004 ms gives "01:02:03.004". Whole days are
         /// dropped, so 25 hours shows as "01:00:00.000".
         /// </summary>
-        private string ConvertMillisecondsToFormatted(double item_Outro_time)
+        private static string ConvertMillisecondsToFormatted(double item_Outro_time)
         {
             // NaN or infinity would make TimeSpan.FromMilliseconds throw, so they return an empty
             // string instead.

@@ -12,7 +12,6 @@ using System.Windows.Forms;
 using TagLib;
 using File = System.IO.File;
 using Tag = TagLib.Tag;
-using NAudio.Lame;
 using VisualSegueEditorv2;
 
 namespace VisualSegueEditorv2
@@ -149,7 +148,7 @@ namespace VisualSegueEditorv2
                 Global.File_1_Loading = 1;
                 if (readCurePointsOnly_gridcheck(fileUri))
                 {
-                    ReadCuePointsOnly(fileUri);
+                    ReadCuePointsOnly(fileUri, 0);
                 }
                 Global.ReadingMetadata_NoRefresh = 0;
                 Global.File_1_Loading = 0;

@@ -17,7 +17,6 @@ using System.Text.Json; // For JSON parsing with System.Text.Json
 using System.Text.Json.Serialization;
 using Newtonsoft.Json;
 using System.Net.Mail;
-using NAudio.Lame;
 namespace VisualSegueEditorv2
 {
     public partial class Form1 : Form
@@ -968,6 +967,32 @@ namespace VisualSegueEditorv2
                     Application.DoEvents();
                 }
             }
+        }
+
+        /// <summary>
+        /// Redraws the status strip, so the wave-peak progress shows while the peaks load.
+        /// </summary>
+        private void UpdateProgress2()
+        {
+            statusStrip1.Refresh();
+        }
+
+        /// <summary>
+        /// Reads the given files again: their rows are taken out of the list, and ProcessFiles
+        /// adds them back with their tags, length and restrictions.
+        /// </summary>
+        private void ReProcessFiles(string[] files)
+        {
+            foreach (DataGridViewRow row in dataGridView_MAIN_Filelist.Rows.Cast<DataGridViewRow>().ToList())
+            {
+                string listed = row.Cells["_main_Full_Path"].Value?.ToString();
+                if (!row.IsNewRow && listed != null && files.Any(f => string.Equals(Path.GetFullPath(f), Path.GetFullPath(listed), StringComparison.OrdinalIgnoreCase)))
+                {
+                    dataGridView_MAIN_Filelist.Rows.Remove(row);
+                }
+            }
+
+            ProcessFiles(files, true);
         }
 
 

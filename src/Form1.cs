@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 using ScottPlot.Plottables;
-using Station;
 using Color = System.Drawing.Color;
 
 namespace VisualSegueEditorv2

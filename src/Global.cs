@@ -5,7 +5,6 @@ using ScottPlot.Rendering;
 using Spectrogram;
 using System.IO;
 using VisualSegueEditorv2;
-using static Spectrogram.Helpers;
 
 namespace VisualSegueEditorv2
 {

@@ -45,7 +45,7 @@ namespace VisualSegueEditorv2
             if (string.IsNullOrWhiteSpace(cueTimes)) return result;
 
             // Empty pieces from leading, trailing or doubled ampersands are dropped.
-            foreach (string pair in cueTimes.Split('&', StringSplitOptions.RemoveEmptyEntries))
+            foreach (string pair in cueTimes.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 int equals = pair.IndexOf('=');
                 // A pair with no '=' or with '=' first has no key and is skipped.

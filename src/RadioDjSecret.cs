@@ -26,7 +26,7 @@ namespace VisualSegueEditorv2
             if (string.IsNullOrEmpty(plaintext)) return "";
             // Off Windows the value is stored as plain text with no prefix, and Unprotect returns
             // it unchanged.
-            if (!OperatingSystem.IsWindows()) return plaintext;
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT) return plaintext;
 
             try
             {
@@ -52,7 +52,7 @@ namespace VisualSegueEditorv2
             // A value without the prefix is taken as plain text and returned as stored.
             if (!stored.StartsWith(Prefix, StringComparison.Ordinal)) return stored;
             // A protected value cannot be read off Windows, so it is treated as not set.
-            if (!OperatingSystem.IsWindows()) return "";
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT) return "";
 
             string payload = stored.Substring(Prefix.Length);
 

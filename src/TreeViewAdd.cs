@@ -490,7 +490,7 @@ namespace VisualSegueEditorv2
                     // Substring(3) skips "C:\", e.g. "C:\Music\Loops" gives "Music" then "Loops".
                     // currentPath becomes "C:\Music" and then "C:\Music\Loops". Empty entries from
                     // a trailing backslash are dropped.
-                    foreach (string component in normalizedPath.Substring(3).Split('\\', StringSplitOptions.RemoveEmptyEntries))
+                    foreach (string component in normalizedPath.Substring(3).Split(new[] { '\\' }, StringSplitOptions.RemoveEmptyEntries))
                     {
                         currentPath = Path.Combine(currentPath, component);
 

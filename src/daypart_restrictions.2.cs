@@ -3,11 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
 using System.Windows.Forms;
-using static VisualSegueEditorv2.track_management8;
-using static VisualSegueEditorv2.music_manager;
 
 using System.Linq;
-using static VisualSegueEditorv2.sequence_editor;
 using Newtonsoft.Json;
 
 namespace VisualSegueEditorv2

@@ -14,7 +14,6 @@ using Newtonsoft.Json;
 
 
 using System.Linq;
-using VisualSegueEditorv2.HistoryTracker;
 
 namespace VisualSegueEditorv2
 {

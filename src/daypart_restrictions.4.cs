@@ -10,7 +10,7 @@ namespace VisualSegueEditorv2
 {
     public partial class daypart_restrictions : System.Windows.Forms.Form
     {
-        public object ReadTemplateById(int id)
+        public dynamic ReadTemplateById(int id)
         {
             using (var conn = new SQLiteConnection(_connectionString))
             {
@@ -46,6 +46,41 @@ namespace VisualSegueEditorv2
         
         private void ButtonSaveTemplate_Click(object sender, EventArgs e)
         {
+            var templateData = TemplateData();
+            string templateName = textBoxTemplateName6Plus.Text;
+            // Only null or empty names stop the save, and nothing is shown to the user. A name
+            // made only of spaces passes.
+            if (string.IsNullOrEmpty(templateName))
+            {
+                return;
+            }
+
+            if (TemplateNameExists(templateName))
+            {
+                var result = MessageBox.Show("A template with the name '" + templateName + "' already exists. Do you want to overwrite it?", "Template Exists", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Warning);
+                if (result == DialogResult.Yes)
+                {
+                    SaveTemplate(templateName, templateData, true);
+                }
+                else if (result == DialogResult.No)
+                {
+                    // "No" inserts another row with the same name instead of updating. The name
+                    // then matches several rows, and later updates and deletes by name act on all
+                    // of them.
+                    SaveTemplate(templateName, templateData, false);
+                }
+                // If result is Cancel, do nothing.
+            }
+            else
+            {
+                SaveTemplate(templateName, templateData, false);
+            }
+            // This runs after every path that reaches it, including Cancel.
+            PopulateTemplateDropdown(1);
+        }
+
+        private Dictionary<string, int> TemplateData()
+        {
             var templateData = new Dictionary<string, int>
             {
                 { "MonActive", checkBox_Monday_Active.Checked ? 1 : 0},
@@ -78,36 +113,7 @@ namespace VisualSegueEditorv2
                 }
             }
 
-            string templateName = textBoxTemplateName6Plus.Text;
-            // Only null or empty names stop the save, and nothing is shown to the user. A name
-            // made only of spaces passes.
-            if (string.IsNullOrEmpty(templateName))
-            {
-                return;
-            }
-
-            if (TemplateNameExists(templateName))
-            {
-                var result = MessageBox.Show("A template with the name '" + templateName + "' already exists. Do you want to overwrite it?", "Template Exists", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Warning);
-                if (result == DialogResult.Yes)
-                {
-                    SaveTemplate(templateName, templateData, true);
-                }
-                else if (result == DialogResult.No)
-                {
-                    // "No" inserts another row with the same name instead of updating. The name
-                    // then matches several rows, and later updates and deletes by name act on all
-                    // of them.
-                    SaveTemplate(templateName, templateData, false);
-                }
-                // If result is Cancel, do nothing.
-            }
-            else
-            {
-                SaveTemplate(templateName, templateData, false);
-            }
-            // This runs after every path that reaches it, including Cancel.
-            PopulateTemplateDropdown(1);
+            return templateData;
         }
 
         
@@ -215,6 +221,19 @@ namespace VisualSegueEditorv2
             // both calls are needed.
             ClearAllCheckBoxes();
             ClearAllDaypartCheckBoxes();
+            textBoxTemplateName6Plus.Text = string.Empty;
+            // Index 1 resets the V6.0 flag and any other index the V6.1 flag. The Load handler
+            // removes one page, so once the dialog shows only index 0 remains.
+            if (tabControl1.SelectedIndex == 1)
+                checkBoxActiveV6Below.Checked = false;
+            else
+                checkBoxActiveV61Above.Checked = false;
+            textBoxTimeFrom.Text = string.Empty;
+            textBoxTimeTo.Text = string.Empty;
+            // .Date drops the time of day, so both pickers start at midnight today. The new
+            // template then begins with a range of zero length, From equal to To.
+            textBoxDateRangeFrom.Value = DateTime.Now.Date;
+            textBoxDateRangeTo.Value = DateTime.Now.Date;
         }
         private void ClearAllCheckBoxes()
         {
@@ -261,8 +280,16 @@ namespace VisualSegueEditorv2
                 var result = MessageBox.Show("Are you sure you want to delete this template '"+ templateName + "'? There is no undo.", "Delete Template", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Warning);
                 if (result == DialogResult.Yes)
                 {
-                    // Every row with this name is deleted.
+                    // Every row with this name is deleted. The fields are then cleared and the
+                    // dropdown rebuilt, so the removed template no longer shows in the list or in
+                    // the editor.
                     DeleteTemplate(templateName);
+                    textBoxTemplateName6Plus.Text = string.Empty;
+                    checkBoxActiveV61Above.Checked = false;
+                    textBoxTimeFrom.Text = string.Empty;
+                    textBoxTimeTo.Text = string.Empty;
+                    textBoxDateRangeFrom.Value = DateTime.Now.Date;
+                    textBoxDateRangeTo.Value = DateTime.Now.Date;
                     PopulateTemplateDropdown(1);
                 }
             }

@@ -279,10 +279,11 @@ namespace VisualSegueEditorv2
         private void daypart_restrictions_Load(object sender, EventArgs e)
         {
             // One page is removed as soon as the form loads, which leaves only the other tab
-            // visible and shifts the remaining pages down by one index.
+            // visible and shifts the remaining pages down by one index. The kept page is selected
+            // first, because Mono leaves the remaining page hidden when the selected one goes.
+            tabControl1.SelectedTab = tabPage2;
             tabControl1.TabPages.Remove(tabPage1);
-            // 0 is passed straight to GetTemplateDates, which decides which templates are listed.
-            // The delete handler rebuilds the list with the same value.
+            // 0 lists every template without reselecting a typed name; only 1 reselects it.
             PopulateTemplateDropdown(0);
         }
 
@@ -317,6 +318,7 @@ namespace VisualSegueEditorv2
             FriActive INTEGER NOT NULL DEFAULT 0,
             SatActive INTEGER NOT NULL DEFAULT 0,
             SunActive INTEGER NOT NULL DEFAULT 0,        
+            TemplateActive INTEGER NOT NULL DEFAULT 0,
   
             D0_H00 INTEGER NOT NULL DEFAULT 0,
             D0_H01 INTEGER NOT NULL DEFAULT 0,
@@ -501,232 +503,11 @@ namespace VisualSegueEditorv2
             }
         }
 
-        // -------------------------------
-        // POPULATE TEMPLATE DROPDOWN
-        // -------------------------------
-        private void PopulateTemplateDropdown(int v)
-        {
-            var templates = GetTemplateDates(v);
-            // Each item in the bound list must have public DisplayName and Value properties,
-            // because the combo box reads them by these string names. A misspelled name shows the
-            // item's ToString text instead and gives no error.
-            comboBoxTemplates.DataSource = templates;
-            comboBoxTemplates.DisplayMember = "DisplayName";
-            comboBoxTemplates.ValueMember = "Value";
-        }
-
-        private void buttonTemplateNew_Click(object sender, EventArgs e)
-        {
-            // Only when the tab at index 1 is showing does this clear the full grid of 7 days × 24
-            // hours = 168 hour check boxes. The other branch resets just the name, flag, time and
-            // date fields and leaves every hour box untouched.
-            if (tabControl1.SelectedIndex == 1)
-            {
-                textBoxTemplateName6Plus.Text = string.Empty;
-                checkBoxActiveV6Below.Checked = false;
-                textBoxTimeFrom.Text = string.Empty;
-                textBoxTimeTo.Text = string.Empty;
-                // .Date drops the time of day, so both pickers start at midnight today. The new
-                // template then begins with a range of zero length, From equal to To.
-                textBoxDateRangeFrom.Value = DateTime.Now.Date;
-                textBoxDateRangeTo.Value = DateTime.Now.Date;
-
-                // The boxes are named D<day>_H<hour>, with day 0–6 and hour 00–23. These match the
-                // column names in Templates_61 one for one, so a box must be renamed together with
-                // its column.
-                checkBox_D6_H00.Checked = false;
-                checkBox_D6_H01.Checked = false;
-                checkBox_D6_H02.Checked = false;
-                checkBox_D6_H03.Checked = false;
-                checkBox_D6_H04.Checked = false;
-                checkBox_D6_H05.Checked = false;
-                checkBox_D6_H06.Checked = false;
-                checkBox_D6_H07.Checked = false;
-                checkBox_D6_H08.Checked = false;
-                checkBox_D6_H09.Checked = false;
-                checkBox_D6_H10.Checked = false;
-                checkBox_D6_H11.Checked = false;
-                checkBox_D6_H12.Checked = false;
-                checkBox_D6_H13.Checked = false;
-                checkBox_D6_H14.Checked = false;
-                checkBox_D6_H15.Checked = false;
-                checkBox_D6_H16.Checked = false;
-                checkBox_D6_H17.Checked = false;
-                checkBox_D6_H18.Checked = false;
-                checkBox_D6_H19.Checked = false;
-                checkBox_D6_H20.Checked = false;
-                checkBox_D6_H21.Checked = false;
-                checkBox_D6_H22.Checked = false;
-                checkBox_D6_H23.Checked = false;
-                
-                checkBox_D5_H00.Checked = false;
-                checkBox_D5_H01.Checked = false;
-                checkBox_D5_H02.Checked = false;
-                checkBox_D5_H03.Checked = false;
-                checkBox_D5_H04.Checked = false;
-                checkBox_D5_H05.Checked = false;
-                checkBox_D5_H06.Checked = false;
-                checkBox_D5_H07.Checked = false;
-                checkBox_D5_H08.Checked = false;
-                checkBox_D5_H09.Checked = false;
-                checkBox_D5_H10.Checked = false;
-                checkBox_D5_H11.Checked = false;
-                checkBox_D5_H12.Checked = false;
-                checkBox_D5_H13.Checked = false;
-                checkBox_D5_H14.Checked = false;
-                checkBox_D5_H15.Checked = false;
-                checkBox_D5_H16.Checked = false;
-                checkBox_D5_H17.Checked = false;
-                checkBox_D5_H18.Checked = false;
-                checkBox_D5_H19.Checked = false;
-                checkBox_D5_H20.Checked = false;
-                checkBox_D5_H21.Checked = false;
-                checkBox_D5_H22.Checked = false;
-                checkBox_D5_H23.Checked = false;
-
-                checkBox_D4_H00.Checked = false;
-                checkBox_D4_H01.Checked = false;
-                checkBox_D4_H02.Checked = false;
-                checkBox_D4_H03.Checked = false;
-                checkBox_D4_H04.Checked = false;
-                checkBox_D4_H05.Checked = false;
-                checkBox_D4_H06.Checked = false;
-                checkBox_D4_H07.Checked = false;
-                checkBox_D4_H08.Checked = false;
-                checkBox_D4_H09.Checked = false;
-                checkBox_D4_H10.Checked = false;
-                checkBox_D4_H11.Checked = false;
-                checkBox_D4_H12.Checked = false;
-                checkBox_D4_H13.Checked = false;
-                checkBox_D4_H14.Checked = false;
-                checkBox_D4_H15.Checked = false;
-                checkBox_D4_H16.Checked = false;
-                checkBox_D4_H17.Checked = false;
-                checkBox_D4_H18.Checked = false;
-                checkBox_D4_H19.Checked = false;
-                checkBox_D4_H20.Checked = false;
-                checkBox_D4_H21.Checked = false;
-                checkBox_D4_H22.Checked = false;
-                checkBox_D4_H23.Checked = false;
-
-                checkBox_D3_H00.Checked = false;
-                checkBox_D3_H01.Checked = false;
-                checkBox_D3_H02.Checked = false;
-                checkBox_D3_H03.Checked = false;
-                checkBox_D3_H04.Checked = false;
-                checkBox_D3_H05.Checked = false;
-                checkBox_D3_H06.Checked = false;
-                checkBox_D3_H07.Checked = false;
-                checkBox_D3_H08.Checked = false;
-                checkBox_D3_H09.Checked = false;
-                checkBox_D3_H10.Checked = false;
-                checkBox_D3_H11.Checked = false;
-                checkBox_D3_H12.Checked = false;
-                checkBox_D3_H13.Checked = false;
-                checkBox_D3_H14.Checked = false;
-                checkBox_D3_H15.Checked = false;
-                checkBox_D3_H16.Checked = false;
-                checkBox_D3_H17.Checked = false;
-                checkBox_D3_H18.Checked = false;
-                checkBox_D3_H19.Checked = false;
-                checkBox_D3_H20.Checked = false;
-                checkBox_D3_H21.Checked = false;
-                checkBox_D3_H22.Checked = false;
-                checkBox_D3_H23.Checked = false;
-
-                checkBox_D2_H00.Checked = false;
-                checkBox_D2_H01.Checked = false;
-                checkBox_D2_H02.Checked = false;
-                checkBox_D2_H03.Checked = false;
-                checkBox_D2_H04.Checked = false;
-                checkBox_D2_H05.Checked = false;
-                checkBox_D2_H06.Checked = false;
-                checkBox_D2_H07.Checked = false;
-                checkBox_D2_H08.Checked = false;
-                checkBox_D2_H09.Checked = false;
-                checkBox_D2_H10.Checked = false;
-                checkBox_D2_H11.Checked = false;
-                checkBox_D2_H12.Checked = false;
-                checkBox_D2_H13.Checked = false;
-                checkBox_D2_H14.Checked = false;
-                checkBox_D2_H15.Checked = false;
-                checkBox_D2_H16.Checked = false;
-                checkBox_D2_H17.Checked = false;
-                checkBox_D2_H18.Checked = false;
-                checkBox_D2_H19.Checked = false;
-                checkBox_D2_H20.Checked = false;
-                checkBox_D2_H21.Checked = false;
-                checkBox_D2_H22.Checked = false;
-                checkBox_D2_H23.Checked = false;
-
-                checkBox_D1_H00.Checked = false;
-                checkBox_D1_H01.Checked = false;
-                checkBox_D1_H02.Checked = false;
-                checkBox_D1_H03.Checked = false;
-                checkBox_D1_H04.Checked = false;
-                checkBox_D1_H05.Checked = false;
-                checkBox_D1_H06.Checked = false;
-                checkBox_D1_H07.Checked = false;
-                checkBox_D1_H08.Checked = false;
-                checkBox_D1_H09.Checked = false;
-                checkBox_D1_H10.Checked = false;
-                checkBox_D1_H11.Checked = false;
-                checkBox_D1_H12.Checked = false;
-                checkBox_D1_H13.Checked = false;
-                checkBox_D1_H14.Checked = false;
-                checkBox_D1_H15.Checked = false;
-                checkBox_D1_H16.Checked = false;
-                checkBox_D1_H17.Checked = false;
-                checkBox_D1_H18.Checked = false;
-                checkBox_D1_H19.Checked = false;
-                checkBox_D1_H20.Checked = false;
-                checkBox_D1_H21.Checked = false;
-                checkBox_D1_H22.Checked = false;
-                checkBox_D1_H23.Checked = false;
-
-                checkBox_D0_H00.Checked = false;
-                checkBox_D0_H01.Checked = false;
-                checkBox_D0_H02.Checked = false;
-                checkBox_D0_H03.Checked = false;
-                checkBox_D0_H04.Checked = false;
-                checkBox_D0_H05.Checked = false;
-                checkBox_D0_H06.Checked = false;
-                checkBox_D0_H07.Checked = false;
-                checkBox_D0_H08.Checked = false;
-                checkBox_D0_H09.Checked = false;
-                checkBox_D0_H10.Checked = false;
-                checkBox_D0_H11.Checked = false;
-                checkBox_D0_H12.Checked = false;
-                checkBox_D0_H13.Checked = false;
-                checkBox_D0_H14.Checked = false;
-                checkBox_D0_H15.Checked = false;
-                checkBox_D0_H16.Checked = false;
-                checkBox_D0_H17.Checked = false;
-                checkBox_D0_H18.Checked = false;
-                checkBox_D0_H19.Checked = false;
-                checkBox_D0_H20.Checked = false;
-                checkBox_D0_H21.Checked = false;
-                checkBox_D0_H22.Checked = false;
-                checkBox_D0_H23.Checked = false;
-            }
-            else
-            {
-                textBoxTemplateName6Plus.Text = string.Empty;
-                // This branch clears checkBoxActiveV61Above, while the branch above clears
-                // checkBoxActiveV6Below. Each branch resets only its own active flag.
-                checkBoxActiveV61Above.Checked = false;
-                textBoxTimeFrom.Text = string.Empty;
-                textBoxTimeTo.Text = string.Empty;
-                textBoxDateRangeFrom.Value = DateTime.Now.Date;
-                textBoxDateRangeTo.Value = DateTime.Now.Date;
-            }
-        }
-
         private void buttonTemplateLoad_Click(object sender, EventArgs e)
         {
             // SelectedItem is read as dynamic, so Value, Tag and DisplayName are looked up only at
-            // run time. Every item that GetTemplateDates supplies must carry those members with
-            // those exact names. A missing member throws at run time, not at compile time.
+            // run time. Every item in the dropdown must carry those members with those exact
+            // names. A missing member throws at run time, not at compile time.
             dynamic selected = comboBoxTemplates.SelectedItem;
             if (selected == null)
                 return;
@@ -742,42 +523,9 @@ namespace VisualSegueEditorv2
             // one page before any template can be picked.
             tabControl1.SelectedIndex = templateType == 61 ? 1 : 0;
 
-            // The same tag picks the flag passed to LoadTemplate61: true for type 61, false for
-            // anything else. The tab switch above runs first, so the target page is already
-            // showing while it is filled.
-            if (templateType == 61)
-            {
-                LoadTemplate61(templateId, true);
-            }
-            else
-            {
-                LoadTemplate61(templateId, false);
-            }
-        }
-
-        private void buttonTemplateDelete_Click(object sender, EventArgs e)
-        {
-            dynamic selected = comboBoxTemplates.SelectedItem;
-            if (selected == null)
-                return;
-
-            int templateId = selected.Value;
-            // This line assigns Tag straight to an int with no Convert call. The item's Tag must
-            // already be an int here, or the runtime binder throws before DeleteTemplate runs.
-            int templateType = selected.Tag;
-
-            // The template is deleted first. The fields are then cleared and the dropdown rebuilt,
-            // so the removed template no longer shows in the list or in the editor.
-            DeleteTemplate(templateId, templateType);
-            textBoxTemplateName6Plus.Text = string.Empty;
-            checkBoxActiveV61Above.Checked = false;
-            textBoxTimeFrom.Text = string.Empty;
-            textBoxTimeTo.Text = string.Empty;
-            textBoxDateRangeFrom.Value = DateTime.Now.Date;
-            textBoxDateRangeTo.Value = DateTime.Now.Date;
-            // The dropdown is rebuilt with the same argument 0 that the Load handler uses, so
-            // after a delete it lists the same set as on first opening.
-            PopulateTemplateDropdown(0);
+            // The tab switch above runs first, so the target page is already showing while the
+            // row is read.
+            ReadTemplateById(templateId);
         }
 
         private void buttonSaveTemplate_Click(object sender, EventArgs e)
@@ -787,15 +535,13 @@ namespace VisualSegueEditorv2
             // no selection, ?. yields null, the text box becomes empty and the name prompt below
             // appears.
             dynamic selectedTemplate = comboBoxTemplates.SelectedItem;
-            // textBox2 carries the template name to UpdateTemplate61 and InsertTemplate61. It is
-            // overwritten on every save, so anything typed there earlier is lost.
+            // textBox2 carries the template name to SaveTemplate. It is overwritten on every
+            // save, so anything typed there earlier is lost.
             textBox2.Text = selectedTemplate?.DisplayName;
 
             if (!string.IsNullOrWhiteSpace(textBox2.Text))
             {
-                // true selects one of the two variants handled by UpdateTemplate61. The 61 handler
-                // below passes false for the same call.
-                UpdateTemplate61(selectedTemplate, true);
+                SaveTemplate(textBox2.Text, TemplateData(), true);
 
             }
             else
@@ -810,10 +556,10 @@ namespace VisualSegueEditorv2
                     {
                         if (!string.IsNullOrWhiteSpace(inputForm.ResultText))
                         {
-                            // The name must be in the text box before InsertTemplate61 runs,
+                            // The name must be in the text box before SaveTemplate runs,
                             // because the insert takes its name from this form's controls.
                             textBox2.Text = inputForm.ResultText; // set original name                            
-                            InsertTemplate61(true);
+                            SaveTemplate(textBox2.Text, TemplateData(), false);
                         }
                         else
                         {
@@ -830,8 +576,7 @@ namespace VisualSegueEditorv2
         private void buttonSaveTemplate61Above_Click(object sender, EventArgs e)
         {
             // This handler follows the same update-or-insert rule as buttonSaveTemplate_Click. It
-            // uses textBoxTemplateName6Plus as the name holder and passes false as the variant
-            // flag.
+            // uses textBoxTemplateName6Plus as the name holder.
             dynamic selectedTemplate = comboBoxTemplates.SelectedItem;
 
             // The selected item's DisplayName overwrites whatever the user typed into the name
@@ -840,7 +585,7 @@ namespace VisualSegueEditorv2
 
             if (!string.IsNullOrWhiteSpace(textBoxTemplateName6Plus.Text))
             {
-                UpdateTemplate61(selectedTemplate, false);
+                SaveTemplate(textBoxTemplateName6Plus.Text, TemplateData(), true);
 
             }
             else
@@ -854,7 +599,7 @@ namespace VisualSegueEditorv2
                             textBoxTemplateName6Plus.Text = inputForm.ResultText; // set original name                            
                             // As in the other save handler, the typed name is put into the text
                             // box before the insert so the insert can read it.
-                            InsertTemplate61(false);
+                            SaveTemplate(textBoxTemplateName6Plus.Text, TemplateData(), false);
                         }
                         else
                         {

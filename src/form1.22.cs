@@ -6,6 +6,7 @@ using NAudio.Wave;    // Ensure you install NAudio via NuGet
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using ScottPlot;
+using Color = System.Drawing.Color;
 using ScottPlot.WinForms;
 using Spectrogram;
 namespace VisualSegueEditorv2
@@ -676,6 +677,17 @@ namespace VisualSegueEditorv2
             }
         }
 
+        /// <summary>
+        /// Opens the beta feedback dialog; the menu item is shown only in beta builds.
+        /// </summary>
+        private void sendBETAFeedbackToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            using (var feedbackForm = new FeedbackForm())
+            {
+                feedbackForm.ShowDialogTracked(this);
+            }
+        }
+
         private void cmbDirectoryPath_SelectedIndexChanged(object sender, EventArgs e)
         {
 
@@ -993,6 +1005,21 @@ namespace VisualSegueEditorv2
             UpdateARowOnFileList(filename, "_main_HookLength", MsText(cues.HookDurationMs));
             UpdateARowOnFileList(filename, "_main_Outro", MsText(cues.Outro));
             UpdateARowOnFileList(filename, "_main_Segue", MsText(cues.Segue));
+        }
+
+        /// <summary>
+        /// Sets one cell of the file list row whose full path is filename; nothing happens when
+        /// the file is not listed.
+        /// </summary>
+        public void UpdateARowOnFileList(string filename, string columnName, string value)
+        {
+            foreach (DataGridViewRow row in dataGridView_MAIN_Filelist.Rows)
+            {
+                if (string.Equals(row.Cells["_main_Full_Path"].Value?.ToString(), filename, StringComparison.OrdinalIgnoreCase))
+                {
+                    row.Cells[columnName].Value = value;
+                }
+            }
         }
 
         private static string MsText(int? milliseconds)
