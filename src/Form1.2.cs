@@ -167,10 +167,18 @@ namespace VisualSegueEditorv2
             System.Reflection.PropertyInfo[] info = typeof(SystemInformation).GetProperties();
             foreach (var t in info)
             {
-                Global.ShowDebug(t.Name + " -  " + t.GetValue(SystemInformation.PowerStatus, null)?.ToString());
-                if (t.Name == "HorizontalResizeBorderThickness")
+                // Mono leaves PowerStatus and some other properties unimplemented; those reads
+                // are skipped so the rest of the start-up still runs.
+                try
                 {
-                    Global.HorizontalResizeBorderThicknessOffset = Convert.ToInt32(t.GetValue(SystemInformation.PowerStatus, null).ToString());
+                    Global.ShowDebug(t.Name + " -  " + t.GetValue(null, null)?.ToString());
+                    if (t.Name == "HorizontalResizeBorderThickness")
+                    {
+                        Global.HorizontalResizeBorderThicknessOffset = Convert.ToInt32(t.GetValue(null, null).ToString());
+                    }
+                }
+                catch (System.Reflection.TargetInvocationException)
+                {
                 }
             }
 

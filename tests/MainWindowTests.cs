@@ -26,6 +26,8 @@ namespace VisualSegueEditorv2.Tests
                 Assert.Contains(top, item => item.Text.Contains("View") && item.DropDownItems.Count >= 4);
                 Assert.Contains(top, item => item.Text.Contains("Tools") && item.DropDownItems.Count >= 3);
                 Assert.Contains("UNREGISTERED", form.Text);
+                // Form1_Load ran to its end: the default settings are written.
+                Assert.Equal("internal", new IniFile("Settings.ini").Read("TagMethod", "Main"));
             }
         }
     }
