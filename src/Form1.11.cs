@@ -574,8 +574,10 @@ namespace VisualSegueEditorv2
 
                 this.Invoke(new Action(() => {
                     // The flag is set before Close, so FormClosing lets this call through instead
-                    // of cancelling it.
+                    // of cancelling it. The form is enabled again first: Mono ignores Close on a
+                    // disabled form.
                     isClosingCleanupDone = true;
+                    this.Enabled = true;
                     this.Close();
                 }));
             }

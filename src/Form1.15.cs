@@ -996,9 +996,9 @@ namespace VisualSegueEditorv2
         }
 
         /// <summary>
-        /// Runs the external tool with --ape2 on the file. Global.executablePath must already be
-        /// loaded, because this method does not read Settings.ini. It writes to the form-level
-        /// captureoutput field.
+        /// Runs the external tool with --ape2 on the file. Global.TagLocation, read from
+        /// Settings.ini at start-up, names the tool; this method does not read Settings.ini. It
+        /// writes to the form-level captureoutput field.
         /// </summary>
         private string Read_TAG_metadata_from_file(string filename, string tag)
         {
@@ -1006,7 +1006,7 @@ namespace VisualSegueEditorv2
 
             captureoutput = "";
             Process proc = new Process();
-            proc.StartInfo.FileName = Global.executablePath;
+            proc.StartInfo.FileName = Global.TagLocation;
             proc.StartInfo.Arguments = "--ape2 \"" + filename + "\" --nocheck";
             proc.StartInfo.UseShellExecute = false;
             proc.StartInfo.RedirectStandardOutput = true;

@@ -233,6 +233,8 @@ namespace VisualSegueEditorv2
             // The grid is cleared only after the file has parsed, so a cancelled dialog or a null
             // result leaves the current list untouched.
             dataGridView_MAIN_Filelist.Rows.Clear();
+            // Rows filled from the list are loaded values, not edits for Save Grid Edits.
+            Global.File_1_Loading = 1;
 
             foreach (var rec in json.Records)
             {
@@ -308,6 +310,7 @@ namespace VisualSegueEditorv2
                 newRow.Cells["ColumnFileID"].Value = NextFileId();
 
             }
+            Global.File_1_Loading = 0;
         }
 
         // Helper-method from Base64 to Image:

@@ -36,9 +36,9 @@ public partial class Form1 : Form
 
             string sql = @"
 
-                CREATE TABLE IF NOT EXISTS date_hashes_month (
+                CREATE TABLE IF NOT EXISTS date_hashes_day (
                     id INTEGER PRIMARY KEY AUTOINCREMENT,
-                    month TEXT,
+                    day TEXT,
                 hash INTEGER
                 );
 

@@ -886,6 +886,8 @@ public partial class Form1 : Form
                 btnLoadDirectory.Refresh();
                 LoadDirectory(Global.LastFolderLocation);
                 btnLoadDirectory.Text = "Add Files from Path";
+                // A cancel ends with this load; files dropped or added later are read again.
+                LoadDirectoryAbort = false;
                 toolStripProgressBar1.Value = toolStripProgressBar1.Maximum;
             }
         }

@@ -667,8 +667,8 @@ namespace VisualSegueEditorv2
                                 dataGridView_MAIN_Filelist.Rows[fillRowIndex].Cells["ColumnOriginalxRestrictionsHex"].Value = Global.restrictionsHEX.ToString();
 
                                 // Records the reader actually used for this file, "tag" after a
-                                // fallback, since the reset to "internal" happens only after the
-                                // row is written.
+                                // fallback, since the reset to the configured method happens only
+                                // after the row is written.
                                 dataGridView_MAIN_Filelist.Rows[fillRowIndex].Cells["ColumnTagSystem"].Value = Global.TagMethod;
 
                                 SetSourceColumn(dataGridView_MAIN_Filelist.Rows[fillRowIndex]);
@@ -719,10 +719,10 @@ namespace VisualSegueEditorv2
 
                 UpdateProgress1();
                 NoFile: ;
-                // Reset after every file, so a fallback to the tag reader lasts only for the file
-                // that needed it. A file that jumps to Nextfile skips this reset, the abort check
-                // and both progress updates.
-                Global.TagMethod = "internal";
+                // Reset to the method Settings.ini names after every file, so a fallback to the
+                // tag reader lasts only for the file that needed it. A file that jumps to Nextfile
+                // skips this reset, the abort check and both progress updates.
+                Global.TagMethod = new IniFile("Settings.ini").Read("TagMethod", "Main");
                 if (LoadDirectoryAbort == true)
                     break;
                 wavefileadd++;

@@ -12,9 +12,9 @@ namespace VisualSegueEditorv2
 
         private void button1_Click(object sender, EventArgs e)
         {
-            // Hides rather than closes, so this instance keeps its control values. Load runs only
-            // on the first show, so later shows of the same instance do not reread the INI.
-            this.Hide();
+            // Close only hides a dialog shown modally, so this instance keeps its control values.
+            // Hide would end the dialog too, but under Mono it leaves the main window disabled.
+            this.Close();
         }
 
         /// <summary>

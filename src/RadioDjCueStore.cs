@@ -138,7 +138,8 @@ namespace VisualSegueEditorv2
                 .Append(milliseconds.Value.ToString(CultureInfo.InvariantCulture)).Append('\n');
         }
 
-        public void TestConnection()
+        /// <summary>Returns the number of songs in the library.</summary>
+        public int TestConnection()
         {
             using (MySqlConnection con = new MySqlConnection(_settings.BuildConnectionString()))
             {
@@ -146,7 +147,7 @@ namespace VisualSegueEditorv2
                 // Runs a real query so a wrong database or missing songs table fails here, not
                 // just a bad login.
                 using (MySqlCommand cmd = new MySqlCommand("SELECT COUNT(*) FROM songs;", con))
-                    cmd.ExecuteScalar();
+                    return Convert.ToInt32(cmd.ExecuteScalar(), CultureInfo.InvariantCulture);
             }
         }
 

@@ -98,7 +98,7 @@ namespace VisualSegueEditorv2
                 // Removing a key that is absent does not mark the bag dirty.
                 if (_raw.Remove(key))
                 {
-                    _order.Remove(key);
+                    _order.RemoveAll(k => string.Equals(k, key, StringComparison.OrdinalIgnoreCase));
                     _dirty.Add(key);
                 }
 

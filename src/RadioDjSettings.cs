@@ -12,7 +12,8 @@ namespace VisualSegueEditorv2
 
         public string Host { get; set; } = "localhost";
         public int Port { get; set; } = 3306;
-        public string Database { get; set; } = "radiodj3";
+        // No default, so RadioDJ counts as not configured until a database name is saved.
+        public string Database { get; set; } = "";
         public string User { get; set; } = "root";
         public string Password { get; set; } = "";
         public int ConnectTimeoutSeconds { get; set; } = 5;

@@ -86,14 +86,11 @@ namespace VisualSegueEditorv2
 
             try
             {
-                new RadioDjCueStore(s).TestConnection();
-
-                // A query against the library after connecting. A zero count is reported as an
-                // empty songs table, not a failure.
-                int count = new RadioDjLibrary(s).Search("", 1).Count;
+                // A zero count is reported as an empty songs table, not a failure.
+                int count = new RadioDjCueStore(s).TestConnection();
 
                 lblResult.ForeColor = Color.ForestGreen;
-                lblResult.Text = count > 0 ? "Connected to " + s.DescribeTarget() + "." : "Connected, but the songs table is empty.";
+                lblResult.Text = count > 0 ? $"Connected to {s.DescribeTarget()}: {count} songs." : "Connected, but the songs table is empty.";
             }
             catch (Exception ex)
             {

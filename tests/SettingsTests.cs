@@ -3,7 +3,7 @@ namespace VisualSegueEditorv2.Tests
     public class SettingsTests
     {
         [Fact]
-        public void SettingsDialogKeepsWhatIsSavedAcrossARestart()
+        public void SettingsDialogKeepsWhatIsSavedAndClosesBackToTheMainWindow()
         {
             using (var main = new Form1())
             {
@@ -17,13 +17,34 @@ namespace VisualSegueEditorv2.Tests
                     Assert.Equal(new[] { "Settings saved successfully!" }, shown);
                 }
 
-                using (var reopened = new FormSettings())
+                // Tools > Settings opens it again, modally, with the saved values, and its Close
+                // returns to a usable main window.
+                bool autoLoad = false;
+                object mode = null;
+                using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
                 {
-                    reopened.Show();
-                    Assert.True(TestSupport.Control<CheckBox>(reopened, "checkBoxAutoPopulate").Checked);
-                    Assert.Equal("Spectral View", TestSupport.Control<ComboBox>(reopened, "comboBoxDisplayModeDefault").SelectedItem);
+                    timer.Tick += (s, e) =>
+                    {
+                        var reopened = Application.OpenForms.OfType<FormSettings>().FirstOrDefault(f => f.Visible);
+                        if (reopened == null)
+                            return;
+                        timer.Stop();
+                        autoLoad = TestSupport.Control<CheckBox>(reopened, "checkBoxAutoPopulate").Checked;
+                        mode = TestSupport.Control<ComboBox>(reopened, "comboBoxDisplayModeDefault").SelectedItem;
+                        TestSupport.Control<Button>(reopened, "button1").PerformClick();
+                    };
+                    timer.Start();
+                    var tools = main.Controls.OfType<MenuStrip>().Single().Items.Cast<ToolStripMenuItem>().Single(i => i.Text.Contains("Tools"));
+                    tools.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text.StartsWith("Settings")).PerformClick();
                 }
-                Assert.Equal("true", new IniFile(AppPaths.SettingsFile).Read("AutoPopulateFileList", "Main"));
+                Assert.True(autoLoad);
+                Assert.Equal("Spectral View", mode);
+                Assert.True(main.Enabled);
+                var ini = new IniFile(AppPaths.SettingsFile);
+                Assert.Equal("true", ini.Read("AutoPopulateFileList", "Main"));
+                // Later tests open the main window with the defaults again.
+                ini.Write("AutoPopulateFileList", "false", "Main");
+                ini.Write("DisplayModeDefault", "Split View", "Main");
             }
         }
 
@@ -41,6 +62,25 @@ namespace VisualSegueEditorv2.Tests
             Assert.Equal(new[] { "[Main]", "key=two", "[Second]", "Other=x" }, File.ReadAllLines(file));
             Assert.Equal("two", ini.Read("KEY", "main"));
             Assert.Equal("", ini.Read("Other", "Main"));
+        }
+
+        [Fact]
+        public void ClosingTheWindowAsksAndClosesOnYes()
+        {
+            var form = new Form1();
+            form.Show();
+            var shown = TestSupport.AnswerMessageBoxes(() =>
+            {
+                form.Close();
+                for (int i = 0; i < 400 && !form.IsDisposed; i++)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(20);
+                }
+            }, DialogResult.Yes);
+
+            Assert.Equal(new[] { "Are you sure you wish to exit?" }, shown);
+            Assert.True(form.IsDisposed);
         }
     }
 }

@@ -26,7 +26,8 @@ fi
 
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe)
 set +e
-xvfb-run -a -s "-screen 0 1600x1000x24" mono "$runner" tests/bin/Debug/net48/VisualSegueEditorv2.Tests.dll \
+# A test stuck on a dialog fails the run instead of hanging it.
+timeout 1800 xvfb-run -a -s "-screen 0 1600x1000x24" mono "$runner" tests/bin/Debug/net48/VisualSegueEditorv2.Tests.dll \
   -noshadow -parallel none -noappdomain | tee "$work/out.txt"
 rc=${PIPESTATUS[0]}
 set -e
