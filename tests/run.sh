@@ -1,17 +1,16 @@
 #!/usr/bin/env bash
-# Builds the program, the tag tool stand-in and the tests, starts a private MariaDB server on
+# Builds the program (with the tag tool stand-in) and the tests, starts a private MariaDB server on
 # loopback for the RadioDJ tests, and runs the tests under Mono and Xvfb.
 set -eo pipefail
 cd "$(dirname "$0")/.."
 root=$(pwd)
 dotnet build tests/VisualSegueEditorv2.Tests.csproj -nologo -v q
-dotnet build stubs/TagTool/TagTool.csproj -nologo -v q -o tests/bin/Debug/net48/tagtool
 
 work=$(mktemp -d)
 trap 'test -f "$work/db.pid" && kill "$(cat "$work/db.pid")" 2>/dev/null; rm -rf "$work"' EXIT
 # Settings and databases of the program go into this run's own folders.
 export XDG_CONFIG_HOME="$work/config" XDG_DATA_HOME="$work/data"
-export VSE_TAG_TOOL="$root/tests/bin/Debug/net48/tagtool/Tag.exe"
+export VSE_TAG_TOOL="$root/src/bin/Debug/net48/Tag.exe"
 
 if command -v mariadb-install-db >/dev/null; then
   port=$(python3 -c 'import socket; s=socket.socket(); s.bind(("127.0.0.1", 0)); print(s.getsockname()[1])')
