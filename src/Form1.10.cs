@@ -9,7 +9,15 @@ namespace VisualSegueEditorv2
 {
     public partial class Form1 : Form
     {
-
+        /// <summary>
+        /// Opens an MP3 through Media Foundation, or through Mp3FileReader where Media Foundation
+        /// cannot be started (it exists only on Windows).
+        /// </summary>
+        private static WaveStream OpenMp3Reader(string file)
+        {
+            try { return new MediaFoundationReader(file); }
+            catch (Exception) { return new Mp3FileReader(file); }
+        }
 
         /// <summary>
         /// Behaves in two ways. When Global.stream is set, it only clears and disposes the current
@@ -66,7 +74,7 @@ namespace VisualSegueEditorv2
                     Global.stream = null;
 
                     Global.stream = null;
-                    customWaveViewer1.WaveStream = new MediaFoundationReader(audioFile);
+                    customWaveViewer1.WaveStream = OpenMp3Reader(audioFile);
                     Global.ShowDebug(customWaveViewer1.WaveStream.WaveFormat.ToString());
                     Global.pcm = new WaveChannel32(customWaveViewer1.WaveStream);
                     Global.stream = new NAudio.Wave.BlockAlignReductionStream(Global.pcm);
@@ -299,9 +307,9 @@ namespace VisualSegueEditorv2
                     case ".mp2":
                     case ".flac":
                         // Every compressed format, FLAC included, is decoded here through Media
-                        // Foundation. This differs from reloadWaveFile, which tries FlacWaveStream
-                        // first for FLAC.
-                        reader = new MediaFoundationReader(global_File_selected);
+                        // Foundation (MP3 falls back to Mp3FileReader). This differs from
+                        // reloadWaveFile, which tries FlacWaveStream first for FLAC.
+                        reader = fileExtension == ".mp3" ? OpenMp3Reader(global_File_selected) : new MediaFoundationReader(global_File_selected);
                         break;
                     case ".wav":
                         reader = new NAudio.Wave.WaveFileReader(global_File_selected);

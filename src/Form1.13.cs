@@ -48,7 +48,10 @@ namespace VisualSegueEditorv2
                 // Process the user's response
                 if (result == DialogResult.Yes)
                 {
-                    // Save and continue
+                    // Save and continue. The row already named the next file, so the current one
+                    // is named again for the save.
+                    string nextFile = global_File_selected;
+                    global_File_selected = Audio_Filename1;
                     if (BetaManager.IsBetaMode || Global.registered == 1)
                     {
                         this.SaveAPE_Data();
@@ -69,6 +72,7 @@ namespace VisualSegueEditorv2
                             CheckLicence();
                         }
                     }
+                    global_File_selected = nextFile;
 
                     // The counter goes up on every Yes answer, including registered saves and the
                     // case where the registration dialog was shown.
@@ -93,7 +97,8 @@ namespace VisualSegueEditorv2
                 }
                 else if (result == DialogResult.Cancel)
                 {
-                    // Cancel the file switch
+                    // Cancel the file switch, keeping the current file selected
+                    global_File_selected = Audio_Filename1;
                     return;
                 }
             }
@@ -188,8 +193,8 @@ namespace VisualSegueEditorv2
                         try
                         {
                             // MP3 is decoded through Media Foundation, so it depends on the codecs
-                            // installed in Windows.
-                            Global.pcm = new WaveChannel32(new MediaFoundationReader(filename_NEW));
+                            // installed in Windows; without it Mp3FileReader decodes it.
+                            Global.pcm = new WaveChannel32(OpenMp3Reader(filename_NEW));
                             Global.stream = new BlockAlignReductionStream(Global.pcm);
 
                             if (FileDataExtension2 == ".mp3") { this.customWaveViewer1.Dispose(); }
@@ -463,12 +468,12 @@ namespace VisualSegueEditorv2
                 {
                     System.IO.FileInfo fi = new System.IO.FileInfo(Audio_Filename1);
                     string FileDataExtension2 = fi.Extension.ToLower();
-                    if (FileDataExtension2 == "mp3")
+                    if (FileDataExtension2 == ".mp3")
                     {
                         Global.pcm = WaveFormatConversionStream.CreatePcmStream(new Mp3FileReader(Audio_Filename1));
                         Global.stream = new BlockAlignReductionStream(Global.pcm);
                     }
-                    else if (FileDataExtension2 == "wav")
+                    else if (FileDataExtension2 == ".wav")
                     {
                         // Try WaveFileReader first, fallback to MediaFoundationReader if needed
                         try

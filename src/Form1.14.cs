@@ -104,7 +104,7 @@ namespace VisualSegueEditorv2
             File_ext1 = File_Info1.Extension.ToLower();
             if (File_ext1 == ".mp3")
             {
-                Global.pcm = new WaveChannel32(new MediaFoundationReader(this_filename));
+                Global.pcm = new WaveChannel32(OpenMp3Reader(this_filename));
                 Global.stream = new BlockAlignReductionStream(Global.pcm);
             }
             else if (File_ext1 == ".wav")
@@ -406,7 +406,7 @@ namespace VisualSegueEditorv2
         public void pictureBox_CueMarker_Click(object sender, EventArgs e)
         {
             int outsampleRate = Global.special_sample_rate[0];//was 44100;
-            double duration = (86400 * outsampleRate);//was 44100;
+            double duration = (86400d * outsampleRate);//was 44100;
             if (Global.stream != null)
             {
                 // For the 32-bit stream built by WaveChannel32, this is the byte size of one frame
@@ -443,7 +443,7 @@ namespace VisualSegueEditorv2
         private void pictureBox_OverlapMarker_Click(object sender, EventArgs e)
         {
             int outsampleRate = Global.special_sample_rate[0];//was 44100;
-            double duration = (86400 * outsampleRate);//was 44100;
+            double duration = (86400d * outsampleRate);//was 44100;
             if (Global.stream != null)
             {
                 float bytesPerMillisecond = Global.stream.WaveFormat.BitsPerSample / (float)8 * (float)Global.stream.WaveFormat.Channels;
@@ -465,7 +465,7 @@ namespace VisualSegueEditorv2
         private void pictureBox_IntroMarker_Click(object sender, EventArgs e)
         {
             int outsampleRate = Global.special_sample_rate[0];//was 44100;
-            double duration = (86400 * outsampleRate);//was 44100;
+            double duration = (86400d * outsampleRate);//was 44100;
             if (Global.stream != null)
             {
                 float bytesPerMillisecond = Global.stream.WaveFormat.BitsPerSample / (float)8 * (float)Global.stream.WaveFormat.Channels;
@@ -487,7 +487,7 @@ namespace VisualSegueEditorv2
         private void pictureBox_HookMarker_Click(object sender, EventArgs e)
         {
             int outsampleRate = Global.special_sample_rate[0];//was 44100;
-            double duration = (86400 * outsampleRate);//was 44100;
+            double duration = (86400d * outsampleRate);//was 44100;
             if (Global.stream != null)
             {
                 float bytesPerMillisecond = Global.stream.WaveFormat.BitsPerSample / (float)8 * (float)Global.stream.WaveFormat.Channels;
@@ -543,7 +543,7 @@ namespace VisualSegueEditorv2
         private void pictureBox_HookLenMarker_Click(object sender, EventArgs e)
         {
             int outsampleRate = Global.special_sample_rate[0];//was 44100;
-            double duration = (86400 * outsampleRate);//was 44100;
+            double duration = (86400d * outsampleRate);//was 44100;
             if (Global.stream != null)
             {
                 float bytesPerMillisecond = Global.stream.WaveFormat.BitsPerSample / (float)8 * (float)Global.stream.WaveFormat.Channels;

@@ -84,7 +84,7 @@ namespace VisualSegueEditorv2
         /// <summary>
         /// APE tag data for the file being worked on.
         /// </summary>
-        public APETag.TAPETag FileTag;
+        public APETag.TAPETag FileTag = new APETag.TAPETag();
         private bool isEditable = false;
         #endregion
 

@@ -226,7 +226,7 @@ namespace VisualSegueEditorv2
                     }
 
                     /*HookStart*/
-                    if (itemText_HookStart.Text != "-1" && label_Name_HookStart.BackColor == Color.LightPink)
+                    if (itemText_HookStart.Text != "-1" && (label_Name_HookStart.BackColor == Color.LightPink || label_Name_HookLen.BackColor == Color.LightPink))
                     {
                         if (itemText_HookStart.Text != "")
                         {
@@ -253,7 +253,7 @@ namespace VisualSegueEditorv2
                                         Global.ShowDebug("End of test:");
                                         int tags_hooklen_2 = Convert.ToInt32(Math.Round(TimeSpan.Parse(hhmmssfff_hooklen).TotalMilliseconds).ToString()) - Convert.ToInt32(Math.Round(TimeSpan.Parse(hhmmssfff_hookstart).TotalMilliseconds).ToString());
                                         Write_TAG_metadata_to_file("HookLen", tags_hooklen_2.ToString(), fileSelected, "update");
-                                        UpdateARowOnFileList(fileSelected, "_main_HookLength", Meta_HookLen_ms[0].ToString());
+                                        UpdateARowOnFileList(fileSelected, "_main_HookLength", tags_hooklen_2.ToString());
                                         string tags_hooklen = tags_hooklen_2.ToString();
                                     }
                                 }
