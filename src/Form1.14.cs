@@ -571,7 +571,7 @@ namespace VisualSegueEditorv2
         private void pictureBox_OutroMarker_Click(object sender, EventArgs e)
         {
             int outsampleRate = Global.special_sample_rate[0];//was 44100;
-            double duration = (86400 * outsampleRate);//was 44100;
+            double duration = (86400d * outsampleRate);//was 44100;
             if (Global.stream != null)
             {
                 float bytesPerMillisecond = Global.stream.WaveFormat.BitsPerSample / (float)8 * (float)Global.stream.WaveFormat.Channels;
@@ -593,7 +593,7 @@ namespace VisualSegueEditorv2
         private void pictureBox_SegueMarker_Click(object sender, EventArgs e)
         {
             int outsampleRate = Global.special_sample_rate[0];//was 44100;
-            double duration = (86400 * outsampleRate);//was 44100;
+            double duration = (86400d * outsampleRate);//was 44100;
             if (Global.stream != null)
             {
                 float bytesPerMillisecond = Global.stream.WaveFormat.BitsPerSample / (float)8 * (float)Global.stream.WaveFormat.Channels;
@@ -748,7 +748,8 @@ namespace VisualSegueEditorv2
                 vLineCueMinus.IsDraggable = false;
                 vLineCueMinus.IsVisible = false;
                 vLine_cue.IsVisible = false;
-             
+                // X 0 keeps CheckVLineVisibility below from showing the cleared line again.
+                vLine_cue.X = 0;
             }
             else
             {
@@ -756,7 +757,7 @@ namespace VisualSegueEditorv2
                 {
                 int outsampleRate = Global.special_sample_rate[0];//was 44100;
 
-            double duration = (86400 * outsampleRate);//was 44100;
+            double duration = (86400d * outsampleRate);//was 44100;
                     TimeSpan newts = ParseTimeString(itemText_Cue.Text);
                     int ix = 0;
                     Global.Meta_Cue_ms[ix] = (int)newts.TotalMilliseconds;

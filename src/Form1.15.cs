@@ -63,6 +63,7 @@ namespace VisualSegueEditorv2
 
                 Global.Meta_CueOverlap_ms[I] = 0;
                 vLine_overlap.IsVisible = false;
+                vLine_overlap.X = 0;
 
             }
             else
@@ -146,6 +147,7 @@ namespace VisualSegueEditorv2
 
                 Global.Meta_Intro_ms[I] = 0;
                 vLine_intro.IsVisible = false;
+                vLine_intro.X = 0;
 
             }
             else
@@ -216,7 +218,7 @@ namespace VisualSegueEditorv2
                 buttonPlayHookLoop.Enabled = false;
                 vLineHookSpan.IsVisible = false;
                 vLine_hook_start.IsVisible = false;
-
+                vLine_hook_start.X = 0;
             }
             else
             {
@@ -298,6 +300,7 @@ namespace VisualSegueEditorv2
                 buttonPlayHook.Enabled = false;
                 buttonPlayHookLoop.Enabled = false;
                 vLine_hook_len.IsVisible = false;
+                vLine_hook_len.X = 0;
 
             }
             else
@@ -388,6 +391,7 @@ namespace VisualSegueEditorv2
 
                 Global.Meta_Outro_ms[I] = 0;
                 vLine_outro.IsVisible = false;
+                vLine_outro.X = 0;
 
             }
             else
@@ -455,6 +459,7 @@ namespace VisualSegueEditorv2
 
                 Global.Meta_Segue_ms[I] = 0;
                 vLine_segue.IsVisible = false;
+                vLine_segue.X = 0;
 
             }
             else

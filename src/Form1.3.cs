@@ -396,13 +396,12 @@ public partial class Form1 : Form
             minX = currentAxisLimits.XRange.Min;
             maxX = currentAxisLimits.XRange.Max;
             double range = maxX - minX;
-            // The cast truncates before doubling. A range of 1000 over 500 pixels gives a
-            // tolerance of 4 units. If the range is narrower than the control, the tolerance is 0
-            // and only an exact match clears a marker.
-            double width = (int)(range / formsPlot2.Width) * 2;
+            // Two pixels' worth of axis units either side of the click. A range of 1000 over 500
+            // pixels gives a tolerance of 4 units.
+            double width = range / formsPlot2.Width * 2;
             long currentPosition;
             long startPosition;
-            currentPosition = Global.stream.Position;
+            currentPosition = Global.stream?.Position ?? 0;
             startPosition = (long)minX;
             Pixel pixel = new Pixel(e.Location.X, e.Location.Y);
             Coordinates pos = formsPlot2.Plot.GetCoordinates(pixel);
@@ -415,6 +414,7 @@ public partial class Form1 : Form
                 Global.Meta_Cue_ms[index] = 0;
                 Global.Meta_Cue_time[index] = "";
                 itemText_Cue.Text = ("");
+                label_Name_Cue.BackColor = System.Drawing.Color.LightPink;
                 vLine_cue.IsVisible = false;
             }
             if (vLine_overlap.X <= mouseX + width && vLine_overlap.X >= mouseX - width)
@@ -422,6 +422,7 @@ public partial class Form1 : Form
                 Global.Meta_CueOverlap_ms[index] = 0;
                 Global.Meta_CueOverlap_time[index] = "";
                 itemText_CueOverLap.Text = ("");
+                label_Name_CueOverLap.BackColor = System.Drawing.Color.LightPink;
                 vLine_overlap.IsVisible = false;
             }
             if (vLine_intro.X <= mouseX + width && vLine_intro.X >= mouseX - width)
@@ -429,6 +430,7 @@ public partial class Form1 : Form
                 Global.Meta_Intro_ms[index] = 0;
                 Global.Meta_Intro_time[index] = "";
                 itemText_Intro.Text = ("");
+                label_Name_Intro.BackColor = System.Drawing.Color.LightPink;
                 vLine_intro.IsVisible = false;
             }
             // Clearing either hook start or hook length also hides the shared hook span.
@@ -437,6 +439,7 @@ public partial class Form1 : Form
                 Global.Meta_HookStart_ms[index] = 0;
                 Global.Meta_HookStart_time[index] = "";
                 itemText_HookStart.Text = ("");
+                label_Name_HookStart.BackColor = System.Drawing.Color.LightPink;
                 vLine_hook_start.IsVisible = false;
                 vLineHookSpan.IsVisible = false;
             }
@@ -445,6 +448,7 @@ public partial class Form1 : Form
                 Global.Meta_HookLen_ms[index] = 0;
                 Global.Meta_HookLen_time[index] = "";
                 itemText_HookLen.Text = ("");
+                label_Name_HookLen.BackColor = System.Drawing.Color.LightPink;
                 vLine_hook_len.IsVisible = false;
                 vLineHookSpan.IsVisible = false;
             }
@@ -453,6 +457,7 @@ public partial class Form1 : Form
                 Global.Meta_Outro_ms[index] = 0;
                 Global.Meta_Outro_time[index] = "";
                 itemText_Outro.Text = ("");
+                label_Name_Outro.BackColor = System.Drawing.Color.LightPink;
                 vLine_outro.IsVisible = false;
             }
             if (vLine_segue.X <= mouseX + width && vLine_segue.X >= mouseX - width)
@@ -460,31 +465,34 @@ public partial class Form1 : Form
                 Global.Meta_Segue_ms[index] = 0;
                 Global.Meta_Segue_time[index] = "";
                 itemText_Segue.Text = ("");
+                label_Name_Segue.BackColor = System.Drawing.Color.LightPink;
                 vLine_segue.IsVisible = false;
             }
         }       
     }
     /// <summary>
     /// Clears the one marker whose remove button was pressed, the way Ctrl+click on its line does.
-    /// Emptying its box marks the save button through the box's TextChanged handler.
+    /// Emptying its box marks the save button through the box's TextChanged handler; its label is
+    /// marked here, which is what saving reads to remove the item.
     /// </summary>
     private void buttonRemoveTime_Click(object sender, EventArgs e)
     {
-        var markers = new Dictionary<object, (int[] Ms, string[] Time, TextBox Box, VerticalLine Line)>
+        var markers = new Dictionary<object, (int[] Ms, string[] Time, TextBox Box, VerticalLine Line, System.Windows.Forms.Label Name)>
         {
-            { buttonRemoveTimeCue, (Global.Meta_Cue_ms, Global.Meta_Cue_time, itemText_Cue, vLine_cue) },
-            { buttonRemoveTimeOverLap, (Global.Meta_CueOverlap_ms, Global.Meta_CueOverlap_time, itemText_CueOverLap, vLine_overlap) },
-            { buttonRemoveTimeIntro, (Global.Meta_Intro_ms, Global.Meta_Intro_time, itemText_Intro, vLine_intro) },
-            { buttonRemoveTimeHookStart, (Global.Meta_HookStart_ms, Global.Meta_HookStart_time, itemText_HookStart, vLine_hook_start) },
-            { buttonRemoveTimeHookLen, (Global.Meta_HookLen_ms, Global.Meta_HookLen_time, itemText_HookLen, vLine_hook_len) },
-            { buttonRemoveTimeOutro, (Global.Meta_Outro_ms, Global.Meta_Outro_time, itemText_Outro, vLine_outro) },
-            { buttonRemoveTimeSegue, (Global.Meta_Segue_ms, Global.Meta_Segue_time, itemText_Segue, vLine_segue) }
+            { buttonRemoveTimeCue, (Global.Meta_Cue_ms, Global.Meta_Cue_time, itemText_Cue, vLine_cue, label_Name_Cue) },
+            { buttonRemoveTimeOverLap, (Global.Meta_CueOverlap_ms, Global.Meta_CueOverlap_time, itemText_CueOverLap, vLine_overlap, label_Name_CueOverLap) },
+            { buttonRemoveTimeIntro, (Global.Meta_Intro_ms, Global.Meta_Intro_time, itemText_Intro, vLine_intro, label_Name_Intro) },
+            { buttonRemoveTimeHookStart, (Global.Meta_HookStart_ms, Global.Meta_HookStart_time, itemText_HookStart, vLine_hook_start, label_Name_HookStart) },
+            { buttonRemoveTimeHookLen, (Global.Meta_HookLen_ms, Global.Meta_HookLen_time, itemText_HookLen, vLine_hook_len, label_Name_HookLen) },
+            { buttonRemoveTimeOutro, (Global.Meta_Outro_ms, Global.Meta_Outro_time, itemText_Outro, vLine_outro, label_Name_Outro) },
+            { buttonRemoveTimeSegue, (Global.Meta_Segue_ms, Global.Meta_Segue_time, itemText_Segue, vLine_segue, label_Name_Segue) }
         };
         var marker = markers[sender];
         marker.Ms[0] = 0;
         marker.Time[0] = "";
         marker.Box.Text = "";
         marker.Line.IsVisible = false;
+        marker.Name.BackColor = System.Drawing.Color.LightPink;
         if (sender == buttonRemoveTimeHookStart || sender == buttonRemoveTimeHookLen)
             vLineHookSpan.IsVisible = false;
         formsPlot2.Refresh();

@@ -81,7 +81,7 @@ namespace VisualSegueEditorv2
                 try
                 {
                     Global.pcm = new WaveChannel32(
-                        new MediaFoundationReader(filename)
+                        OpenMp3Reader(filename)
                     );
                     Global.stream = new BlockAlignReductionStream(Global.pcm);
                 }
@@ -536,7 +536,8 @@ namespace VisualSegueEditorv2
             }
             Global.ShowDebug("Output 2:");
             var id3Tags = new string[0];
-            string[] lines = UserReadDT1.Split('\n');
+            // The internal reader gives null for a file without an APE tag.
+            string[] lines = (UserReadDT1 ?? "").Split('\n');
             // A key is the run of word characters before "=" or ":", and the value is the rest of
             // the line after optional spaces. For example, "Cue=1500" gives key "Cue" and value
             // "1500". Lines that do not match are ignored.

@@ -24,6 +24,7 @@ namespace VisualSegueEditorv2.Tests
             ini = new IniFile(AppPaths.SettingsFile);
             ini.Write("TagLocation", Environment.GetEnvironmentVariable("VSE_TAG_TOOL"), "Main");
             ini.Write("TagMethod", "internal", "Main");
+            ini.Write("AutoPopulateFileList", "false", "Main");
             // As at a fresh start: only a folder load fills it in.
             Global.executablePath = "";
             form = new Form1();
