@@ -10,12 +10,13 @@ namespace VisualSegueEditorv2
     public partial class Form1 : Form
     {
         /// <summary>
-        /// Opens an MP3 through Media Foundation, or through Mp3FileReader where Media Foundation
-        /// cannot be started (it exists only on Windows).
+        /// Opens an MP3 or WAV through Media Foundation, or through Mp3FileReader or
+        /// WaveFileReader where Media Foundation cannot be started (it exists only on Windows).
         /// </summary>
-        private static WaveStream OpenMp3Reader(string file)
+        private static WaveStream OpenAudioReader(string file)
         {
             try { return new MediaFoundationReader(file); }
+            catch (Exception) when (file.EndsWith(".wav", StringComparison.OrdinalIgnoreCase)) { return new WaveFileReader(file); }
             catch (Exception) { return new Mp3FileReader(file); }
         }
 
@@ -74,7 +75,7 @@ namespace VisualSegueEditorv2
                     Global.stream = null;
 
                     Global.stream = null;
-                    customWaveViewer1.WaveStream = OpenMp3Reader(audioFile);
+                    customWaveViewer1.WaveStream = OpenAudioReader(audioFile);
                     Global.ShowDebug(customWaveViewer1.WaveStream.WaveFormat.ToString());
                     Global.pcm = new WaveChannel32(customWaveViewer1.WaveStream);
                     Global.stream = new NAudio.Wave.BlockAlignReductionStream(Global.pcm);
@@ -309,7 +310,7 @@ namespace VisualSegueEditorv2
                         // Every compressed format, FLAC included, is decoded here through Media
                         // Foundation (MP3 falls back to Mp3FileReader). This differs from
                         // reloadWaveFile, which tries FlacWaveStream first for FLAC.
-                        reader = fileExtension == ".mp3" ? OpenMp3Reader(global_File_selected) : new MediaFoundationReader(global_File_selected);
+                        reader = fileExtension == ".mp3" ? OpenAudioReader(global_File_selected) : new MediaFoundationReader(global_File_selected);
                         break;
                     case ".wav":
                         reader = new NAudio.Wave.WaveFileReader(global_File_selected);

@@ -194,7 +194,7 @@ namespace VisualSegueEditorv2
                         {
                             // MP3 is decoded through Media Foundation, so it depends on the codecs
                             // installed in Windows; without it Mp3FileReader decodes it.
-                            Global.pcm = new WaveChannel32(OpenMp3Reader(filename_NEW));
+                            Global.pcm = new WaveChannel32(OpenAudioReader(filename_NEW));
                             Global.stream = new BlockAlignReductionStream(Global.pcm);
 
                             if (FileDataExtension2 == ".mp3") { this.customWaveViewer1.Dispose(); }

@@ -104,7 +104,7 @@ namespace VisualSegueEditorv2
             File_ext1 = File_Info1.Extension.ToLower();
             if (File_ext1 == ".mp3")
             {
-                Global.pcm = new WaveChannel32(OpenMp3Reader(this_filename));
+                Global.pcm = new WaveChannel32(OpenAudioReader(this_filename));
                 Global.stream = new BlockAlignReductionStream(Global.pcm);
             }
             else if (File_ext1 == ".wav")

@@ -81,7 +81,7 @@ namespace VisualSegueEditorv2
                 try
                 {
                     Global.pcm = new WaveChannel32(
-                        OpenMp3Reader(filename)
+                        OpenAudioReader(filename)
                     );
                     Global.stream = new BlockAlignReductionStream(Global.pcm);
                 }

@@ -160,16 +160,17 @@ namespace VisualSegueEditorv2
                     if (allowedExtensions.Contains((checkextension.ToLower()).Replace(".", "")))
                     {
 
-                        // Every format is opened the same way through Media Foundation, only to
-                        // prove it decodes; the readers are closed straight away below. A failure
-                        // here only records FileError, and the file still goes on to tag reading.
+                        // Every format is opened the same way through Media Foundation (MP3 and WAV
+                        // fall back to the managed readers), only to prove it decodes; the readers
+                        // are closed straight away below. A failure here only records FileError,
+                        // and the file still goes on to tag reading.
                         if (checkextension == ".mp3")
                         {
 
 
                             try
                             {
-                                Global.pcm = new WaveChannel32(new MediaFoundationReader(fi.FullName.ToString()));
+                                Global.pcm = new WaveChannel32(OpenAudioReader(fi.FullName.ToString()));
                                 Global.stream = new BlockAlignReductionStream(Global.pcm);
 
                             }
@@ -182,7 +183,7 @@ namespace VisualSegueEditorv2
                         {
                             try
                             {
-                                Global.pcm = new WaveChannel32(new MediaFoundationReader(fi.FullName.ToString()));
+                                Global.pcm = new WaveChannel32(OpenAudioReader(fi.FullName.ToString()));
                                 Global.stream = new BlockAlignReductionStream(Global.pcm);
 
                             }

@@ -51,6 +51,7 @@ namespace VisualSegueEditorv2.Tests
                 new[] { "_main_Title", "_main_Artist", "_main_Length", "_main_Cue", "_main_Overlap", "_main_Intro", "_main_Outro", "_main_Segue" }.Select(c => one.Cells[c].Value));
             Assert.Equal(new object[] { "Five", "250", "00:00:03.0" }, new[] { "_main_Title", "_main_Cue", "_main_Length" }.Select(c => Row("five.mp3").Cells[c].Value));
             Assert.Equal("00:00:03.0", Row("four.mp3").Cells["_main_Length"].Value);
+            Assert.All(new[] { "one.wav", "four.mp3" }, name => Assert.Equal("File is healthy", Row(name).Cells["ColumnStatus"].ToolTipText));
             var three = Row("three.wav");
             Assert.Equal(new object[] { "6.1-", "2025-JAN-01", "2025-DEC-31" }, new[] { "ColumnSPLTagVersion", "ColumnDateFrom", "ColumnDateTo" }.Select(c => three.Cells[c].Value));
             Assert.Equal(Color.Coral.ToArgb(), ((Bitmap)three.Cells["ColumnDayPartImage"].Value).GetPixel(9 * 4 + 1, 1).ToArgb());
@@ -337,11 +338,14 @@ namespace VisualSegueEditorv2.Tests
             Assert.Equal(new[] { "5.1-", "2025-JAN-01", "2025-DEC-31" }, new[] { Global.SPLVersionActive, Global.startdate, Global.enddate });
 
             byte[] current = new byte[52];
+            dates.CopyTo(current, 0);
             current[17] = 1;       // Monday active; its hour masks are stored swapped
             current[18] = 0x80;    // hour 16
             current[20] = 0x01;    // hour 7
             var hours = form.InterpretRestrictions(current);
             Assert.Equal("6.1+", Global.SPLVersionActive);
+            // No hash table knows these dates, so the computed fallback gives them.
+            Assert.Equal(new[] { "2025-JAN-01", "2025-DEC-31" }, new[] { Global.startdate, Global.enddate });
             Assert.Equal(new[] { 7, 16 }, hours["Monday"].OrderBy(h => h));
             Assert.Empty(hours["Tuesday"]);
 
