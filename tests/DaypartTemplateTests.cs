@@ -7,13 +7,12 @@ namespace VisualSegueEditorv2.Tests
     public class DaypartTemplateTests : IDisposable
     {
         private const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-        private readonly string dir = Path.Combine(Path.GetTempPath(), "dptest-" + Guid.NewGuid().ToString("N"));
+        private readonly string dir = TestSupport.NewFolder();
         private readonly List<daypart_restrictions> forms = new List<daypart_restrictions>();
         private readonly daypart_restrictions form;
 
         public DaypartTemplateTests()
         {
-            Directory.CreateDirectory(dir);
             form = Open();
         }
 

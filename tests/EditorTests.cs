@@ -1,12 +1,12 @@
 using System.Reflection;
 using System.Security.Cryptography;
-using System.Text;
 using NAudio.Wave;
 using ScottPlot;
 using ScottPlot.Plottables;
 using ScottPlot.WinForms;
 using Label = System.Windows.Forms.Label;
 using SystemColors = System.Drawing.SystemColors;
+using static VisualSegueEditorv2.Tests.TestSupport;
 
 namespace VisualSegueEditorv2.Tests
 {
@@ -20,7 +20,7 @@ namespace VisualSegueEditorv2.Tests
         private const double MsPerDay = 86400000.0;
 
         // HookLen is the hook's length: it ends at 2000 ms.
-        private static readonly (string, string)[] AllMarkers =
+        private static readonly (string, object)[] AllMarkers =
         {
             ("Cue", "500"), ("CueOverlap", "900"), ("Intro", "1200"), ("HookStart", "1500"),
             ("HookLen", "500"), ("Outro", "2400"), ("Segue", "2700")
@@ -29,7 +29,7 @@ namespace VisualSegueEditorv2.Tests
         [Fact]
         public void DoubleClickOnARowOpensTheTrackWithItsMarkersAndTitles()
         {
-            string wav = MakeWav(3, AllMarkers.Concat(new[] { ("Title", "Song"), ("Artist", "Band"), ("Album", "Record") }).ToArray());
+            string wav = Tag(MakeWav(NewFolder(), "track.wav", 3, channels: 2), AllMarkers.Concat(new (string, object)[] { ("Title", "Song"), ("Artist", "Band"), ("Album", "Record") }).ToArray());
             using (Form1 form = OpenInEditor(wav, wave: false))
             {
                 Assert.Equal("00:00:00.500", Get<TextBox>(form, "itemText_Cue").Text);
@@ -49,7 +49,7 @@ namespace VisualSegueEditorv2.Tests
         [Fact]
         public void AnMp3OpensWithItsMarkersAndPlaysFromItsCue()
         {
-            string mp3 = MakeMp3(3, ("Cue", "1000"), ("Outro", "2500"));
+            string mp3 = Tag(MakeMp3(NewFolder(), "track.mp3", 3), ("Cue", "1000"), ("Outro", "2500"));
             using (Form1 form = OpenInEditor(mp3, wave: false))
             {
                 Assert.Equal("00:00:01.000", Get<TextBox>(form, "itemText_Cue").Text);
@@ -69,7 +69,7 @@ namespace VisualSegueEditorv2.Tests
         [Fact]
         public void EachViewColourMapIntensityAndMixDrawsADifferentPicture()
         {
-            using (Form1 form = OpenInEditor(MakeWav(2, ("Cue", "500"))))
+            using (Form1 form = OpenInEditor(Tag(MakeWav(NewFolder(), "track.wav", 2, channels: 2), ("Cue", "500"))))
             {
                 var views = new List<string>();
                 foreach (string view in new[] { "spectraldBLevelsToolStripMenuItem_Click", "splitWaveSpectralToolStripMenuItem_Click",
@@ -104,7 +104,7 @@ namespace VisualSegueEditorv2.Tests
         [Fact]
         public void MarkersAreSetByClickDragTypingAndThePlayPosition()
         {
-            using (Form1 form = OpenInEditor(MakeWav(3, AllMarkers)))
+            using (Form1 form = OpenInEditor(Tag(MakeWav(NewFolder(), "track.wav", 3, channels: 2), AllMarkers)))
             {
                 Call(form, "buttonSetOutro_Click", null, EventArgs.Empty);
                 Click(form, 1800);
@@ -141,7 +141,7 @@ namespace VisualSegueEditorv2.Tests
         [Fact]
         public void MarkersAreClearedByCtrlClickAndTheirClearButtons()
         {
-            using (Form1 form = OpenInEditor(MakeWav(3, AllMarkers)))
+            using (Form1 form = OpenInEditor(Tag(MakeWav(NewFolder(), "track.wav", 3, channels: 2), AllMarkers)))
             {
                 // A click a pixel beside the Intro line clears it and leaves the Overlap line beside it.
                 double pixelMs = 3000.0 / Get<FormsPlot>(form, "formsPlot2").Width;
@@ -189,7 +189,7 @@ namespace VisualSegueEditorv2.Tests
         [Fact]
         public void PlayFromCuePauseResumeAndStopMoveThePlayhead()
         {
-            using (Form1 form = OpenInEditor(MakeWav(3, ("Cue", "1000"))))
+            using (Form1 form = OpenInEditor(Tag(MakeWav(NewFolder(), "track.wav", 3, channels: 2), ("Cue", "1000"))))
             {
                 Call(form, "playButton_Click", null, EventArgs.Empty);
                 Pump(400);
@@ -217,7 +217,7 @@ namespace VisualSegueEditorv2.Tests
         [Fact]
         public void PlaybackStartsFromThePlayheadTheStartAndEachMarker()
         {
-            using (Form1 form = OpenInEditor(MakeWav(3, AllMarkers)))
+            using (Form1 form = OpenInEditor(Tag(MakeWav(NewFolder(), "track.wav", 3, channels: 2), AllMarkers)))
             {
                 Click(form, 1700);
                 Call(form, "playButtonFromPlayhead_Click", null, EventArgs.Empty);
@@ -245,7 +245,7 @@ namespace VisualSegueEditorv2.Tests
         [Fact]
         public void HookPlaysToItsEndAndHookLoopReturnsToItsStart()
         {
-            using (Form1 form = OpenInEditor(MakeWav(3, ("HookStart", "1000"), ("HookLen", "400"))))
+            using (Form1 form = OpenInEditor(Tag(MakeWav(NewFolder(), "track.wav", 3, channels: 2), ("HookStart", "1000"), ("HookLen", "400"))))
             {
                 Call(form, "buttonPlayHook_Click", null, EventArgs.Empty);
                 Pump(700);
@@ -270,7 +270,7 @@ namespace VisualSegueEditorv2.Tests
         [Fact]
         public void PlaybackStopsByItselfAtTheEndOfTheTrack()
         {
-            using (Form1 form = OpenInEditor(MakeWav(0.5)))
+            using (Form1 form = OpenInEditor(MakeWav(NewFolder(), "track.wav", 0.5, channels: 2)))
             {
                 Call(form, "playFromStartButton_Click", null, EventArgs.Empty);
                 Pump(1200);
@@ -283,7 +283,7 @@ namespace VisualSegueEditorv2.Tests
         [Fact]
         public void AudioDeviceMenuListsTheDevicesAndSwitchingKeepsPlaying()
         {
-            using (Form1 form = OpenInEditor(MakeWav(3)))
+            using (Form1 form = OpenInEditor(MakeWav(NewFolder(), "track.wav", 3, channels: 2)))
             {
                 var devices = Get<ToolStripMenuItem>(form, "audioDeviceToolStripMenuItem").DropDownItems
                     .OfType<ToolStripMenuItem>().Where(item => item.Tag is string).ToList();
@@ -306,8 +306,8 @@ namespace VisualSegueEditorv2.Tests
         [Fact]
         public void SwitchingTrackWithUnsavedChangesAsksAndCancelKeepsTheTrack()
         {
-            string first = MakeWav(2, ("Cue", "500"));
-            string second = MakeWav(2, ("Cue", "800"));
+            string first = Tag(MakeWav(NewFolder(), "track.wav", 2, channels: 2), ("Cue", "500"));
+            string second = Tag(MakeWav(NewFolder(), "track.wav", 2, channels: 2), ("Cue", "800"));
             using (Form1 form = OpenInEditor(first))
             {
                 Get<TextBox>(form, "itemText_Cue").Text = "00:00:01.000";
@@ -322,8 +322,8 @@ namespace VisualSegueEditorv2.Tests
                 TestSupport.AnswerMessageBoxes(() => OpenRow(form, second), DialogResult.Yes);
                 Assert.Equal(second, Get<TextBox>(form, "textBox_CurrentFile").Text);
                 Assert.Equal("00:00:00.800", Get<TextBox>(form, "itemText_Cue").Text);
-                Assert.Equal("1000", Item(first, "Cue"));
-                Assert.Equal("800", Item(second, "Cue"));
+                Assert.Equal("1000", ReadItem(first, "Cue"));
+                Assert.Equal("800", ReadItem(second, "Cue"));
             }
         }
 
@@ -345,7 +345,7 @@ namespace VisualSegueEditorv2.Tests
         [Fact]
         public void SetPositionKeepsToWholeBlocksWithinTheStream()
         {
-            using (var reader = new WaveFileReader(MakeWav(1)))
+            using (var reader = new WaveFileReader(MakeWav(NewFolder(), "track.wav", 1, channels: 2)))
             {
                 reader.SetPosition(1003L);
                 Assert.Equal(1000, reader.Position);
@@ -454,76 +454,6 @@ namespace VisualSegueEditorv2.Tests
         internal static object Call(Form1 form, string method, params object[] args)
         {
             return typeof(Form1).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(form, args);
-        }
-
-        private static string Item(string path, string name)
-        {
-            var tag = new APETag.TAPETag();
-            tag.ReadFromFile(path);
-            APETag.RField field = tag.Fields.FirstOrDefault(f => f.Name == name);
-            return field == null ? null : Encoding.UTF8.GetString(field.Value);
-        }
-
-        /// <summary>
-        /// Writes a 44.1 kHz 16-bit stereo WAV of a rising, swelling tone (200 Hz upwards), the given
-        /// seconds long, with the given APE items, into a folder of its own.
-        /// </summary>
-        internal static string MakeWav(double seconds, params (string Name, string Value)[] items)
-        {
-            string path = Path.Combine(NewFolder(), "track.wav");
-            using (var writer = new WaveFileWriter(path, new WaveFormat(44100, 16, 2)))
-            {
-                for (int i = 0; i < (int)(44100 * seconds); i++)
-                {
-                    double t = i / 44100.0;
-                    float sample = (float)(0.6 * Math.Sin(2 * Math.PI * (200 + 500 * t) * t) * (0.55 + 0.45 * Math.Sin(2 * Math.PI * 3 * t)));
-                    writer.WriteSample(sample);
-                    writer.WriteSample(sample);
-                }
-            }
-            Tag(path, items);
-            return path;
-        }
-
-        /// <summary>
-        /// Writes a silent MPEG-1 Layer III file (44.1 kHz stereo, 128 kbit/s), the given seconds
-        /// long, with the given APE items, into a folder of its own.
-        /// </summary>
-        internal static string MakeMp3(double seconds, params (string Name, string Value)[] items)
-        {
-            string path = Path.Combine(NewFolder(), "track.mp3");
-            var frame = new byte[417];
-            frame[0] = 0xFF;
-            frame[1] = 0xFB;
-            frame[2] = 0x90;
-            using (var file = File.Create(path))
-            {
-                for (int i = 0; i < seconds * 44100 / 1152; i++)
-                {
-                    file.Write(frame, 0, frame.Length);
-                }
-            }
-            Tag(path, items);
-            return path;
-        }
-
-        private static void Tag(string path, (string Name, string Value)[] items)
-        {
-            if (items.Length == 0)
-            {
-                return;
-            }
-            var tag = new APETag.TAPETag();
-            foreach (var item in items)
-            {
-                tag.UpdateField(item.Name, Encoding.UTF8.GetBytes(item.Value), path, 0);
-            }
-            Assert.True(tag.WriteTagInFile(path));
-        }
-
-        private static string NewFolder()
-        {
-            return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "vse-editor-" + Guid.NewGuid().ToString("N"))).FullName;
         }
     }
 }

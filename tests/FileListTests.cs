@@ -1,7 +1,7 @@
 using System.Data.SQLite;
 using System.Diagnostics;
 using System.Reflection;
-using System.Text;
+using static VisualSegueEditorv2.Tests.TestSupport;
 
 namespace VisualSegueEditorv2.Tests
 {
@@ -12,14 +12,13 @@ namespace VisualSegueEditorv2.Tests
     /// </summary>
     public class FileListTests : IDisposable
     {
-        private readonly string dir = Path.Combine(Path.GetTempPath(), "vse-files-" + Guid.NewGuid().ToString("N"));
+        private readonly string dir = NewFolder();
         private readonly IniFile ini;
         private readonly Form1 form;
         private readonly DataGridView grid;
 
         public FileListTests()
         {
-            Directory.CreateDirectory(dir);
             AppPaths.MigrateLegacyFiles();
             ini = new IniFile(AppPaths.SettingsFile);
             ini.Write("TagLocation", Environment.GetEnvironmentVariable("VSE_TAG_TOOL"), "Main");
@@ -68,7 +67,7 @@ namespace VisualSegueEditorv2.Tests
         {
             for (int i = 0; i < 60; i++)
             {
-                Tag(Wav($"t{i:D2}.wav", 0.2), ("Cue", "1"));
+                Tag(MakeWav(dir, $"t{i:D2}.wav", 0.2), ("Cue", "1"));
             }
 
             var button = TestSupport.Control<Button>(form, "btnLoadDirectory");
@@ -90,8 +89,8 @@ namespace VisualSegueEditorv2.Tests
         [Fact]
         public void EveryFileIsReadThroughTheTagToolWhenTagMethodIsTag()
         {
-            Tag(Wav("a.wav", 1), ("Cue", "111"));
-            Tag(Wav("b.wav", 1), ("Cue", "222"));
+            Tag(MakeWav(dir, "a.wav", 1), ("Cue", "111"));
+            Tag(MakeWav(dir, "b.wav", 1), ("Cue", "222"));
             ini.Write("TagMethod", "tag", "Main");
             Load(dir);
 
@@ -102,8 +101,8 @@ namespace VisualSegueEditorv2.Tests
         [Fact]
         public void DroppedAudioFilesAreReadIntoTheGrid()
         {
-            string tagged = Tag(Wav("one.wav", 1), ("Cue", "300"));
-            string plain = Mp3("plain.mp3", 2);
+            string tagged = Tag(MakeWav(dir, "one.wav", 1), ("Cue", "300"));
+            string plain = MakeMp3(dir, "plain.mp3", 2);
             File.WriteAllText(Path.Combine(dir, "notes.txt"), "x");
 
             var drop = new DataObject(DataFormats.FileDrop, new[] { tagged, plain, Path.Combine(dir, "notes.txt"), dir });
@@ -118,8 +117,8 @@ namespace VisualSegueEditorv2.Tests
         [Fact]
         public void TreeDialogAddsTheTickedFilesOfTheChosenFolder()
         {
-            Wav("one.wav", 1);
-            Wav("two.wav", 1);
+            MakeWav(dir, "one.wav", 1);
+            MakeWav(dir, "two.wav", 1);
             TestSupport.Control<Button>(form, "buttonTreeViews").PerformClick();
             var tree = Application.OpenForms.OfType<TreeViewAdd>().Single();
             try
@@ -162,7 +161,7 @@ namespace VisualSegueEditorv2.Tests
                     insert.ExecuteNonQuery();
                 }
             }
-            string file = Tag(Wav("dyn.wav", 1), ("XRestrictions", Blob73(new byte[] { 0x01, 0x00, 0x05, 0x00, 0x02, 0x00, 0x07, 0x00 }, 6, 9)));
+            string file = Tag(MakeWav(dir, "dyn.wav", 1), ("XRestrictions", Blob73(new byte[] { 0x01, 0x00, 0x05, 0x00, 0x02, 0x00, 0x07, 0x00 }, 6, 9)));
 
             form.LoadFileList(new[] { file });
 
@@ -176,7 +175,7 @@ namespace VisualSegueEditorv2.Tests
         {
             foreach (string name in new[] { "alpha.wav", "beta.wav", "gamma.wav" })
             {
-                Tag(Wav(name, 0.5), ("Title", name.Replace(".wav", " song")));
+                Tag(MakeWav(dir, name, 0.5), ("Title", name.Replace(".wav", " song")));
             }
             Load(dir);
 
@@ -199,7 +198,7 @@ namespace VisualSegueEditorv2.Tests
         [Fact]
         public void ExportListWritesThePipeDelimitedGrid()
         {
-            Tag(Wav("one.wav", 1), ("Title", "Song One"), ("Cue", "300"));
+            Tag(MakeWav(dir, "one.wav", 1), ("Title", "Song One"), ("Cue", "300"));
             Load(dir);
             string csv = Path.Combine(dir, "out.csv");
 
@@ -247,7 +246,7 @@ namespace VisualSegueEditorv2.Tests
         [Fact]
         public void ContextMenuCopiesPathOrNameAndOpensTheFileInTheConfiguredTools()
         {
-            string file = Tag(Wav("one.wav", 0.5), ("Cue", "1"));
+            string file = Tag(MakeWav(dir, "one.wav", 0.5), ("Cue", "1"));
             Load(dir);
             grid.ClearSelection();
             grid.Rows[0].Selected = true;
@@ -282,8 +281,8 @@ namespace VisualSegueEditorv2.Tests
         [Fact]
         public void ScanFillsCueOverlapAndSegueOfTheTickedFileFromItsAudio()
         {
-            Wav("one.wav", 4, 0.5, 3.0);
-            Wav("two.wav", 1);
+            MakeWav(dir, "one.wav", 4, toneFrom: 0.5, toneTo: 3.0);
+            MakeWav(dir, "two.wav", 1);
             Load(dir);
             Row("one.wav").Cells["ColumnSelect"].Value = true;
 
@@ -300,15 +299,9 @@ namespace VisualSegueEditorv2.Tests
         [Fact]
         public void ApeReaderReadsATagInFrontOfId3v1AndTellsAFileWithoutOne()
         {
-            string plain = Wav("plain.wav", 0.2);
-            string tagged = Wav("tagged.wav", 0.2);
-            using (var stream = new FileStream(tagged, FileMode.Append))
-            {
-                byte[] id3v1 = new byte[128];
-                Encoding.ASCII.GetBytes("TAG").CopyTo(id3v1, 0);
-                stream.Write(id3v1, 0, id3v1.Length);
-            }
-            Tag(tagged, ("Cue", "300"), ("XRestrictions", new byte[] { 0x0A, 0xFF }));
+            string plain = MakeWav(dir, "plain.wav", 0.2);
+            string tagged = MakeWav(dir, "tagged.wav", 0.2);
+            Tag(AppendId3v1(tagged, ""), ("Cue", "300"), ("XRestrictions", new byte[] { 0x0A, 0xFF }));
 
             var tag = new APETag.TAPETag();
             Assert.Equal(2, tag.ReadFromFile(plain));
@@ -364,14 +357,14 @@ namespace VisualSegueEditorv2.Tests
         /// </summary>
         private void MakeFolder()
         {
-            Tag(Wav("one.wav", 4), ("Title", "Song One"), ("Artist", "Band A"), ("Cue", "300"), ("CueOverlap", "800"),
+            Tag(MakeWav(dir, "one.wav", 4), ("Title", "Song One"), ("Artist", "Band A"), ("Cue", "300"), ("CueOverlap", "800"),
                 ("Intro", "1500"), ("Outro", "2500"), ("Segue", "3000"));
-            Wav("two.wav", 3);
-            Tag(Wav("three.wav", 2), ("Title", "Song Three"), ("XRestrictions", Blob73(new byte[] { 0x5A, 0xB2, 0, 0, 0xC6, 0xB3, 0, 0 }, 8, 17)));
-            Mp3("four.mp3", 3);
-            Tag(Mp3("five.mp3", 3), ("Title", "Five"), ("Cue", "250"));
+            MakeWav(dir, "two.wav", 3);
+            Tag(MakeWav(dir, "three.wav", 2), ("Title", "Song Three"), ("XRestrictions", Blob73(new byte[] { 0x5A, 0xB2, 0, 0, 0xC6, 0xB3, 0, 0 }, 8, 17)));
+            MakeMp3(dir, "four.mp3", 3);
+            Tag(MakeMp3(dir, "five.mp3", 3), ("Title", "Five"), ("Cue", "250"));
             Directory.CreateDirectory(Path.Combine(dir, "sub"));
-            Wav(Path.Combine("sub", "deep.wav"), 2);
+            MakeWav(dir, Path.Combine("sub", "deep.wav"), 2);
             File.WriteAllText(Path.Combine(dir, "notes.txt"), "not audio");
             File.WriteAllBytes(Path.Combine(dir, "six.m4a"), new byte[4096]);
         }
@@ -437,66 +430,6 @@ namespace VisualSegueEditorv2.Tests
                 timer.Start();
                 action();
             }
-        }
-
-        private string Wav(string name, double seconds, double toneFrom = 0.3, double toneTo = double.MaxValue)
-        {
-            const int rate = 22050;
-            int samples = (int)(seconds * rate);
-            string path = Path.Combine(dir, name);
-            using (var w = new BinaryWriter(File.Create(path)))
-            {
-                w.Write(Encoding.ASCII.GetBytes("RIFF"));
-                w.Write(36 + samples * 2);
-                w.Write(Encoding.ASCII.GetBytes("WAVEfmt "));
-                w.Write(16);
-                w.Write((short)1);
-                w.Write((short)1);
-                w.Write(rate);
-                w.Write(rate * 2);
-                w.Write((short)2);
-                w.Write((short)16);
-                w.Write(Encoding.ASCII.GetBytes("data"));
-                w.Write(samples * 2);
-                for (int i = 0; i < samples; i++)
-                {
-                    double t = (double)i / rate;
-                    w.Write((short)(t >= toneFrom && t < toneTo ? 16000 * Math.Sin(2 * Math.PI * 440 * t) : 0));
-                }
-            }
-            return path;
-        }
-
-        /// <summary>
-        /// Silent MPEG-1 Layer III frames, 128 kbit/s mono at 44.1 kHz (about 38.3 a second).
-        /// </summary>
-        private string Mp3(string name, double seconds)
-        {
-            byte[] frame = new byte[417];
-            new byte[] { 0xFF, 0xFB, 0x90, 0xC0 }.CopyTo(frame, 0);
-            string path = Path.Combine(dir, name);
-            using (var stream = File.Create(path))
-            {
-                for (int i = 0; i < Math.Round(seconds * 44100 / 1152); i++)
-                {
-                    stream.Write(frame, 0, frame.Length);
-                }
-            }
-            return path;
-        }
-
-        /// <summary>
-        /// Writes an APE tag with the items; byte[] values are binary items.
-        /// </summary>
-        private static string Tag(string path, params (string Key, object Value)[] items)
-        {
-            var tag = new APETag.TAPETag();
-            foreach (var (key, value) in items)
-            {
-                tag.AppendField(key, value as byte[] ?? Encoding.UTF8.GetBytes((string)value), value is byte[] ? 2 : 0);
-            }
-            Assert.True(tag.WriteTagInFile(path));
-            return path;
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-using System.Text;
+using static VisualSegueEditorv2.Tests.TestSupport;
 
 namespace VisualSegueEditorv2.Tests
 {
@@ -13,10 +13,10 @@ namespace VisualSegueEditorv2.Tests
         {
             string dir = NewFolder();
             string target = Directory.CreateDirectory(Path.Combine(dir, "target")).FullName;
-            string a = MakeWav(Path.Combine(dir, "a.wav"), ("Cue", "1000"), ("Outro", "9000"), ("Title", "Source title"));
-            string b = MakeWav(Path.Combine(dir, "b.wav"), ("Cue", "2000"));
-            string targetA = MakeWav(Path.Combine(target, "a.wav"), ("Cue", "5"), ("Title", "Kept title"));
-            string targetB = MakeWav(Path.Combine(target, "b.wav"));
+            string a = Tag(MakeWav(dir, "a.wav", 0.1), ("Cue", "1000"), ("Outro", "9000"), ("Title", "Source title"));
+            string b = Tag(MakeWav(dir, "b.wav", 0.1), ("Cue", "2000"));
+            string targetA = Tag(MakeWav(target, "a.wav", 0.1), ("Cue", "5"), ("Title", "Kept title"));
+            string targetB = MakeWav(target, "b.wav", 0.1);
 
             AppPaths.MigrateLegacyFiles();
             using (var form = new Form1())
@@ -28,9 +28,9 @@ namespace VisualSegueEditorv2.Tests
                 Assert.Equal(1, dialog.CopyTickedFiles(target));
             }
 
-            Assert.Equal("1000", Item(targetA, "Cue"));
-            Assert.Equal("9000", Item(targetA, "Outro"));
-            Assert.Equal("Kept title", Item(targetA, "Title"));
+            Assert.Equal("1000", ReadItem(targetA, "Cue"));
+            Assert.Equal("9000", ReadItem(targetA, "Outro"));
+            Assert.Equal("Kept title", ReadItem(targetA, "Title"));
             Assert.Equal(2, new APETag.TAPETag().ReadFromFile(targetB));
         }
 
@@ -38,8 +38,8 @@ namespace VisualSegueEditorv2.Tests
         public void RemoveSplMetadataClearsTheTickedFilesAndTheirRows()
         {
             string dir = NewFolder();
-            string a = MakeWav(Path.Combine(dir, "a.wav"), ("Cue", "1000"));
-            string b = MakeWav(Path.Combine(dir, "b.wav"), ("Cue", "2000"));
+            string a = Tag(MakeWav(dir, "a.wav", 0.1), ("Cue", "1000"));
+            string b = Tag(MakeWav(dir, "b.wav", 0.1), ("Cue", "2000"));
 
             AppPaths.MigrateLegacyFiles();
             var ini = new IniFile("Settings.ini");
@@ -65,56 +65,7 @@ namespace VisualSegueEditorv2.Tests
             }
 
             Assert.Equal(2, new APETag.TAPETag().ReadFromFile(a));
-            Assert.Equal("2000", Item(b, "Cue"));
-        }
-
-        private static string NewFolder()
-        {
-            return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "vse-meta-" + Guid.NewGuid().ToString("N"))).FullName;
-        }
-
-        /// <summary>
-        /// Writes a short silent 8 kHz mono WAV with the given APE items.
-        /// </summary>
-        private static string MakeWav(string path, params (string Name, string Value)[] items)
-        {
-            using (var writer = new BinaryWriter(File.Create(path)))
-            {
-                writer.Write(Encoding.ASCII.GetBytes("RIFF"));
-                writer.Write(36 + 1600);
-                writer.Write(Encoding.ASCII.GetBytes("WAVEfmt "));
-                writer.Write(16);
-                writer.Write((short)1);
-                writer.Write((short)1);
-                writer.Write(8000);
-                writer.Write(16000);
-                writer.Write((short)2);
-                writer.Write((short)16);
-                writer.Write(Encoding.ASCII.GetBytes("data"));
-                writer.Write(1600);
-                writer.Write(new byte[1600]);
-            }
-
-            if (items.Length > 0)
-            {
-                var tag = new APETag.TAPETag();
-                foreach (var item in items)
-                {
-                    tag.UpdateField(item.Name, Encoding.UTF8.GetBytes(item.Value), path, 0);
-                }
-
-                Assert.True(tag.WriteTagInFile(path));
-            }
-
-            return path;
-        }
-
-        private static string Item(string path, string name)
-        {
-            var tag = new APETag.TAPETag();
-            tag.ReadFromFile(path);
-            APETag.RField field = tag.Fields.FirstOrDefault(f => f.Name == name);
-            return field == null ? null : Encoding.UTF8.GetString(field.Value);
+            Assert.Equal("2000", ReadItem(b, "Cue"));
         }
 
         /// <summary>
@@ -125,7 +76,7 @@ namespace VisualSegueEditorv2.Tests
             DataGridViewRow row = form.dataGridView_MAIN_Filelist.Rows[form.dataGridView_MAIN_Filelist.Rows.Add()];
             row.Cells["ColumnSelect"].Value = ticked;
             row.Cells["_main_Full_Path"].Value = path;
-            row.Cells["_main_Cue"].Value = Item(path, "Cue");
+            row.Cells["_main_Cue"].Value = ReadItem(path, "Cue");
             return row;
         }
     }

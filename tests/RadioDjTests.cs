@@ -16,7 +16,7 @@ public sealed class RadioDjTests : IDisposable
     private static readonly string Server = Environment.GetEnvironmentVariable("VSE_TEST_MARIADB")
         ?? "Server=127.0.0.1;Port=3319;User ID=vse;Password=vse";
     private readonly string _db = "rdj_" + Guid.NewGuid().ToString("N");
-    private readonly string _dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "rdj_" + Guid.NewGuid().ToString("N"))).FullName;
+    private readonly string _dir = TestSupport.NewFolder();
     private readonly string _config = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
     private RadioDjSettings _settings;
 

@@ -1,5 +1,6 @@
 using System.Reflection;
 using System.Text;
+using static VisualSegueEditorv2.Tests.TestSupport;
 
 namespace VisualSegueEditorv2.Tests
 {
@@ -12,7 +13,7 @@ namespace VisualSegueEditorv2.Tests
     {
         private static readonly Color Saved = ColorTranslator.FromHtml("#F0FFF0");
 
-        // A test WAV's header and samples, the bytes in front of its tag.
+        // A test WAV's header and samples (2 seconds of 44.1 kHz mono), the bytes in front of its tag.
         private const int WavBytes = 44 + 88200 * 2;
 
         private readonly string displayMode;
@@ -35,7 +36,7 @@ namespace VisualSegueEditorv2.Tests
         [Fact]
         public void SaveWritesTheChangedCuesAndShowsThemInTheRowAndLabels()
         {
-            string a = MakeWav(NewFolder(), "a.wav", ("Title", "Kept"), ("Intro", "700"), ("HookStart", "1000"), ("HookLen", "500"));
+            string a = Tag(MakeWav(NewFolder(), "a.wav", 2), ("Title", "Kept"), ("Intro", "700"), ("HookStart", "1000"), ("HookLen", "500"));
             using (Form1 form = NewForm())
             {
                 DataGridViewRow row = AddRows(form, a)[0];
@@ -60,7 +61,7 @@ namespace VisualSegueEditorv2.Tests
         [Fact]
         public void TheSixthSaveOfAnUnregisteredSessionOpensTheRegistrationFormAndSavesNothing()
         {
-            string a = MakeWav(NewFolder(), "a.wav", ("Title", "T"));
+            string a = Tag(MakeWav(NewFolder(), "a.wav", 2), ("Title", "T"));
             using (Form1 form = NewForm())
             {
                 Assert.Equal(0, Global.registered);
@@ -82,8 +83,8 @@ namespace VisualSegueEditorv2.Tests
         public void GridEditModeSavesEachEditedCellIntoItsFile()
         {
             string dir = NewFolder();
-            string a = MakeWav(dir, "a.wav", ("Title", "A"), ("Cue", "100"));
-            string b = MakeWav(dir, "b.wav", ("Title", "B"));
+            string a = Tag(MakeWav(dir, "a.wav", 2), ("Title", "A"), ("Cue", "100"));
+            string b = Tag(MakeWav(dir, "b.wav", 2), ("Title", "B"));
             using (Form1 form = NewForm())
             {
                 List<DataGridViewRow> rows = AddRows(form, a, b);
@@ -103,8 +104,8 @@ namespace VisualSegueEditorv2.Tests
         public void CrossfadeButtonSetsSegueDbOnTheTickedRowsOfAListJustLoaded()
         {
             string dir = NewFolder();
-            string a = MakeWav(dir, "a.wav", ("Title", "A"));
-            string b = MakeWav(dir, "b.wav", ("Title", "B"));
+            string a = Tag(MakeWav(dir, "a.wav", 2), ("Title", "A"));
+            string b = Tag(MakeWav(dir, "b.wav", 2), ("Title", "B"));
             using (Form1 form = NewForm())
             {
                 // Rows as "Load List" fills them: no file has been read by the form yet.
@@ -125,8 +126,8 @@ namespace VisualSegueEditorv2.Tests
         public void EditMenuWritesOtherFilesAtOnceAndTheOpenTrackIntoTheEditor()
         {
             string dir = NewFolder();
-            string a = MakeWav(dir, "a.wav", ("Title", "A"));
-            string b = MakeWav(dir, "b.wav", ("Title", "B"));
+            string a = Tag(MakeWav(dir, "a.wav", 2), ("Title", "A"));
+            string b = Tag(MakeWav(dir, "b.wav", 2), ("Title", "B"));
             using (Form1 form = NewForm())
             using (AnswerDialogs("1600"))
             {
@@ -150,7 +151,7 @@ namespace VisualSegueEditorv2.Tests
         [Fact]
         public void WriterAppendsAValidTagToAnUntaggedFileAndLeavesTheAudio()
         {
-            string mp3 = MakeMp3(NewFolder(), false);
+            string mp3 = MakeMp3(NewFolder(), "a.mp3", 1);
             byte[] audio = File.ReadAllBytes(mp3);
             using (Form1 form = NewForm())
             {
@@ -165,7 +166,7 @@ namespace VisualSegueEditorv2.Tests
         [Fact]
         public void WriterUpdatesOneItemAndRemovesAnotherKeepingTheRest()
         {
-            string wav = MakeWav(NewFolder(), "a.wav", ("Title", "T"), ("Cue", "100"), ("Intro", "700"), ("Outro", "9000"));
+            string wav = Tag(MakeWav(NewFolder(), "a.wav", 2), ("Title", "T"), ("Cue", "100"), ("Intro", "700"), ("Outro", "9000"));
             byte[] audio = File.ReadAllBytes(wav).Take(WavBytes).ToArray();
             using (Form1 form = NewForm())
             {
@@ -180,7 +181,7 @@ namespace VisualSegueEditorv2.Tests
         [Fact]
         public void WriterPutsTheTagInFrontOfAnId3v1TagAndKeepsIt()
         {
-            string mp3 = MakeMp3(NewFolder(), true);
+            string mp3 = AppendId3v1(MakeMp3(NewFolder(), "a.mp3", 1), "Old title");
             byte[] before = File.ReadAllBytes(mp3);
             using (Form1 form = NewForm())
             {
@@ -264,74 +265,6 @@ namespace VisualSegueEditorv2.Tests
         private static void Call(Form1 form, string name, params object[] args)
         {
             typeof(Form1).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(form, args);
-        }
-
-        private static string NewFolder()
-        {
-            return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "vse-save-" + Guid.NewGuid().ToString("N"))).FullName;
-        }
-
-        /// <summary>
-        /// Writes a 2 second 44.1 kHz mono WAV of a tone with the given APE items, in order.
-        /// </summary>
-        private static string MakeWav(string dir, string name, params (string Name, string Value)[] items)
-        {
-            string path = Path.Combine(dir, name);
-            const int samples = (WavBytes - 44) / 2;
-            using (var writer = new BinaryWriter(File.Create(path)))
-            {
-                writer.Write(Encoding.ASCII.GetBytes("RIFF"));
-                writer.Write(36 + samples * 2);
-                writer.Write(Encoding.ASCII.GetBytes("WAVEfmt "));
-                writer.Write(16);
-                writer.Write((short)1);
-                writer.Write((short)1);
-                writer.Write(44100);
-                writer.Write(88200);
-                writer.Write((short)2);
-                writer.Write((short)16);
-                writer.Write(Encoding.ASCII.GetBytes("data"));
-                writer.Write(samples * 2);
-                for (int i = 0; i < samples; i++)
-                {
-                    writer.Write((short)(Math.Sin(i / 10.0) * 8000));
-                }
-            }
-
-            var tag = new APETag.TAPETag();
-            foreach (var item in items)
-            {
-                tag.AppendField(item.Name, Encoding.UTF8.GetBytes(item.Value), 0);
-            }
-
-            Assert.True(tag.WriteTagInFile(path));
-            return path;
-        }
-
-        /// <summary>
-        /// Writes an MP3 of silent 128 kbit/s frames, with an ID3v1 tag titled "Old title" if asked.
-        /// </summary>
-        private static string MakeMp3(string dir, bool id3v1)
-        {
-            string path = Path.Combine(dir, "a.mp3");
-            using (var stream = File.Create(path))
-            {
-                for (int frame = 0; frame < 40; frame++)
-                {
-                    stream.Write(new byte[] { 0xFF, 0xFB, 0x90, 0xC4 }, 0, 4);
-                    stream.Write(new byte[413], 0, 413);
-                }
-
-                if (id3v1)
-                {
-                    byte[] block = new byte[128];
-                    Encoding.ASCII.GetBytes("TAGOld title").CopyTo(block, 0);
-                    block[127] = 255;
-                    stream.Write(block, 0, block.Length);
-                }
-            }
-
-            return path;
         }
 
         /// <summary>
