@@ -1,3 +1,5 @@
+using System.Collections;
+using System.Reflection;
 using static VisualSegueEditorv2.Tests.TestSupport;
 
 namespace VisualSegueEditorv2.Tests
@@ -66,6 +68,55 @@ namespace VisualSegueEditorv2.Tests
 
             Assert.Equal(2, new APETag.TAPETag().ReadFromFile(a));
             Assert.Equal("2000", ReadItem(b, "Cue"));
+        }
+
+        [Fact]
+        public void DateMetadataShowsTheFileItemsAndSchedulesTheTickedRows()
+        {
+            string a = Tag(MakeWav(NewFolder(), "a.wav", 0.1), ("Title", "Morning Show"), ("Cue", "1000"));
+            var items = new List<string>();
+            IDictionary schedule = null;
+
+            AppPaths.MigrateLegacyFiles();
+            using (var form = new Form1())
+            using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                form.Show();
+                DataGridViewRow row = AddRow(form, a, true);
+                row.Cells["_main_Filename"].Value = "a.wav";
+                row.Cells["ColumnDateFrom"].Value = "2025-JAN-01";
+                row.Cells["ColumnDateTo"].Value = "2025-JAN-03";
+                row.Selected = true;
+
+                // Date Metadata opens the item list; its calendar button opens the schedule of
+                // the ticked rows on top of it.
+                timer.Tick += (s, e) =>
+                {
+                    var calendar = Application.OpenForms.OfType<ScheduleCalendar>().FirstOrDefault(f => f.Visible);
+                    var metadata = Application.OpenForms.OfType<All_Metadata>().FirstOrDefault(f => f.Visible);
+                    if (calendar != null)
+                    {
+                        schedule = (IDictionary)typeof(ScheduleCalendar).GetField("episodeSchedule", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(calendar);
+                        calendar.Close();
+                    }
+                    else if (metadata != null && schedule == null && items.Count == 0)
+                    {
+                        foreach (DataGridViewRow item in metadata.Controls.OfType<DataGridView>().Single().Rows)
+                            items.Add(item.Cells[0].Value + "=" + item.Cells[1].Value);
+                        metadata.BeginInvoke(new Action(() => metadata.Controls.OfType<Button>().Single().PerformClick()));
+                    }
+                    else if (metadata != null && schedule != null)
+                    {
+                        timer.Stop();
+                        metadata.Close();
+                    }
+                };
+                timer.Start();
+                Control<Button>(form, "buttonMetadata").PerformClick();
+            }
+
+            Assert.Equal(new[] { "Title=Morning Show", "Cue=1000" }, items);
+            Assert.Equal(3, schedule.Count);
         }
 
         /// <summary>
