@@ -1,6 +1,5 @@
 using System.Collections.Concurrent;
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Text.Json;
@@ -44,7 +43,7 @@ namespace VisualSegueEditorv2.Tests
         public async Task TelemetryFailureDoesNotReachTheCaller()
         {
             // Nothing listens on this port, so every send fails.
-            await BetaTelemetry.InitializeAsync(Version, $"http://127.0.0.1:{LoopbackServer.FreePort()}", AppId);
+            await BetaTelemetry.InitializeAsync(Version, $"http://127.0.0.1:{TestSupport.FreePort()}", AppId);
 
             await BetaTelemetry.LogErrorAsync("no server", new Exception("x"));
             await BetaTelemetry.LogEventAsync("ui_button_click", new { control = "button1" });
@@ -184,7 +183,7 @@ namespace VisualSegueEditorv2.Tests
             public LoopbackServer(string answer)
             {
                 this.answer = answer;
-                int port = FreePort();
+                int port = TestSupport.FreePort();
                 Url = $"http://127.0.0.1:{port}";
                 listener.Prefixes.Add(Url + "/");
                 listener.Start();
@@ -197,15 +196,6 @@ namespace VisualSegueEditorv2.Tests
             public string Url { get; }
 
             public int Count => received.Count;
-
-            public static int FreePort()
-            {
-                var probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-                return port;
-            }
 
             /// <summary>
             /// The next request, waiting up to ten seconds for it.

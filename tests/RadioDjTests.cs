@@ -1,7 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using MySqlConnector;
 
@@ -147,7 +145,7 @@ public sealed class RadioDjTests : IDisposable
     public void StoppedServer_PickerShowsItsOwnMessage()
     {
         var s = Settings("none");
-        s.Port = ClosedPort();
+        s.Port = TestSupport.FreePort();
         using var picker = new RadioDjPicker(s);
 
         string box = Assert.Single(TestSupport.AnswerMessageBoxes(() => Invoke(picker, "RunSearch")));
@@ -239,14 +237,6 @@ public sealed class RadioDjTests : IDisposable
         return path;
     }
 
-    private static int ClosedPort()
-    {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
 
     private static RadioDjSettingsForm SettingsForm(RadioDjSettings s)
     {

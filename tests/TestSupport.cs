@@ -10,6 +10,18 @@ namespace VisualSegueEditorv2.Tests
     internal static class TestSupport
     {
         /// <summary>
+        /// A loopback port that nothing listens on at the moment of the call.
+        /// </summary>
+        public static int FreePort()
+        {
+            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
+        /// <summary>
         /// The control of that name anywhere on the form.
         /// </summary>
         public static T Control<T>(Form form, string name) where T : System.Windows.Forms.Control

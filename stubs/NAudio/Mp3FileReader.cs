@@ -74,14 +74,7 @@ namespace NAudio.Wave
                 for (int i = 0; i < count; i++) samples[i] *= (float)i / count;
                 fadeInNext = false;
             }
-            for (int i = 0; i < count; i++)
-            {
-                float f = samples[i] * 32767f;
-                short s = f >= 32767f ? short.MaxValue : f <= -32768f ? short.MinValue : (short)f;
-                dest[destOffset++] = (byte)s;
-                dest[destOffset++] = (byte)(s >> 8);
-            }
-            return count * 2;
+            return SampleConversion.To16Bit(samples, count, dest, destOffset);
         }
 
         /// <summary>Called by Mp3FileReaderBase after a seek: start afresh.</summary>

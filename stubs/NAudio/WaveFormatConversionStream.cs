@@ -44,14 +44,7 @@ namespace NAudio.Wave
             int wanted = count / 2;
             if (scratch.Length < wanted) scratch = new float[wanted];
             int read = samples.Read(scratch, 0, wanted);
-            for (int i = 0; i < read; i++)
-            {
-                float f = scratch[i] * 32767f;
-                short s = f >= 32767f ? short.MaxValue : f <= -32768f ? short.MinValue : (short)f;
-                buffer[offset++] = (byte)s;
-                buffer[offset++] = (byte)(s >> 8);
-            }
-            return read * 2;
+            return SampleConversion.To16Bit(scratch, read, buffer, offset);
         }
 
         protected override void Dispose(bool disposing)
@@ -65,6 +58,22 @@ namespace NAudio.Wave
     {
         // NAudio.Core's ToSampleProvider rejects WAVE_FORMAT_EXTENSIBLE (e.g. 24-bit WAVs), so such
         // a source is first presented with its plain PCM / IEEE float equivalent.
+        /// <summary>
+        /// Writes count float samples as clipped little-endian 16-bit PCM at offset; returns the
+        /// bytes written.
+        /// </summary>
+        internal static int To16Bit(float[] samples, int count, byte[] dest, int offset)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                float f = samples[i] * 32767f;
+                short s = f >= 32767f ? short.MaxValue : f <= -32768f ? short.MinValue : (short)f;
+                dest[offset++] = (byte)s;
+                dest[offset++] = (byte)(s >> 8);
+            }
+            return count * 2;
+        }
+
         internal static ISampleProvider ToSamples(IWaveProvider source) =>
             (source.WaveFormat.Encoding == WaveFormatEncoding.Extensible ? new StandardFormatView(source) : source).ToSampleProvider();
 
