@@ -636,12 +636,27 @@ public static int ConvertBytesToNumericValue(byte[] bytes)
 
         private void pictureBoxNextFile_Click(object sender, EventArgs e)
         {
-
+            OpenNeighbouringRow(true);
         }
 
         private void pictureBoxPreviousFile_Click(object sender, EventArgs e)
         {
+            OpenNeighbouringRow(false);
+        }
 
+        /// <summary>
+        /// Moves the grid's current row to the next or previous shown row and opens that file as a
+        /// double-click on the row does. On the first or last row nothing happens.
+        /// </summary>
+        private void OpenNeighbouringRow(bool next)
+        {
+            DataGridViewCell current = dataGridView_MAIN_Filelist.CurrentCell;
+            if (current == null) return;
+            int row = next ? dataGridView_MAIN_Filelist.Rows.GetNextRow(current.RowIndex, DataGridViewElementStates.Visible)
+                           : dataGridView_MAIN_Filelist.Rows.GetPreviousRow(current.RowIndex, DataGridViewElementStates.Visible);
+            if (row < 0) return;
+            dataGridView_MAIN_Filelist.CurrentCell = dataGridView_MAIN_Filelist.Rows[row].Cells[current.ColumnIndex];
+            dataGridView_MAIN_Filelist_CellDoubleClick(dataGridView_MAIN_Filelist, new DataGridViewCellEventArgs(current.ColumnIndex, row));
         }
 
         private void dBLevelsToolStripMenuItem_Click(object sender, EventArgs e)

@@ -318,9 +318,8 @@ namespace VisualSegueEditorv2
 
             if (buttonSetHookLen.BackColor == Color.Tomato)
             {
-                // Computed from the old hook line position, before it moves to the click, so the
-                // stored length and text show the previous X.
-                new_position_ms = ((((double)vLine_hook_len.X) * audio_hours_adj / Global.special_sample_rate[0]) * 1000);
+                // Computed from the click position, where the hook line moves below.
+                new_position_ms = ((((double)new_position) * audio_hours_adj / Global.special_sample_rate[0]) * 1000);
 
                 Answer = ConvertMillisecondsToFormatted(new_position_ms);
 
@@ -502,7 +501,7 @@ namespace VisualSegueEditorv2
             if (e.Button.ToString() == "Left")
             {
                 ScottPlot.Plottables.AxisLine axisLine = GetLineUnderMouse(e.X, e.Y);
-                if (axisLine != null)
+                if (axisLine != null && PlottableBeingDragged == null)
                 {
                     Console.WriteLine("Dragging a line 1b");
                     PlottableBeingDragged = axisLine;

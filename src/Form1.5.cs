@@ -170,6 +170,7 @@ public partial class Form1 : Form
                     
             if (!double.IsInfinity(millisecondsPosition))
             {
+                    Global.Meta_CueOverlap_ms[streamNumber] = (int)millisecondsPosition;
                     itemText_CueOverLap.Text = Form1.ConvertMillisecondsToFormatted(millisecondsPosition);
             }
 

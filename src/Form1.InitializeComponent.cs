@@ -283,7 +283,7 @@ namespace VisualSegueEditorv2
             this.label_WelcomeText.Name = "label_WelcomeText";
             this.label_WelcomeText.Size = new System.Drawing.Size(600, 70);
             this.label_WelcomeText.TabIndex = 2;
-            this.label_WelcomeText.Text = "Welcome to Visual Segue Editor 2\r\nAdd files to the list below, then double-click a file to open it.";
+            this.label_WelcomeText.Text = "Welcome to the segue editor\r\nAdd files to the list below, then double-click a file to open it.";
             this.label_WelcomeText.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             this.label_WelcomeText.Click += new System.EventHandler(this.label_WelcomeText_Click);
             //
@@ -1111,6 +1111,7 @@ namespace VisualSegueEditorv2
             this.buttonReloadData.TabIndex = 74;
             this.buttonReloadData.Text = "Reload Data";
             this.buttonReloadData.UseVisualStyleBackColor = true;
+            this.buttonReloadData.Click += new System.EventHandler(this.buttonReloadData_Click);
             //
             // buttonScanFiles
             //

@@ -33,6 +33,8 @@ namespace VisualSegueEditorv2
         private void ProcessFiles(string[] Files, bool reloaddata )
         {
             Global.File_1_Loading = 1;
+            // An abort asked for earlier was meant for the load running then, not for this one.
+            LoadDirectoryAbort = false;
             Stopwatch stopwatch = new Stopwatch();
 
             // Start the stopwatch
@@ -994,6 +996,13 @@ namespace VisualSegueEditorv2
             }
 
             ProcessFiles(files, true);
+        }
+
+        private void buttonReloadData_Click(object sender, EventArgs e)
+        {
+            // Every listed file is read again into its row.
+            ReProcessFiles(dataGridView_MAIN_Filelist.Rows.Cast<DataGridViewRow>()
+                .Select(row => row.Cells["_main_Full_Path"].Value?.ToString()).Where(path => path != null).ToArray());
         }
 
 

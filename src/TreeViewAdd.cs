@@ -1430,6 +1430,7 @@ namespace VisualSegueEditorv2
             this.textBoxPath.Name = "textBoxPath";
             this.textBoxPath.Size = new Size(708, 23);
             this.textBoxPath.TabIndex = 8;
+            this.textBoxPath.KeyDown += new KeyEventHandler(this.textBoxPath_KeyDown);
             // 
             // TreeViewAdd
             // 

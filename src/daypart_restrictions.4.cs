@@ -265,6 +265,7 @@ namespace VisualSegueEditorv2
         }
         private void button6_Click(object sender, EventArgs e)
         {
+            comboBoxTemplates_SelectedIndexChanged(sender, e);
         }
         private void buttonTemplateDelete_Click(object sender, EventArgs e)
         {

@@ -104,6 +104,21 @@ namespace VisualSegueEditorv2.Tests
         }
 
         [Fact]
+        public void LoadBringsBackTheChosenTemplatesSavedHours()
+        {
+            SaveNew("A Morning", "checkBox_D0_H06");
+            SaveNew("B Evening", "checkBox_D4_H20");
+            Get<ComboBox>(form, "comboBoxTemplates").SelectedIndex = 0;
+            Get<CheckBox>(form, "checkBox_D0_H06").Checked = false;
+            Get<CheckBox>(form, "checkBox_D1_H09").Checked = true;
+
+            Get<Button>(form, "buttonTemplateLoad").PerformClick();
+
+            Assert.True(Get<CheckBox>(form, "checkBox_D0_H06").Checked);
+            Assert.False(Get<CheckBox>(form, "checkBox_D1_H09").Checked);
+        }
+
+        [Fact]
         public void DeleteRemovesOnlyThatTemplate()
         {
             SaveNew("Morning", "checkBox_D0_H06");

@@ -139,6 +139,61 @@ namespace VisualSegueEditorv2.Tests
         }
 
         [Fact]
+        public void HookEndSetTakesTheClickAndADragMovesOnlyTheLineItStartedOn()
+        {
+            using (Form1 form = OpenInEditor(Tag(MakeWav(NewFolder(), "track.wav", 3, channels: 2), AllMarkers)))
+            {
+                Call(form, "buttonSetHookLen_Click", null, EventArgs.Empty);
+                Click(form, 2600);
+                Assert.StartsWith("00:00:02.6", Get<TextBox>(form, "itemText_HookLen").Text);
+                Assert.InRange(Global.Meta_HookLen_ms[0], 2595, 2605);
+
+                // Intro dragged over Hook Start and beyond it.
+                Drag(form, 1200, 1500, 1800);
+                Assert.InRange(Get<VerticalLine>(form, "vLine_intro").X * MsPerDay, 1790, 1810);
+                Assert.Equal(1500, Get<VerticalLine>(form, "vLine_hook_start").X * MsPerDay, 1);
+                Assert.Equal("00:00:01.500", Get<TextBox>(form, "itemText_HookStart").Text);
+
+                Drag(form, 900, 1700);
+                Assert.InRange(Global.Meta_CueOverlap_ms[0], 1695, 1705);
+                Call(form, "pictureBox_OverlapPlay_Click", null, EventArgs.Empty);
+                Assert.InRange(Global.stream.CurrentTime.TotalMilliseconds, 1690, 1900);
+                Call(form, "buttonStop_Click", null, EventArgs.Empty);
+            }
+        }
+
+        [Fact]
+        public void NextAndPreviousFileOpenTheNeighbouringRowsAfterAskingAboutChanges()
+        {
+            string folder = NewFolder();
+            string[] files = { MakeWav(folder, "a.wav", 1), MakeWav(folder, "b.wav", 1), MakeWav(folder, "c.wav", 1) };
+            using (Form1 form = OpenInEditor(files[0]))
+            {
+                DataGridView grid = form.dataGridView_MAIN_Filelist;
+                foreach (string file in files.Skip(1))
+                {
+                    grid.Rows[grid.Rows.Add()].Cells["_main_Full_Path"].Value = file;
+                }
+                grid.CurrentCell = grid.Rows[0].Cells["_main_Full_Path"];
+                TextBox current = Get<TextBox>(form, "textBox_CurrentFile");
+
+                Call(form, "pictureBoxNextFile_Click", null, EventArgs.Empty);
+                Assert.Equal(files[1], current.Text);
+                Assert.Equal(1, grid.CurrentCell.RowIndex);
+                Call(form, "pictureBoxPreviousFile_Click", null, EventArgs.Empty);
+                Assert.Equal(files[0], current.Text);
+                Call(form, "pictureBoxPreviousFile_Click", null, EventArgs.Empty);
+                Assert.Equal(files[0], current.Text);
+                Assert.Equal(0, grid.CurrentCell.RowIndex);
+
+                Get<TextBox>(form, "itemText_Cue").Text = "00:00:00.500";
+                List<string> asked = TestSupport.AnswerMessageBoxes(() => Call(form, "pictureBoxNextFile_Click", null, EventArgs.Empty), DialogResult.No);
+                Assert.Contains("You have changes", Assert.Single(asked));
+                Assert.Equal(files[1], current.Text);
+            }
+        }
+
+        [Fact]
         public void MarkersAreClearedByCtrlClickAndTheirClearButtons()
         {
             using (Form1 form = OpenInEditor(Tag(MakeWav(NewFolder(), "track.wav", 3, channels: 2), AllMarkers)))
@@ -410,15 +465,20 @@ namespace VisualSegueEditorv2.Tests
         }
 
         /// <summary>
-        /// Presses the left button on the plot at one time, moves to the other and releases it there.
+        /// Presses the left button on the plot at one time, moves through the others in turn and
+        /// releases it at the last.
         /// </summary>
-        private static void Drag(Form1 form, double fromMs, double toMs)
+        private static void Drag(Form1 form, double fromMs, params double[] toMs)
         {
             FormsPlot plot = Get<FormsPlot>(form, "formsPlot2");
             Pixel from = Plot(form).GetPixel(new Coordinates(fromMs / MsPerDay, 0.5));
-            Pixel to = Plot(form).GetPixel(new Coordinates(toMs / MsPerDay, 0.5));
             Call(form, "formsPlot2_MouseDown", plot, new MouseEventArgs(MouseButtons.Left, 1, (int)from.X, (int)from.Y, 0));
-            Call(form, "formsPlot2_MouseMove", plot, new MouseEventArgs(MouseButtons.Left, 0, (int)to.X, (int)to.Y, 0));
+            Pixel to = from;
+            foreach (double ms in toMs)
+            {
+                to = Plot(form).GetPixel(new Coordinates(ms / MsPerDay, 0.5));
+                Call(form, "formsPlot2_MouseMove", plot, new MouseEventArgs(MouseButtons.Left, 0, (int)to.X, (int)to.Y, 0));
+            }
             Call(form, "formsPlot2_MouseUp", plot, new MouseEventArgs(MouseButtons.Left, 1, (int)to.X, (int)to.Y, 0));
         }
 

@@ -105,13 +105,28 @@ namespace VisualSegueEditorv2.Tests
             string plain = MakeMp3(dir, "plain.mp3", 2);
             File.WriteAllText(Path.Combine(dir, "notes.txt"), "x");
 
-            var drop = new DataObject(DataFormats.FileDrop, new[] { tagged, plain, Path.Combine(dir, "notes.txt"), dir });
-            typeof(Control).GetMethod("OnDragDrop", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(grid, new object[] { new DragEventArgs(drop, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy) });
+            Drop(tagged, plain, Path.Combine(dir, "notes.txt"), dir);
 
             Assert.Equal(new[] { "one.wav", "plain.mp3" }, Column("_main_Filename").OrderBy(n => n));
             Assert.Equal("300", Row("one.wav").Cells["_main_Cue"].Value);
             Assert.Equal("00:00:02.0", Row("plain.mp3").Cells["_main_Length"].Value);
+        }
+
+        [Fact]
+        public void AfterATrackIsOpenedADropAddsItsRowAndReloadDataRereadsEveryRow()
+        {
+            string one = Tag(MakeWav(dir, "one.wav", 1), ("Cue", "300"));
+            Tag(MakeWav(dir, "two.wav", 1), ("Cue", "400"));
+            Load(dir);
+            EditorTests.Call(form, "dataGridView_MAIN_Filelist_CellDoubleClick", grid, new DataGridViewCellEventArgs(1, Row("two.wav").Index));
+
+            Drop(MakeWav(dir, "three.wav", 1));
+            Assert.Equal("00:00:01.0", Row("three.wav").Cells["_main_Length"].Value);
+
+            Tag(one, ("Cue", "900"));
+            Click("buttonReloadData");
+            Assert.Equal(new[] { "one.wav", "three.wav", "two.wav" }, Column("_main_Filename").OrderBy(n => n));
+            Assert.Equal(new object[] { "900", "400" }, new[] { "one.wav", "two.wav" }.Select(n => Row(n).Cells["_main_Cue"].Value));
         }
 
         [Fact]
@@ -379,6 +394,13 @@ namespace VisualSegueEditorv2.Tests
         }
 
         private void Click(string button) => TestSupport.Control<Button>(form, button).PerformClick();
+
+        /// <summary>
+        /// Drops the paths on the grid, as from a file manager.
+        /// </summary>
+        private void Drop(params string[] paths) =>
+            typeof(Control).GetMethod("OnDragDrop", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(grid, new object[] { new DragEventArgs(new DataObject(DataFormats.FileDrop, paths), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy) });
 
         private DataGridViewRow Row(string filename) =>
             grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells["_main_Filename"].Value == filename);

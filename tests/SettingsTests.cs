@@ -49,6 +49,36 @@ namespace VisualSegueEditorv2.Tests
         }
 
         [Fact]
+        public void EachSavedThemeIsTickedAtTheNextStart()
+        {
+            using (var main = new Form1())
+            using (var settings = new FormSettings())
+            {
+                main.Show();
+                settings.Show();
+                var themes = TestSupport.Control<ComboBox>(settings, "comboBoxSpectralDisplayTheme");
+                try
+                {
+                    foreach (string theme in themes.Items.Cast<string>().ToList())
+                    {
+                        themes.SelectedItem = theme;
+                        TestSupport.AnswerMessageBoxes(() => TestSupport.Control<Button>(settings, "buttonSaveSettings").PerformClick());
+                        using (var next = new Form1())
+                        {
+                            Assert.Empty(TestSupport.AnswerMessageBoxes(next.Show));
+                            string item = char.ToLower(theme[0]) + theme.Substring(1) + "ToolStripMenuItem";
+                            Assert.True(EditorTests.Get<ToolStripMenuItem>(next, item).Checked, theme);
+                        }
+                    }
+                }
+                finally
+                {
+                    new IniFile(AppPaths.SettingsFile).Write("SpectralDisplayThemeDefault", "Viridis", "Main");
+                }
+            }
+        }
+
+        [Fact]
         public void BareFileNameLandsInTheUserDataFolderAndMissingKeysReadEmpty()
         {
             var ini = new IniFile("SettingsTest.ini");

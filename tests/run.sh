@@ -24,6 +24,9 @@ if command -v mariadb-install-db >/dev/null; then
 fi
 
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe)
+# A home of the run's own: Mono keeps its file dialogs' last folder there (~/.mono/mwf_config).
+export HOME="$work/home"
+mkdir -p "$HOME"
 set +e
 # A test stuck on a dialog fails the run instead of hanging it.
 timeout 1800 xvfb-run -a -s "-screen 0 1600x1000x24" mono "$runner" tests/bin/Debug/net48/VisualSegueEditorv2.Tests.dll \
