@@ -645,15 +645,18 @@ public static int ConvertBytesToNumericValue(byte[] bytes)
         }
 
         /// <summary>
-        /// Moves the grid's current row to the next or previous shown row and opens that file as a
-        /// double-click on the row does. On the first or last row nothing happens.
+        /// Moves the grid's current row to the shown row after or before the open file's row (or the
+        /// current row, where no open file is shown) and opens that file as a double-click on the
+        /// row does. On the first or last row nothing happens.
         /// </summary>
         private void OpenNeighbouringRow(bool next)
         {
             DataGridViewCell current = dataGridView_MAIN_Filelist.CurrentCell;
             if (current == null) return;
-            int row = next ? dataGridView_MAIN_Filelist.Rows.GetNextRow(current.RowIndex, DataGridViewElementStates.Visible)
-                           : dataGridView_MAIN_Filelist.Rows.GetPreviousRow(current.RowIndex, DataGridViewElementStates.Visible);
+            DataGridViewRow? open = dataGridView_MAIN_Filelist.Rows.Cast<DataGridViewRow>().FirstOrDefault(r => r.Visible && Audio_Filename1.Length > 0 && r.Cells["_main_Full_Path"].Value?.ToString() == Audio_Filename1);
+            int from = open?.Index ?? current.RowIndex;
+            int row = next ? dataGridView_MAIN_Filelist.Rows.GetNextRow(from, DataGridViewElementStates.Visible)
+                           : dataGridView_MAIN_Filelist.Rows.GetPreviousRow(from, DataGridViewElementStates.Visible);
             if (row < 0) return;
             dataGridView_MAIN_Filelist.CurrentCell = dataGridView_MAIN_Filelist.Rows[row].Cells[current.ColumnIndex];
             dataGridView_MAIN_Filelist_CellDoubleClick(dataGridView_MAIN_Filelist, new DataGridViewCellEventArgs(current.ColumnIndex, row));

@@ -190,6 +190,18 @@ namespace VisualSegueEditorv2.Tests
                 List<string> asked = TestSupport.AnswerMessageBoxes(() => Call(form, "pictureBoxNextFile_Click", null, EventArgs.Empty), DialogResult.No);
                 Assert.Contains("You have changes", Assert.Single(asked));
                 Assert.Equal(files[1], current.Text);
+
+                // A Cancel keeps the open file, and the next Next still steps from its row.
+                Get<TextBox>(form, "itemText_Cue").Text = "00:00:00.600";
+                TestSupport.AnswerMessageBoxes(() => Call(form, "pictureBoxNextFile_Click", null, EventArgs.Empty), DialogResult.Cancel);
+                Assert.Equal(files[1], current.Text);
+                TestSupport.AnswerMessageBoxes(() => Call(form, "pictureBoxNextFile_Click", null, EventArgs.Empty), DialogResult.No);
+                Assert.Equal(files[2], current.Text);
+
+                // A single click on another row does not move where Previous steps from.
+                grid.CurrentCell = grid.Rows[0].Cells["_main_Full_Path"];
+                Call(form, "pictureBoxPreviousFile_Click", null, EventArgs.Empty);
+                Assert.Equal(files[1], current.Text);
             }
         }
 
