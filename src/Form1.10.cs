@@ -583,8 +583,8 @@ namespace VisualSegueEditorv2
                     throw new InvalidOperationException("Not a correct audio file type.");
                 }
 
-                double pos = Global.Meta_Cue_ms[0] / 1000;
-                WaveStreamExtensions.SetPosition(Global.stream, (long)pos);
+                double pos = Global.Meta_Cue_ms[0] / 1000.0;
+                WaveStreamExtensions.SetPosition(Global.stream, pos);
                 output = CreateAndInitPlaybackDevice(Global.stream, -1);
                 if (output == null)
                 {
@@ -611,7 +611,7 @@ namespace VisualSegueEditorv2
                 Global.ShowDebug("There was a problem with playback 2: audioPlay()");
             }
 
-            if (output.PlaybackState == PlaybackState.Playing)
+            if (output?.PlaybackState == PlaybackState.Playing)
             {
                 Global.ShowDebug("yep, playing");
             }

@@ -485,8 +485,8 @@ namespace VisualSegueEditorv2
 
         public async void exitToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            // Close() raises the FormClosing event
-            ClosingCleanUpExit();
+            // Close() raises the FormClosing event, whose shutdown cleans up only once the exit is
+            // confirmed.
             this.Close();
         }
 
@@ -570,7 +570,7 @@ namespace VisualSegueEditorv2
                     }
                 }
 
-                ClosingCleanUpExit();
+                this.Invoke(new Action(ClosingCleanUpExit));
 
                 this.Invoke(new Action(() => {
                     // The flag is set before Close, so FormClosing lets this call through instead

@@ -253,18 +253,28 @@ namespace VisualSegueEditorv2
             reloadWaveFile();
             String this_filename = Audio_Filename1;
             DisposeWave();
-            // Here the extension is the last three characters without a dot and is case-sensitive,
-            // so only lower-case "mp3" and "wav" open.
-            int dotindex = this_filename.Length - 3;
-            String File_ext1 = this_filename.Substring(dotindex);
-            if (File_ext1 == "mp3")
+            // The extension is lower-cased, as on the cue path, so ".WAV" and ".wav" are treated
+            // alike; the other formats open with the cue path's readers.
+            String File_ext1 = new FileInfo(this_filename).Extension.ToLower();
+            if (File_ext1 == ".mp3")
             {
                 Global.pcm = WaveFormatConversionStream.CreatePcmStream(new Mp3FileReader(this_filename));//pcm = 32-bit pcm (input stream)
                 Global.stream = new BlockAlignReductionStream(Global.pcm);//stream = 32-bit pcm block align reduced
             }
-            else if (File_ext1 == "wav")
+            else if (File_ext1 == ".wav")
             {
                 Global.pcm = new WaveChannel32(new WaveFileReader(this_filename));
+                Global.stream = new BlockAlignReductionStream(Global.pcm);
+            }
+            else if (File_ext1 == ".flac")
+            {
+                try { Global.pcm = new WaveChannel32(new FlacWaveStream(this_filename)); }
+                catch (Exception) { Global.pcm = new WaveChannel32(new MediaFoundationReader(this_filename)); }
+                Global.stream = new BlockAlignReductionStream(Global.pcm);
+            }
+            else if (new[] { ".m4a", ".aac", ".wma", ".ogg", ".aif", ".mp2" }.Contains(File_ext1))
+            {
+                Global.pcm = new WaveChannel32(new MediaFoundationReader(this_filename));
                 Global.stream = new BlockAlignReductionStream(Global.pcm);
             }
             else
@@ -760,7 +770,7 @@ namespace VisualSegueEditorv2
             double duration = (86400d * outsampleRate);//was 44100;
                     TimeSpan newts = ParseTimeString(itemText_Cue.Text);
                     int ix = 0;
-                    Global.Meta_Cue_ms[ix] = (int)newts.TotalMilliseconds;
+                    Global.Meta_Cue_ms[ix] = checked((int)newts.TotalMilliseconds);
                     Global.Meta_Cue_time[ix] = newts.ToString();
                     // Milliseconds become a frame count: ms * rate / 1000. For example, 1000 ms at
                     // 44100 Hz gives 44100. Dividing by duration then gives the same x scale the

@@ -78,10 +78,9 @@ namespace VisualSegueEditorv2
 
                     TimeSpan timeSpan = ParseTimeString(itemText_CueOverLap.Text);
 
-                    // ParseTimeString returns TimeSpan.MinValue on bad input, and casting its
-                    // TotalMilliseconds to int overflows without a checked context. So malformed
-                    // text is stored as a wrong number rather than sent to the catch block.
-                    Global.Meta_CueOverlap_ms[I] = (int)timeSpan.TotalMilliseconds;
+                    // ParseTimeString returns TimeSpan.MinValue on bad input; the checked cast
+                    // overflows on it, so malformed text goes to the catch block and is not stored.
+                    Global.Meta_CueOverlap_ms[I] = checked((int)timeSpan.TotalMilliseconds);
                     Global.Meta_CueOverlap_time[I] = timeSpan.ToString();
 
                     // Uses special_sample_rate[I] while the divisor uses index 0. Both are index 0
@@ -160,7 +159,7 @@ namespace VisualSegueEditorv2
 
                     TimeSpan timeSpan = ParseTimeString(itemText_Intro.Text);
 
-                    Global.Meta_Intro_ms[I] = (int)timeSpan.TotalMilliseconds;
+                    Global.Meta_Intro_ms[I] = checked((int)timeSpan.TotalMilliseconds);
                     Global.Meta_Intro_time[I] = timeSpan.ToString();
 
                     double f0_introSample = ((double)Global.Meta_Intro_ms[I] * Global.special_sample_rate[I]) / 1000.0;
@@ -230,7 +229,7 @@ namespace VisualSegueEditorv2
 
                     TimeSpan timeSpan = ParseTimeString(itemText_HookStart.Text);
 
-                    Global.Meta_HookStart_ms[I] = (int)timeSpan.TotalMilliseconds;
+                    Global.Meta_HookStart_ms[I] = checked((int)timeSpan.TotalMilliseconds);
                     Global.Meta_HookStart_time[I] = timeSpan.ToString();
 
                     double f0_hookstartSample = ((double)Global.Meta_HookStart_ms[I] * Global.special_sample_rate[I]) / 1000.0;
@@ -319,7 +318,7 @@ namespace VisualSegueEditorv2
 
                     int I = 0;
 
-                    Global.Meta_HookLen_ms[I] = (int)timeSpan.TotalMilliseconds;
+                    Global.Meta_HookLen_ms[I] = checked((int)timeSpan.TotalMilliseconds);
                     Global.Meta_HookLen_time[I] = timeSpan.ToString();
 
                     double f0_hooklenSample = ((double)Global.Meta_HookLen_ms[I] * Global.special_sample_rate[I]) / 1000.0;
@@ -339,6 +338,10 @@ namespace VisualSegueEditorv2
                         if (!(vLine_hook_start.X > vLine_hook_len.X))
                         {
                             vLineHookSpan.IsVisible = true;
+                        }
+                        else
+                        {
+                            vLineHookSpan.IsVisible = false;
                         }
 
                     }
@@ -404,7 +407,7 @@ namespace VisualSegueEditorv2
 
                     TimeSpan timeSpan = ParseTimeString(itemText_Outro.Text);
 
-                    Global.Meta_Outro_ms[I] = (int)timeSpan.TotalMilliseconds;
+                    Global.Meta_Outro_ms[I] = checked((int)timeSpan.TotalMilliseconds);
                     Global.Meta_Outro_time[I] = timeSpan.ToString();
 
                     double f0_existingOutroSample = ((double)Global.Meta_Outro_ms[I] * Global.special_sample_rate[I]) / 1000.0;
@@ -470,7 +473,7 @@ namespace VisualSegueEditorv2
                     double f0_durationInSamples = 86400d * f0_sampleRate;
                     TimeSpan timeSpan = ParseTimeString(itemText_Segue.Text);
 
-                    Global.Meta_Segue_ms[I] = (int)timeSpan.TotalMilliseconds;
+                    Global.Meta_Segue_ms[I] = checked((int)timeSpan.TotalMilliseconds);
                     Global.Meta_Segue_time[I] = timeSpan.ToString();
                     double f0_segueLenSamples = ((double)Global.Meta_Segue_ms[I] * Global.special_sample_rate[I]) / 1000.0;
 

@@ -131,7 +131,7 @@ namespace VisualSegueEditorv2
             vLineHookSpan.Label.Text = "vLineHookSpan";
             vLineHookSpan.IsDraggable = true;
             vLineHookSpan.X1 = 1;
-            vLineHookSpan.X1 = 2;
+            vLineHookSpan.X2 = 2;
 
             // The playhead cannot be dragged, so only code moves it.
             vLine_PlayHead = formsPlot2.Plot.Add.VerticalLine(10);     // Vertical line to display the playhead point

@@ -511,7 +511,9 @@ public partial class Form1 : Form
             formsPlot2.Focus();
         }
 
-        if (Convert.ToInt16(getOSInfo()) < 8)
+        // getOSInfo gives a dotted version such as "8.1" on some releases and "" off Windows,
+        // which counts as no version before 8.
+        if (double.TryParse(getOSInfo(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double osVersion) && osVersion < 8)
         {
             var d = e.Delta;
             Pixel pixel = new Pixel(e.Location.X, e.Location.Y);
@@ -565,7 +567,8 @@ public partial class Form1 : Form
             pictureBox_ScottPlot_Mouse_Cursor.Visible = false;
 
             vLine_PlayHead.IsVisible = true;
-            vLine_PlayHead.X = x;
+            // The line takes the axis coordinate; x above is the cursor picture's pixel column.
+            vLine_PlayHead.X = myvalue;
         }
     }
     private float GetMaxVolume(MediaFoundationReader reader, int samplesPerPixel, byte[] buffer)

@@ -146,7 +146,7 @@ namespace VisualSegueEditorv2
                 vLine_cue.X = new_position;
 
                 new_position_ms = ((((double)vLine_cue.X) * audio_hours_adj / Global.special_sample_rate[0]) * 1000);
-                if (!double.IsInfinity(new_position_ms))
+                if ((!double.IsInfinity(new_position_ms)) && (!double.IsNaN(new_position_ms)))
                 {
                     // Stored as whole milliseconds; casting to int drops the fraction.
                     Global.Meta_Cue_ms[0] = (int)new_position_ms;
@@ -182,7 +182,7 @@ namespace VisualSegueEditorv2
                 vLine_overlap.X = new_position;
 
                 new_position_ms = ((((double)vLine_overlap.X) * audio_hours_adj / Global.special_sample_rate[0]) * 1000);
-                if (!double.IsInfinity(new_position_ms))
+                if ((!double.IsInfinity(new_position_ms)) && (!double.IsNaN(new_position_ms)))
                 {
                     Global.Meta_CueOverlap_ms[0] = (int)new_position_ms;
 
@@ -205,7 +205,7 @@ namespace VisualSegueEditorv2
                 vLine_intro.X = new_position;
 
                 new_position_ms = ((((double)vLine_intro.X) * audio_hours_adj / Global.special_sample_rate[0]) * 1000);
-                if (!double.IsInfinity(new_position_ms))
+                if ((!double.IsInfinity(new_position_ms)) && (!double.IsNaN(new_position_ms)))
                 {
                     Global.Meta_Intro_ms[0] = (int)new_position_ms;
 
@@ -233,8 +233,8 @@ namespace VisualSegueEditorv2
 
                 vLine_hook_start.IsVisible = true;
 
-                // Unlike most markers, hook start also rejects NaN. Yet the text is still
-                // formatted from the raw value, even when nothing was stored.
+                // As for the other markers, NaN is rejected too. Yet the text is still formatted
+                // from the raw value, even when nothing was stored.
                 if ((!double.IsInfinity(new_position_ms)) && (!double.IsNaN(new_position_ms)))
                 {
                     Global.Meta_HookStart_ms[0] = (int)new_position_ms;
@@ -378,7 +378,7 @@ namespace VisualSegueEditorv2
                 vLine_outro.X = new_position;
 
                 new_position_ms = ((((double)vLine_outro.X) * audio_hours_adj / Global.special_sample_rate[0]) * 1000);
-                if (!double.IsInfinity(new_position_ms))
+                if ((!double.IsInfinity(new_position_ms)) && (!double.IsNaN(new_position_ms)))
                 {
                     Global.Meta_Outro_ms[0] = (int)new_position_ms;
 
@@ -402,7 +402,7 @@ namespace VisualSegueEditorv2
                 vLine_segue.X = new_position;
 
                 new_position_ms = ((((double)vLine_segue.X) * audio_hours_adj / Global.special_sample_rate[0]) * 1000);
-                if (!double.IsInfinity(new_position_ms))
+                if ((!double.IsInfinity(new_position_ms)) && (!double.IsNaN(new_position_ms)))
                 {
                     Global.Meta_Segue_ms[0] = (int)new_position_ms;
 

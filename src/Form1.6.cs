@@ -34,10 +34,14 @@ namespace VisualSegueEditorv2
 
         private void SetTextitemText_Segue(string text)
         {
-            if (itemText_Outro.InvokeRequired)
+            if (itemText_Segue.InvokeRequired)
             {
                 SetTextCallback d = new SetTextCallback(SetTextitemText_Segue);
                 this.Invoke(d, new object[] { text });
+            }
+            else
+            {
+                itemText_Segue.Text = text;
             }
         }
         

@@ -118,10 +118,16 @@ namespace VisualSegueEditorv2.Tests
                 Assert.InRange(Get<VerticalLine>(form, "vLine_segue").X * MsPerDay, 2190, 2210);
                 Assert.StartsWith("00:00:02.", Get<TextBox>(form, "itemText_Segue").Text);
                 Assert.Equal(System.Drawing.Color.LightPink, Get<Label>(form, "label_Name_Segue").BackColor);
+                Call(form, "SetTextitemText_Segue", "00:00:02.100");
+                Assert.Equal(2100, Get<VerticalLine>(form, "vLine_segue").X * MsPerDay, 1);
 
                 Get<TextBox>(form, "itemText_Cue").Text = "2500";
                 Assert.Equal(2500, Get<VerticalLine>(form, "vLine_cue").X * MsPerDay, 1);
                 Get<TextBox>(form, "itemText_Intro").Text = "00:00:01.250";
+                Assert.Equal(1250, Global.Meta_Intro_ms[0]);
+                Assert.Equal(1250, Get<VerticalLine>(form, "vLine_intro").X * MsPerDay, 1);
+                // Malformed text leaves the stored time and its line as they were.
+                Get<TextBox>(form, "itemText_Intro").Text = "1:02";
                 Assert.Equal(1250, Global.Meta_Intro_ms[0]);
                 Assert.Equal(1250, Get<VerticalLine>(form, "vLine_intro").X * MsPerDay, 1);
 
@@ -270,6 +276,8 @@ namespace VisualSegueEditorv2.Tests
                 Pump(300);
                 Assert.Equal(PlaybackState.Paused, Form1.output.PlaybackState);
                 Assert.Equal(pausedMs, Global.stream.CurrentTime.TotalMilliseconds);
+                Call(form, "formsPlot2_MouseWheel", null, new MouseEventArgs(MouseButtons.None, 0, 100, 100, 120));
+                Assert.InRange(Get<VerticalLine>(form, "vLine_PlayHead").X * MsPerDay, pausedMs - 1, pausedMs + 1);
 
                 Call(form, "pauseButton_Click", null, EventArgs.Empty);
                 Pump(200);
@@ -331,6 +339,12 @@ namespace VisualSegueEditorv2.Tests
                 int top = heard.IndexOf(heard.Max());
                 Assert.InRange(heard[top], 1350, 1600);
                 Assert.Contains(heard.Skip(top), ms => ms < 1200);
+
+                // An upper-case extension plays its hook too.
+                OpenRow(form, Tag(MakeWav(NewFolder(), "TRACK.WAV", 3, channels: 2), ("HookStart", "1000"), ("HookLen", "400")));
+                Call(form, "buttonPlayHook_Click", null, EventArgs.Empty);
+                Assert.InRange(Global.stream.CurrentTime.TotalMilliseconds, 990, 1200);
+                Call(form, "buttonStop_Click", null, EventArgs.Empty);
             }
         }
 

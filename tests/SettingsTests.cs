@@ -112,5 +112,23 @@ namespace VisualSegueEditorv2.Tests
             Assert.Equal(new[] { "Are you sure you wish to exit?" }, shown);
             Assert.True(form.IsDisposed);
         }
+
+        [Fact]
+        public void ExitFromTheMenuAnsweredNoKeepsPlaying()
+        {
+            using (Form1 form = EditorTests.OpenInEditor(TestSupport.MakeWav(TestSupport.NewFolder(), "track.wav", 3, channels: 2)))
+            {
+                EditorTests.Call(form, "playFromStartButton_Click", null, EventArgs.Empty);
+                var shown = TestSupport.AnswerMessageBoxes(() =>
+                {
+                    EditorTests.Call(form, "exitToolStripMenuItem_Click", null, EventArgs.Empty);
+                    EditorTests.Pump(800);
+                }, DialogResult.No);
+
+                Assert.Equal(new[] { "Are you sure you wish to exit?" }, shown);
+                Assert.Equal(NAudio.Wave.PlaybackState.Playing, Form1.output.PlaybackState);
+                EditorTests.Call(form, "buttonStop_Click", null, EventArgs.Empty);
+            }
+        }
     }
 }
