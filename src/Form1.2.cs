@@ -383,13 +383,22 @@ namespace VisualSegueEditorv2
             // Hides the vertical-axis labels so only the time labels are drawn.
             formsPlot2.Plot.Axes.Left.TickLabelStyle.IsVisible = false;
             formsPlot2.Plot.Axes.Right.TickLabelStyle.IsVisible = false;
-            // Runs last, after the directory box has been given its default text.
+            // Runs after the directory box has been given its default text.
             LoadRecentDirectories();
+            form1Loaded.TrySetResult(true);
         }
-        private void Form1_Shown(object sender, EventArgs e)
+
+        /// <summary>
+        /// Completed at the end of Form1_Load. Shown can be raised while the load waits on the
+        /// telemetry or beta start-up, before the settings are read, so Form1_Shown waits for it.
+        /// </summary>
+        private readonly TaskCompletionSource<bool> form1Loaded = new TaskCompletionSource<bool>();
+
+        private async void Form1_Shown(object sender, EventArgs e)
         {
-            // Loads the directory list only after the form is visible, and only when the setting
-            // is exactly "true".
+            await form1Loaded.Task;
+            // Loads the directory list only after the form is visible and its settings are read,
+            // and only when the setting is exactly "true".
             if (Global.AutoPopulateFileList == "true")
             {
                 LoadDirectoryButton();

@@ -1135,8 +1135,10 @@ namespace VisualSegueEditorv2
         {
             if (dataGridView_MAIN_Filelist.SelectedCells.Count > 0)
             {
-                // Reads the first selected row, which exists only when whole rows are selected.
-                string? filePath = dataGridView_MAIN_Filelist.SelectedRows[0].Cells["_main_Full_Path"].Value?.ToString();
+                // Uses the row of the first selected cell, so this works whether cells or rows are
+                // selected.
+                int rowIndex = dataGridView_MAIN_Filelist.SelectedCells[0].RowIndex;
+                string? filePath = dataGridView_MAIN_Filelist.Rows[rowIndex].Cells["_main_Full_Path"].Value?.ToString();
                 if (!string.IsNullOrEmpty(filePath))
                 {
                     Clipboard.SetText(filePath);

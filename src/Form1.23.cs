@@ -216,9 +216,18 @@ namespace VisualSegueEditorv2
                 return;
 
             string jsonText = File.ReadAllText(openFileDialog.FileName);
-            // An empty or malformed file makes Deserialize throw. Only a literal "null" document
-            // reaches the null check below.
-            FileListJson json = JsonSerializer.Deserialize<FileListJson>(jsonText);
+            // An empty or malformed file makes Deserialize throw; it is reported and the current
+            // list is left as it is. Only a literal "null" document reaches the null check below.
+            FileListJson json;
+            try
+            {
+                json = JsonSerializer.Deserialize<FileListJson>(jsonText);
+            }
+            catch (JsonException ex)
+            {
+                MessageBox.Show("The file is not a saved file list: " + ex.Message, "Load List", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
+            }
             if (json == null)
                 return;
 
@@ -321,10 +330,12 @@ namespace VisualSegueEditorv2
             byte[] imageBytes = Convert.FromBase64String(base64);
             using (MemoryStream ms = new MemoryStream(imageBytes))
             {
-                Image img = Image.FromStream(ms);
-                // Image.FromStream keeps reading from its stream, so copying into a new Bitmap
-                // lets the MemoryStream be disposed when the using block ends.
-                return new Bitmap(img); // Forces a copy so the image no longer depends on the stream
+                using (Image img = Image.FromStream(ms))
+                {
+                    // Image.FromStream keeps reading from its stream, so copying into a new Bitmap
+                    // lets the MemoryStream and the read image be disposed when the blocks end.
+                    return new Bitmap(img); // Forces a copy so the image no longer depends on the stream
+                }
             }
         }
 

@@ -139,9 +139,9 @@ namespace VisualSegueEditorv2
             //Check and make sure a row is actually selected... or this will cause problems.
             if (dataGridView_MAIN_Filelist.SelectedCells.Count > 0)
             {
-                // This reads SelectedRows[0] after checking SelectedCells. A selection of cells
-                // without a whole row selected leaves SelectedRows empty and throws here.
-                string fileUri = dataGridView_MAIN_Filelist.SelectedRows[0].Cells["_main_Full_Path"].Value?.ToString();
+                // Uses the row of the first selected cell, so this works whether cells or rows are
+                // selected.
+                string fileUri = dataGridView_MAIN_Filelist.Rows[dataGridView_MAIN_Filelist.SelectedCells[0].RowIndex].Cells["_main_Full_Path"].Value?.ToString();
                 // Both flags are set only while the read runs, so other handlers can tell a
                 // metadata load is in progress. They are cleared afterwards.
                 Global.ReadingMetadata_NoRefresh = 1;
@@ -309,7 +309,7 @@ namespace VisualSegueEditorv2
 
                 //Check and make sure a row is actually selected... or this will cause problems.
                 if (dataGridView_MAIN_Filelist.SelectedCells.Count > 0) {
-                string fileUri = dataGridView_MAIN_Filelist.SelectedRows[0].Cells["_main_Full_Path"].Value?.ToString();
+                string fileUri = dataGridView_MAIN_Filelist.Rows[dataGridView_MAIN_Filelist.SelectedCells[0].RowIndex].Cells["_main_Full_Path"].Value?.ToString();
                 Global.ReadingMetadata_NoRefresh = 1;
                 Global.File_1_Loading = 1; // needed to prevert button press issues
                 Global.fileformetadata = fileUri;

@@ -99,9 +99,10 @@ namespace VisualSegueEditorv2
         public void InvalidateFileExists() => _fileExists = null;
 
         /// <summary>
-        /// Fractions of a second are dropped, so 214.6 s shows as "3:34".
+        /// Fractions of a second are dropped, so 214.6 s shows as "3:34". Minutes keep counting
+        /// past an hour, as in the marker times: 3900 s shows as "65:00".
         /// </summary>
-        public string DurationDisplay => TimeSpan.FromSeconds((double)Duration).ToString("m\\:ss");
+        public string DurationDisplay => $"{(int)(Duration / 60)}:{(int)(Duration % 60):D2}";
         /// <summary>
         /// Uses an invariant date format; a missing date shows as blank.
         /// </summary>

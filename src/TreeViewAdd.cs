@@ -29,7 +29,7 @@ namespace VisualSegueEditorv2
         private const int NO_ERROR = 0x0;
         private const int ERROR_NO_MORE_ITEMS = 0x103;
         /// <summary>
-        /// This value is the GLOBALNET scope. The CONTEXT scope is passed inline as 0x3.
+        /// This value is the GLOBALNET scope. The CONTEXT scope is passed inline as 0x5.
         /// </summary>
         private const int RESOURCE_SCOPE = 0x2;
         private const int RESOURCEDISPLAYTYPE_SERVER = 0x2;
@@ -133,7 +133,7 @@ namespace VisualSegueEditorv2
             IniFile ini = new IniFile("Settings.ini");
             Global.LastFolderLocationTreeView = ini.Read("LastFolderLocationTreeView", "Main");
 
-            if (textBoxPath.Text == "")
+            if (Global.LastFolderLocationTreeView == "")
             {
                 CreateSettingsValue("LastFolderLocationTreeView", "C:\\", "Main");
                 Global.LastFolderLocation = "C:\\";
@@ -160,7 +160,11 @@ namespace VisualSegueEditorv2
                 // D2 pads the slot number, so 1 gives "RecentTree01" and 20 gives "RecentTree20".
                 string key = $"RecentTree{i:D2}";
                 string dir = iniFile.Read(key, "Main");
-                textBoxPath.Items.Add(dir);
+                // Empty slots are skipped, so the default below runs when none is saved.
+                if (!string.IsNullOrEmpty(dir))
+                {
+                    textBoxPath.Items.Add(dir);
+                }
             }
 
             if (textBoxPath.Items.Count > 0)
@@ -463,7 +467,9 @@ namespace VisualSegueEditorv2
                     foreach (TreeNode node in treeViewFolders.Nodes)
                     {
                         string nodeTag = node.Tag?.ToString() ?? "";
-                        if (nodeTag.StartsWith(driveLetter, StringComparison.OrdinalIgnoreCase))
+                        // Only the drive node's tag is the bare root, e.g. "C:\"; Desktop and
+                        // Documents sit on the same drive.
+                        if (nodeTag.Equals(driveLetter + "\\", StringComparison.OrdinalIgnoreCase))
                         {
                             driveNode = node;
                             break;
@@ -516,6 +522,13 @@ namespace VisualSegueEditorv2
 
                     // Select and expand the final node
                     SelectAndExpandNode(currentNode, normalizedPath);
+                }
+                else
+                {
+                    // A network share, or any folder without a drive letter, has no tree node to
+                    // walk to, so its files are listed directly.
+                    LoadFiles(normalizedPath);
+                    textBoxPath.Text = normalizedPath;
                 }
             }
             catch (Exception ex)
@@ -972,12 +985,12 @@ namespace VisualSegueEditorv2
                     LogError($"WNetOpenEnum (GLOBALNET) failed with code: {result}");
                 }
 
-                // Method 2: If GLOBALNET found nothing, try RESOURCE_CONTEXT (0x3)
+                // Method 2: If GLOBALNET found nothing, try RESOURCE_CONTEXT (0x5)
                 if (count == 0)
                 {
                     LogError("Trying RESOURCE_CONTEXT scope...");
                     result = WNetOpenEnum(
-                        0x3,                      // dwScope = RESOURCE_CONTEXT (0x3)
+                        0x5,                      // dwScope = RESOURCE_CONTEXT (0x5)
                         RESOURCETYPE_DISK,
                         RESOURCEUSAGE_CONTAINER,
                         ref container,

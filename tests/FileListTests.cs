@@ -134,10 +134,17 @@ namespace VisualSegueEditorv2.Tests
         {
             MakeWav(dir, "one.wav", 1);
             MakeWav(dir, "two.wav", 1);
+            string cwd = Environment.CurrentDirectory;
             TestSupport.Control<Button>(form, "buttonTreeViews").PerformClick();
             var tree = Application.OpenForms.OfType<TreeViewAdd>().Single();
             try
             {
+                // A folder that is not on a drive letter is listed when typed and loaded.
+                Environment.CurrentDirectory = Path.GetDirectoryName(dir);
+                TestSupport.Control<ComboBox>(tree, "textBoxPath").Text = Path.GetFileName(dir);
+                TestSupport.Control<Button>(tree, "btnGoToPath").PerformClick();
+                Assert.Equal(2, TestSupport.Control<DataGridView>(tree, "dataGridViewFiles").Rows.Count);
+
                 var view = TestSupport.Control<TreeView>(tree, "treeViewFolders");
                 TreeNode node = view.Nodes.Cast<TreeNode>().Single(n => (string)n.Tag == "/");
                 foreach (string part in dir.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
@@ -154,6 +161,7 @@ namespace VisualSegueEditorv2.Tests
             }
             finally
             {
+                Environment.CurrentDirectory = cwd;
                 tree.Close();
             }
 
@@ -243,6 +251,12 @@ namespace VisualSegueEditorv2.Tests
                 var loaded = fresh.dataGridView_MAIN_Filelist.Rows.Cast<DataGridViewRow>().ToList();
                 Assert.Equal(Texts(grid.Rows.Cast<DataGridViewRow>()), Texts(loaded));
                 Assert.DoesNotContain(loaded.SelectMany(r => r.Cells.Cast<DataGridViewCell>()), c => c.Style.BackColor == Color.LightGreen);
+
+                // An empty file is reported and leaves the list as it is.
+                File.WriteAllText(json, "");
+                string box = Assert.Single(TestSupport.AnswerMessageBoxes(() => AnswerFileDialog(json, () => TestSupport.Control<Button>(fresh, "buttonLoadList").PerformClick())));
+                Assert.StartsWith("The file is not a saved file list", box);
+                Assert.Equal(loaded.Count, fresh.dataGridView_MAIN_Filelist.Rows.Count);
             }
         }
 
@@ -291,6 +305,11 @@ namespace VisualSegueEditorv2.Tests
                 Thread.Sleep(50);
             }
             Assert.Equal(new[] { "/f " + file, file }, File.ReadAllLines(log));
+            MenuItem(grid.ContextMenuStrip, "Copy Filename Only").PerformClick();
+            grid.ClearSelection();
+            grid.Rows[0].Cells["_main_Title"].Selected = true;
+            MenuItem(grid.ContextMenuStrip, "Copy Filename Path").PerformClick();
+            Assert.Equal(file, Clipboard.GetText());
         }
 
         [Fact]

@@ -54,6 +54,7 @@ public sealed class RadioDjTests : IDisposable
         int id = Insert(withCues, "A", "Cued", "&int=5");
         Insert(noCues, "A", "Plain", "&sta=1");
         Insert(Path.Combine(_dir, "gone.wav"), "A", "Gone", "&out=9");
+        Execute($"UPDATE songs SET duration = 3900 WHERE ID = {id}");
         using var picker = new RadioDjPicker(_settings);
         Invoke(picker, "RunSearch");
         var grid = Get<DataGridView>(picker, "grid");
@@ -61,7 +62,9 @@ public sealed class RadioDjTests : IDisposable
 
         Get<CheckBox>(picker, "chkOnlyWithCues").Checked = true;
         Get<CheckBox>(picker, "chkOnlyExisting").Checked = true;
-        grid.Rows.Cast<DataGridViewRow>().Single().Cells["rdjSelect"].Value = true;
+        DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().Single();
+        Assert.Equal("65:00", row.Cells["rdjDuration"].Value);
+        row.Cells["rdjSelect"].Value = true;
         TestSupport.AnswerMessageBoxes(() => Invoke(picker, "btnAdd_Click"));
 
         CueTarget target = Assert.Single(picker.SelectedTargets);
