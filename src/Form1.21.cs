@@ -36,6 +36,8 @@ public partial class Form1 : Form
                 // iterations.
                 for (long i = totalSamples - 1; i >= (totalSamples - samplesToCheck); i--)
                 {
+                    // Read moves the stream forward, so the position is set before every read.
+                    stream.Position = i * bytesPerSample;
                     stream.Read(buffer, 0, bytesPerSample);
 
                     float? amplitude = GetAmplitude(buffer, bitsPerSample, channels, stream.WaveFormat.Encoding);
@@ -52,13 +54,12 @@ public partial class Form1 : Form
 
                         if (amplitude < thresholdValue)
                         {
-                            // This value is in seconds, not milliseconds. For example, frame 44100
-                            // at 44100 Hz gives 1.0.
-                            float fadeStartMs = ((float)i / sampleRate);
+                            // This converts the frame index to milliseconds. For example, frame
+                            // 44100 at 44100 Hz gives 1000.
+                            float fadeStartMs = ((float)i / sampleRate) * 1000;
 
-                            // The first tuple slot carries the threshold percentage and the second
-                            // carries the time, whatever the tuple names say.
-                            return (thresholdPercentage, fadeStartMs); // Return the percentage and fade start time
+                            // The cue goes where the fade starts, so both slots carry that time.
+                            return (fadeStartMs, fadeStartMs); // Return the fade start time and the cue
                         }
                     }
                 }
@@ -175,6 +176,9 @@ public partial class Form1 : Form
 
         // Count consecutive values that stay above the fade threshold of the previous value
         int endIndex = 0;
+        // The number of groups from the start of the file to the end of the group where the run
+        // is completed; it stays 0 when no run is completed.
+        int endGroup = 0;
         // maxValue holds the previous group's value, not a running maximum. It starts at 0, so the
         // first nonzero group always passes.
         float maxValue = 0;
@@ -197,6 +201,7 @@ public partial class Form1 : Form
             // run.
             if (endIndex >= minSilenceCount)
             {
+                endGroup = samples.Count - i;
                 break;
             }
             else
@@ -205,8 +210,9 @@ public partial class Form1 : Form
             }
         }
 
-        // Calculate the end fade point in time before resetting the position
-        double endFadePointMs = (endIndex / (double)reader.WaveFormat.SampleRate * 1000);
+        // Calculate the end fade point in time before resetting the position. Each group holds
+        // factor interleaved floats, so it covers factor / channels frames.
+        double endFadePointMs = ((double)endGroup * factor / reader.WaveFormat.Channels / reader.WaveFormat.SampleRate * 1000);
 
         // Reset the position to where it was before the method was called
         reader.Position = originalPosition;
@@ -418,8 +424,8 @@ public partial class Form1 : Form
                     else if (quietSampleCount >= quietDurationInSamples)
                     {
                         // The quiet run covers frames i + 1 through i + quietSampleCount. This
-                        // takes the higher end of that run.
-                        quietStartMs = ((float)(i + quietSampleCount) / sampleRate) * 1000;
+                        // takes its start.
+                        quietStartMs = ((float)(i + 1) / sampleRate) * 1000;
                         break;
                     }
                     else
@@ -658,6 +664,8 @@ public partial class Form1 : Form
                             int bytesRead = Global.stream.Read(buffer, 0, bytesPerSample);
                             if (bytesRead == 0)
                                 break;
+                            // Read moved the position forward again; step back to the frame just read
+                            Global.stream.Position -= bytesRead;
 
                             float? amplitude = GetAmplitude(buffer, bitsPerSample, channels, Global.stream.WaveFormat.Encoding);
 
@@ -731,6 +739,8 @@ public partial class Form1 : Form
                             int bytesRead = Global.stream.Read(buffer, 0, bytesPerSample);
                             if (bytesRead == 0)
                                 break;
+                            // Read moved the position forward again; step back to the frame just read
+                            Global.stream.Position -= bytesRead;
 
                             double sample = 0;
 

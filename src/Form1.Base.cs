@@ -158,6 +158,7 @@ namespace VisualSegueEditorv2
 
         private void menuItemMoreScanCueValues_Click(object sender, EventArgs e)
         {
+            Global.ScanningCueFiles = 1; // This is checked live within the scanner.
             ScanAndUpdateDataGrid(dataGridView_MAIN_Filelist, true, -18f);
         }
 
@@ -204,6 +205,8 @@ namespace VisualSegueEditorv2
                 }
             }
 
+            // The menu is built anew each time, so it is released once it closes.
+            contextMenu.Closed += (s, e) => BeginInvoke(new Action(contextMenu.Dispose));
             contextMenu.Show(Cursor.Position);
         }
 
@@ -648,6 +651,8 @@ namespace VisualSegueEditorv2
                                 if (Global.ScanningCueFiles == 0)
                                 {
                                     // Break it all apart, cancel everything.
+                                    Global.stream.Dispose();
+                                    Global.stream = null;
                                     break;
                                     
                                 }
@@ -899,7 +904,7 @@ namespace VisualSegueEditorv2
             float previousAmplitude = 0.0f;
 
             // Start near the end
-            reader.Position = reader.Length - buffer.Length;
+            reader.Position = Math.Max(0, reader.Length - buffer.Length * sizeof(float));
 
             while (!fadeOutStarted && !endReached)
             {

@@ -562,10 +562,10 @@ namespace VisualSegueEditorv2
                                     {
                                         Global.ShowDebug($"Skipping file (unsupported format): {y} - {ex1.Message}");
                                         Global.FileError = "Unsupported format: " + ex1.Message;   
-                                        // Jumping to Nextfile skips UpdateProgress1, the TagMethod
-                                        // reset and the abort check. The next file therefore
-                                        // starts with whatever TagMethod this one ended with.
-                                        goto Nextfile;
+                                        // Leaving the while loop, as every other failed file
+                                        // does, still runs UpdateProgress1, the TagMethod reset
+                                        // and the abort check.
+                                        break;
                                         // Continue processing the next file
                                     }
 
@@ -723,8 +723,7 @@ namespace VisualSegueEditorv2
                 UpdateProgress1();
                 NoFile: ;
                 // Reset to the method Settings.ini names after every file, so a fallback to the
-                // tag reader lasts only for the file that needed it. A file that jumps to Nextfile
-                // skips this reset, the abort check and both progress updates.
+                // tag reader lasts only for the file that needed it.
                 Global.TagMethod = new IniFile("Settings.ini").Read("TagMethod", "Main");
                 if (LoadDirectoryAbort == true)
                     break;
@@ -732,7 +731,6 @@ namespace VisualSegueEditorv2
                 toolStripProgressBar2.Value = Global.wavepeakloaded = wavefileadd;
 
                 Application.DoEvents();
-            Nextfile: ;
             }
           
         
@@ -859,7 +857,7 @@ namespace VisualSegueEditorv2
 
             byte[] matching = StringToByteArray(match);
             string[] xpacketGPS = new string[4] { "0", "", "", "" };
-            using (FileStream stream = new FileStream(jsFile, FileMode.Open))
+            using (FileStream stream = new FileStream(jsFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     int matchedCount = 0;
                     int b;
@@ -871,8 +869,9 @@ namespace VisualSegueEditorv2
                         }
                         else
                         {
-                            // A mismatching byte resets the count to zero without being tested as
-                            // the first byte of a new match.
+                            // A mismatch restarts the search one byte after the start of the
+                            // partial match, so a match that begins inside it is still found.
+                            stream.Position -= matchedCount;
                             matchedCount = 0;
                         }
 
@@ -886,7 +885,7 @@ namespace VisualSegueEditorv2
 
                         xpacketGPS[1] = (stream.Position - matching.Length).ToString(); //found xpacket start
                         xpacketGPS[2] = (stream.Position).ToString(); //found xpacket finish
-                        xpacketGPS[3] = GetString(stream, stream.Position, 369, System.Text.Encoding.UTF8).ToString();
+                        xpacketGPS[3] = GetString(stream, stream.Position, 369, System.Text.Encoding.UTF8) ?? "";
                         return xpacketGPS;
 
 

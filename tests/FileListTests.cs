@@ -1,6 +1,7 @@
 using System.Data.SQLite;
 using System.Diagnostics;
 using System.Reflection;
+using NAudio.Wave;
 using static VisualSegueEditorv2.Tests.TestSupport;
 
 namespace VisualSegueEditorv2.Tests
@@ -328,6 +329,38 @@ namespace VisualSegueEditorv2.Tests
             Assert.InRange(int.Parse((string)one.Cells["_main_Segue"].Value), 2500, 3100);
             Assert.Equal("", Row("two.wav").Cells["_main_Cue"].Value);
             Assert.Equal("Scan Cue Values", TestSupport.Control<Button>(form, "buttonScanFiles").Text);
+
+            // The list's menu item scans too, also after a cancel left the flag down.
+            Global.ScanningCueFiles = 0;
+            Row("two.wav").Cells["ColumnSelect"].Value = true;
+            EditorTests.Call(form, "menuItemMoreScanCueValues_Click", null, EventArgs.Empty);
+            Assert.Equal("0", Row("two.wav").Cells["_main_Cue"].Value);
+        }
+
+        [Fact]
+        public void FadeDetectorsFindWhereTheToneEndsAndReturn()
+        {
+            // A stereo tone for the first 100 ms, then silence up to 2 s.
+            string path = MakeWav(dir, "fade.wav", 2, channels: 2, toneTo: 0.1);
+            Func<BlockAlignReductionStream> open = () => new BlockAlignReductionStream(new WaveChannel32(new AudioFileReader(path)));
+
+            var (fadeStart, cue) = ((float?, float?))typeof(Form1).GetMethod("DetectFadeOut", BindingFlags.Instance | BindingFlags.NonPublic, null,
+                new[] { typeof(BlockAlignReductionStream), typeof(float), typeof(int) }, null).Invoke(form, new object[] { open(), 1.5f, 90000 });
+            Assert.InRange(fadeStart.Value, 95, 100);
+            Assert.Equal(fadeStart, cue);
+            Assert.InRange(((float?)EditorTests.Call(form, "DetectFadeOutPoint", open(), -60f, 1f)).Value, 95, 101);
+            using (var reader = new AudioFileReader(path))
+            {
+                Assert.InRange(((TimeSpan)EditorTests.Call(form, "GetEndFadePointByAveraging", reader, (sbyte)-40, 10, 0.9f)).TotalMilliseconds, 95, 101);
+            }
+
+            // The scans from the end step back a frame at a time until they stop.
+            foreach (string method in new[] { "DetectAudioFadeWithoutAveragingFromEnd", "DetectAudioFadeWithAveragingFromEnd" })
+            {
+                Global.stream = open();
+                Assert.True(Task.Run(() => EditorTests.Call(form, method, 0)).Wait(20000), method);
+            }
+            Global.stream = null;
         }
 
         [Fact]
@@ -349,6 +382,14 @@ namespace VisualSegueEditorv2.Tests
             string text = ReadInternal(tagged);
             Assert.Contains("Cue: 300", text);
             Assert.Contains("XRestrictionsHex: 0A FF", text);
+        }
+
+        [Fact]
+        public void XmlPacketReaderFindsAPacketNearTheFileEnd()
+        {
+            string path = Path.Combine(dir, "x.wav");
+            File.WriteAllText(path, "RIFF<?xpacket end='w'?>");
+            Assert.Equal(new[] { "1", "4", "13", "" }, Form1.readRIFFWAVE_XML_Tag(path, "3C3F787061636B6574"));
         }
 
         [Fact]
