@@ -626,24 +626,24 @@ namespace VisualSegueEditorv2
             proc.EnableRaisingEvents = true;
             proc.StartInfo.CreateNoWindow = true;
 
-            // Set when either stream sends its end-of-data null. Because one event is shared, the
-            // Wait below can return after only one stream has finished.
-            System.Threading.ManualResetEventSlim outputCollectedEvent = new System.Threading.ManualResetEventSlim(false);
+            // Counts down once for each stream's end-of-data null, so the Wait below returns only
+            // after both streams have finished.
+            System.Threading.CountdownEvent outputCollectedEvent = new System.Threading.CountdownEvent(2);
 
             // Define the error output handler
             proc.ErrorDataReceived += (sender, e) =>
             {
-                // Handlers run on thread-pool threads, and the string concatenation is not
-                // synchronized between the two streams.
-                if (e.Data == null) outputCollectedEvent.Set();
-                else captureoutput += e.Data + Environment.NewLine;
+                // Handlers run on thread-pool threads, so the two streams take turns at the
+                // string concatenation.
+                if (e.Data == null) outputCollectedEvent.Signal();
+                else lock (outputCollectedEvent) { captureoutput += e.Data + Environment.NewLine; }
             };
 
             // Define the standard output handler
             proc.OutputDataReceived += (sender, e) =>
             {
-                if (e.Data == null) outputCollectedEvent.Set();
-                else captureoutput += e.Data + Environment.NewLine;
+                if (e.Data == null) outputCollectedEvent.Signal();
+                else lock (outputCollectedEvent) { captureoutput += e.Data + Environment.NewLine; }
             };
 
             // Start the process and begin asynchronous read for both streams
@@ -663,6 +663,8 @@ namespace VisualSegueEditorv2
             {
                 // Wait until the asynchronous output is collected
                 outputCollectedEvent.Wait(); // Waits until all output is read
+                proc.Dispose();
+                outputCollectedEvent.Dispose();
             }
 
             Global.ShowDebug("Remove tags output: ");
@@ -687,20 +689,20 @@ namespace VisualSegueEditorv2
             proc.EnableRaisingEvents = true;
             proc.StartInfo.CreateNoWindow = true;
 
-            System.Threading.ManualResetEventSlim outputCollectedEvent = new System.Threading.ManualResetEventSlim(false);
+            System.Threading.CountdownEvent outputCollectedEvent = new System.Threading.CountdownEvent(2);
 
             // Define the error output handler
             proc.ErrorDataReceived += (sender, e) =>
             {
-                if (e.Data == null) outputCollectedEvent.Set();
-                else captureoutput += e.Data + Environment.NewLine;
+                if (e.Data == null) outputCollectedEvent.Signal();
+                else lock (outputCollectedEvent) { captureoutput += e.Data + Environment.NewLine; }
             };
 
             // Define the standard output handler
             proc.OutputDataReceived += (sender, e) =>
             {
-                if (e.Data == null) outputCollectedEvent.Set();
-                else captureoutput += e.Data + Environment.NewLine;
+                if (e.Data == null) outputCollectedEvent.Signal();
+                else lock (outputCollectedEvent) { captureoutput += e.Data + Environment.NewLine; }
             };
 
             // Start the process and begin asynchronous read for both streams
@@ -718,6 +720,8 @@ namespace VisualSegueEditorv2
             {
                 // Wait until the asynchronous output is collected
                 outputCollectedEvent.Wait(); // Waits until all output is read
+                proc.Dispose();
+                outputCollectedEvent.Dispose();
             }
 
             Global.ShowDebug("Remove tags output: ");
@@ -1022,20 +1026,20 @@ namespace VisualSegueEditorv2
             proc.EnableRaisingEvents = true;
             proc.StartInfo.CreateNoWindow = true;
 
-            System.Threading.ManualResetEventSlim outputCollectedEvent = new System.Threading.ManualResetEventSlim(false);
+            System.Threading.CountdownEvent outputCollectedEvent = new System.Threading.CountdownEvent(2);
 
             // Define the error output handler
             proc.ErrorDataReceived += (sender, e) =>
             {
-                if (e.Data == null) outputCollectedEvent.Set();
-                else captureoutput += e.Data + Environment.NewLine;
+                if (e.Data == null) outputCollectedEvent.Signal();
+                else lock (outputCollectedEvent) { captureoutput += e.Data + Environment.NewLine; }
             };
 
             // Define the standard output handler
             proc.OutputDataReceived += (sender, e) =>
             {
-                if (e.Data == null) outputCollectedEvent.Set();
-                else captureoutput += e.Data + Environment.NewLine;
+                if (e.Data == null) outputCollectedEvent.Signal();
+                else lock (outputCollectedEvent) { captureoutput += e.Data + Environment.NewLine; }
             };
 
             // Start the process and begin asynchronous read for both streams
@@ -1053,6 +1057,8 @@ namespace VisualSegueEditorv2
             {
                 // Wait until the asynchronous output is collected
                 outputCollectedEvent.Wait(); // Waits until all output is read
+                proc.Dispose();
+                outputCollectedEvent.Dispose();
             }
 
             // (tag variable is the field name, like "cover art")
@@ -1136,13 +1142,14 @@ namespace VisualSegueEditorv2
                     {
                         // Find the end of the sequence (next occurrence of "00000000" after the keyword)
                         int endIndex = bufferContent.IndexOf("00000000", lastIndex + searchString.Length);
+                        // A match on an odd digit starts inside a byte ending in 0; the zero bytes
+                        // start with the next pair.
+                        if (endIndex % 2 == 1) endIndex++;
 
                         // Extract the substring from the keyword to the end marker
                         if (lastIndex + searchString.Length >= 0 && endIndex != -1)
                         {
-                            // The -2 drops one byte before the zero run. The hex string can split
-                            // there in the middle of a byte, since IndexOf is not aligned to
-                            // pairs.
+                            // The -2 drops one byte before the zero run.
                             string id = bufferContent.Substring(lastIndex + searchString.Length, endIndex - (lastIndex + searchString.Length) - 2);
                             string sequenceToRemove = "4150455441474558D0070000";
                             return RemoveHexSequence(id, sequenceToRemove);
@@ -1179,6 +1186,7 @@ namespace VisualSegueEditorv2
                     if (lastIndex != -1)
                     {
                         int endIndex = bufferContent.IndexOf("00000000", lastIndex + searchString.Length);
+                        if (endIndex % 2 == 1) endIndex++;
 
                         if (lastIndex + searchString.Length >= 0 && endIndex != -1)
                         {

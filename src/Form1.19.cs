@@ -332,9 +332,9 @@ namespace VisualSegueEditorv2
                         Global.ShowDebug("Start Date: " + startDate.ToString("yyyy-MMM-dd"));
                         Global.ShowDebug("End Date: " + endDate.ToString("yyyy-MMM-dd"));
 
-                        // A decoded value that prints as this text is treated as no date, and an
-                        // empty string is stored instead.
-                        if (startDate.ToString().ToUpper() != "30/12/1899 12:00:00 AM")
+                        // The base date (raw 0) is treated as no date, and an empty string is
+                        // stored instead.
+                        if (startDate != new DateTime(1899, 12, 30))
                         {
                             Global.startdate = startDate.ToString("yyyy-MMM-dd").ToUpper();
                         }
@@ -344,7 +344,7 @@ namespace VisualSegueEditorv2
 
                         }
 
-                        if (endDate.ToString().ToUpper() != "30/12/1899 12:00:00 AM")
+                        if (endDate != new DateTime(1899, 12, 30))
                         {
                             Global.enddate = endDate.ToString("yyyy-MMM-dd").ToUpper();
                         }

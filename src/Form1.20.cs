@@ -795,8 +795,9 @@ namespace VisualSegueEditorv2
 
 
         /// <summary>
-        /// Writes the seconds since midnight in 24-hour form as two big-endian bytes plus an AM/PM
-        /// flag. For example, 08:00:00 is 28800 = 0x7080, giving "00 70 80 00".
+        /// Writes the seconds into the half day (12-hour form) as two big-endian bytes plus an
+        /// AM/PM flag, as ConvertHexToTime reads them. For example, 08:00:00 is 28800 = 0x7080,
+        /// giving "00 70 80 00", and 20:00:00 gives "00 70 80 01".
         /// </summary>
         public static string ConvertTimeToHex(DateTime time)
         {
@@ -808,11 +809,11 @@ namespace VisualSegueEditorv2
             }
 
             // Calculate total seconds
-            int totalSeconds = (time.Hour * 3600) + (time.Minute * 60) + time.Second;
+            int totalSeconds = ((time.Hour % 12) * 3600) + (time.Minute * 60) + time.Second;
 
             // Split into high and low bytes
             byte high = (byte)(totalSeconds >> 8);
-            // Only the low 16 bits of totalSeconds are kept in high and low.
+            // At most 43199, so totalSeconds fits the 16 bits of high and low.
             byte low = (byte)(totalSeconds & 0xFF);
 
             // AM/PM flag: PM = 1, AM = 0

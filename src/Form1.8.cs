@@ -128,7 +128,7 @@ namespace VisualSegueEditorv2
                 // row matches, nothing is updated and the method returns false.
                 if (row.Cells["_main_Full_Path"].Value != null && row.Cells["_main_Full_Path"].Value.ToString() == GRabfilename)
                 {
-                    if (row.Cells["_main_Title"].Value != mtitle)
+                    if (row.Cells["_main_Title"].Value?.ToString() != mtitle)
                     {
                         // The setting must be exactly lowercase "true". In that case the title
                         // comes from the file's own tag. The parsed title is used only when
@@ -148,7 +148,7 @@ namespace VisualSegueEditorv2
                         }
                         needsReload = true;
                     }
-                    if (row.Cells["_main_Artist"].Value != martist)
+                    if (row.Cells["_main_Artist"].Value?.ToString() != martist)
                     {
                         
                         // This follows the same priority rules as the title: tag first, with the
@@ -165,7 +165,7 @@ namespace VisualSegueEditorv2
                         {
                             row.Cells["_main_Artist"].Value = martist;
                         }
-
+                        needsReload = true;
                     }
                         // The album is compared only when the cell already holds a value. With
                         // prioritiseMP3 set, the tag's album is written even if it is null.

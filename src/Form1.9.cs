@@ -451,11 +451,10 @@ namespace VisualSegueEditorv2
 
             Global.ShowDebug(ToBinary(Convert.ToInt32(HumanDate[3]), 5));
             Global.ShowDebug(ToBinary(Convert.ToInt32(HumanDate[4]), 6));
-            Global.ShowDebug(ToBinary(Convert.ToInt32(HumanDate[5]), 5));
-            // Time fields use 5, 6 and 5 bits. Seconds get only 5 bits, so 0 to 31 fit; a value of
-            // 32 or more makes the string longer than 32 bits and only the first 32 bits are read
-            // below.
-            string TimeBin = ToBinary(Convert.ToInt32(HumanDate[3]), 5) + ToBinary(Convert.ToInt32(HumanDate[4]), 6) + ToBinary(Convert.ToInt32(HumanDate[5]), 5);
+            Global.ShowDebug(ToBinary(Convert.ToInt32(HumanDate[5]) / 2, 5));
+            // Time fields use 5, 6 and 5 bits. Seconds are stored halved, as FromDosFileTimeDate
+            // reads them, so 0 to 59 fit the 5 bits and an odd second rounds down.
+            string TimeBin = ToBinary(Convert.ToInt32(HumanDate[3]), 5) + ToBinary(Convert.ToInt32(HumanDate[4]), 6) + ToBinary(Convert.ToInt32(HumanDate[5]) / 2, 5);
             Global.ShowDebug("TimeBin:" + TimeBin);
 
             string temp = "";

@@ -437,16 +437,18 @@ namespace VisualSegueEditorv2
             }
             catch (Exception sd)
             {
+                Global.isSaving = false;
                 MessageBox.Show("Save Failed with the following error 02: " + sd.Message, "error");
 
                 formsPlot2.Enabled = false;
                 Global.ShowDebug(output_String);
-                string input_temp = output_String.ToString();
+                string input_temp = global_File_selected;
+                // The file is released before the fix rewrites it; the reload below opens it anew.
+                Global.stream?.Dispose();
                 SearchAndReplaceHexValues(input_temp, "5100000002000000585265737472696374696F6E73", "4900000002000002585265737472696374696F6E73");
                 Global.ShowDebug("Done with the fix");
                 formsPlot2.Enabled = true;
                 reloadWaveFile();
-                Global.stream.Dispose();
             }
         }
 

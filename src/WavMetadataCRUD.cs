@@ -41,7 +41,7 @@ internal class WavMetadataCRUD
                     {
                         // Two hex characters are dropped before the zero run, so the extracted
                         // text stops one byte short of it.
-                        string after = hexData.Substring(position + keyHex.Length, nextNullHex - position - keyHex.Length - 2);
+                        string after = hexData.Substring(position + keyHex.Length, Math.Max(0, nextNullHex - position - keyHex.Length - 2));
 
                         string keyHex2 = "4150455441474558D0070000";
                         string result = RemoveHexSequence(after, keyHex2);
@@ -49,6 +49,10 @@ internal class WavMetadataCRUD
                         // With useHex the value must already be an even-length hex string;
                         // otherwise each character becomes one ASCII byte.
                         byte[] bytesToWrite = StringToByteArray(useHex ? value : BitConverter.ToString(Encoding.ASCII.GetBytes(value)).Replace("-", ""));
+                        // A shorter value is padded with zero bytes up to the stored value's length
+                        // (the item's size field, eight bytes before the key), so no byte of the
+                        // old value stays behind.
+                        Array.Resize(ref bytesToWrite, Math.Max(bytesToWrite.Length, BitConverter.ToInt32(buffer, position / 2 - 3)));
                         // Hex offsets are halved to get byte offsets; the new bytes overwrite in
                         // place, and the file length only grows if they run past its end.
                         fileStream.Seek(readStartPosition + (position + keyHex.Length) / 2, SeekOrigin.Begin);

@@ -510,11 +510,14 @@ namespace VisualSegueEditorv2
                                     // outer loop is left by the check at line 441.
                                     break;
                                 }
+                                // Continuing also skips the clearing below, so the failed cell
+                                // keeps its green mark and is retried on the next save.
+                                continue;
                             }
 
                         }
-                        // Runs for every cell reached, edited or not, so a successful save leaves
-                        // no green marks on that row.
+                        // Runs for every cell reached but a failed one, edited or not, so a
+                        // successful save leaves no green marks on that row.
                         cell.Style.BackColor = Color.Empty;
                     }
 
@@ -522,6 +525,7 @@ namespace VisualSegueEditorv2
                 }
             }
 
+            if (aborted) { return; }
             MessageBox.Show(
                 "Save process completed.",
                 "Done",

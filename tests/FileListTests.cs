@@ -314,6 +314,19 @@ namespace VisualSegueEditorv2.Tests
         }
 
         [Fact]
+        public void RefreshMetadataReportsAChangeOnlyWhenACellDiffersFromTheFile()
+        {
+            string file = Tag(MakeWav(dir, "one.wav", 0.5), ("Title", "Song"), ("Artist", "Band"), ("Cue", "1"));
+            Load(dir);
+            Assert.False(form.readCurePointsOnly_gridcheck(file));
+
+            Row("one.wav").Cells["_main_Artist"].Value = "Old";
+            Assert.True(form.readCurePointsOnly_gridcheck(file));
+            Assert.Equal("Band", Row("one.wav").Cells["_main_Artist"].Value);
+            Global.File_1_Loading = 0;
+        }
+
+        [Fact]
         public void ScanFillsCueOverlapAndSegueOfTheTickedFileFromItsAudio()
         {
             MakeWav(dir, "one.wav", 4, toneFrom: 0.5, toneTo: 3.0);
@@ -382,6 +395,10 @@ namespace VisualSegueEditorv2.Tests
             string text = ReadInternal(tagged);
             Assert.Contains("Cue: 300", text);
             Assert.Contains("XRestrictionsHex: 0A FF", text);
+
+            // The hex scan ends a value where the next item's header starts, here a size of 0x10.
+            Tag(tagged, ("ID", "abc"), ("Next", "0123456789ABCDEF"));
+            Assert.Equal("616263", typeof(Form1).GetMethod("SearchAndExtract", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { tagged, "ID" }));
         }
 
         [Fact]
@@ -421,6 +438,10 @@ namespace VisualSegueEditorv2.Tests
             form.InterpretRestrictions(new byte[45]);
             Assert.Equal("Unknown", Global.SPLVersionActive);
             Assert.EndsWith("Length:45", Global.FileError);
+
+            // Times and dates are encoded as the decoders read them: 2025-01-01 08:00:10 packs to 5A21 4005.
+            Assert.Equal("20:30:15", Form1.ConvertHexToTime(Form1.ConvertTimeToHex(new DateTime(2025, 1, 1, 20, 30, 15))));
+            Assert.Equal("0540215A", form.PlayDateConversion_ToHex(new[] { "45", "1", "1", "8", "0", "10" }));
         }
 
         // ---- helpers ----

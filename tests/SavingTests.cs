@@ -87,13 +87,17 @@ namespace VisualSegueEditorv2.Tests
             string b = Tag(MakeWav(dir, "b.wav", 2), ("Title", "B"));
             using (Form1 form = NewForm())
             {
-                List<DataGridViewRow> rows = AddRows(form, a, b);
+                List<DataGridViewRow> rows = AddRows(form, a, b, Path.Combine(dir, "gone.wav"));
                 Call(form, "btnToggleEdit_Click", null, EventArgs.Empty);
                 Assert.False(form.dataGridView_MAIN_Filelist.Columns["_main_Outro"].ReadOnly);
 
                 rows[0].Cells["_main_Cue"].Value = "300";
                 rows[1].Cells["_main_Outro"].Value = "4000";
-                TestSupport.AnswerMessageBoxes(() => Call(form, "buttonSaveAdjustments_Click", null, EventArgs.Empty));
+                rows[2].Cells["_main_Cue"].Value = "500";
+                TestSupport.AnswerMessageBoxes(() => Call(form, "buttonSaveAdjustments_Click", null, EventArgs.Empty), DialogResult.Yes);
+
+                // The edit that could not be written keeps its mark for the next save.
+                Assert.Equal(Color.LightGreen, rows[2].Cells["_main_Cue"].Style.BackColor);
             }
 
             Assert.Equal(new[] { "Title=A", "Cue=300" }, Items(a));
@@ -199,6 +203,14 @@ namespace VisualSegueEditorv2.Tests
             {
                 Assert.Equal("Old title", file.GetTag(TagLib.TagTypes.Id3v1).Title);
             }
+        }
+
+        [Fact]
+        public void WavWriterOverwritesTheWholeOfALongerStoredValue()
+        {
+            string wav = Tag(MakeWav(NewFolder(), "a.wav", 2), ("Title", "Hello"), ("Cue", "100"));
+            WavMetadataCRUD.WriteMetadata(wav, "Title", "Hi");
+            Assert.Equal(new[] { "Title=Hi\0\0\0", "Cue=100" }, Items(wav));
         }
 
         private static Form1 NewForm()
