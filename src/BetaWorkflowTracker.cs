@@ -14,8 +14,8 @@ namespace VisualSegueEditorv2
     public static class BetaWorkflowTracker
     {
         /// <summary>
-        /// Holds the actions since the last save; cleared only after a summary event is sent
-        /// successfully, so a failed send keeps them for the next attempt.
+        /// Holds the actions since the last save; the sent ones are removed only after a summary
+        /// event is sent successfully, so a failed send keeps them for the next attempt.
         /// </summary>
         private static List<WorkflowAction> currentWorkflow = new();
         private static DateTime lastActionTime = DateTime.UtcNow;
@@ -56,8 +56,9 @@ namespace VisualSegueEditorv2
             // Hook into the main form's events
             HookIntoForm(mainForm);
 
-            // Also hook into all currently open forms
-            Application.OpenForms.Cast<Form>().ToList().ForEach(form => HookIntoForm(form));
+            // Also hook into all other currently open forms; mainForm is usually among them and is
+            // already hooked.
+            Application.OpenForms.Cast<Form>().Where(form => form != mainForm).ToList().ForEach(form => HookIntoForm(form));
         }
 
         /// <summary>
@@ -66,8 +67,7 @@ namespace VisualSegueEditorv2
         public static void HookIntoForm(Form form)
         {
             // Calling this twice for the same form adds duplicate handlers and records each event
-            // twice; Initialize hooks mainForm and then every open form, which usually includes
-            // mainForm.
+            // twice, so Initialize hooks mainForm once and then every other open form.
             if (!isInitialized || !BetaManager.IsBetaMode)
                 return;
 
@@ -205,9 +205,9 @@ namespace VisualSegueEditorv2
             if (!isInitialized || !BetaManager.IsBetaMode)
                 return;
 
-            // The cast assumes every top-level item is a ToolStripMenuItem; any other
-            // ToolStripItem type at the top level throws InvalidCastException.
-            foreach (ToolStripMenuItem item in menuStrip.Items)
+            // Only menu items are hooked; separators, text boxes and combo boxes at the top level
+            // are passed over, as they are in the submenus.
+            foreach (var item in menuStrip.Items.OfType<ToolStripMenuItem>())
             {
                 HookIntoMenuItem(item, formName);
             }
@@ -244,9 +244,8 @@ namespace VisualSegueEditorv2
             // Start new workflow if idle for too long
             if (timeSinceLastAction > NEW_WORKFLOW_THRESHOLD_SECONDS && currentWorkflow.Count > 0)
             {
-                // Fire-and-forget: the save runs concurrently while this action is added to the
-                // same list, so the new action can land in the flushed workflow or be cleared with
-                // it.
+                // Fire-and-forget: the save sends the actions listed now, and this action, added
+                // while it runs, stays for the next workflow.
                 _ = SaveWorkflowAsync();
             }
 
@@ -292,6 +291,7 @@ namespace VisualSegueEditorv2
             if (!isInitialized || !BetaManager.IsBetaMode || currentWorkflow.Count == 0)
                 return;
 
+            int sent = currentWorkflow.Count;
             try
             {
                 // Create a workflow summary event
@@ -312,11 +312,13 @@ namespace VisualSegueEditorv2
                     }).ToList()
                 });
 
-                // Reset for next workflow
-                currentWorkflow.Clear();
+                // Reset for next workflow: only the actions sent are removed, and those tracked
+                // while the summary was sent are numbered again from 1.
+                currentWorkflow.RemoveRange(0, sent);
+                currentWorkflow.ForEach(a => a.Sequence -= sent);
                 // Not reached if the send throws, so the actions and numbering carry over into the
                 // next workflow.
-                actionSequence = 0;
+                actionSequence -= sent;
             }
             catch (Exception)
             {

@@ -378,8 +378,14 @@ namespace VisualSegueEditorv2
                 Anchor = AnchorStyles.Bottom | AnchorStyles.Right
             };
             // The async lambda lets the dialog stay responsive while the request runs; failures
-            // are handled inside SendFeedbackAsync.
-            btnSend.Click += async (s, e) => await SendFeedbackAsync();
+            // are handled inside SendFeedbackAsync. The button is off meanwhile, so a second
+            // click cannot send the feedback twice.
+            btnSend.Click += async (s, e) =>
+            {
+                btnSend.Enabled = false;
+                await SendFeedbackAsync();
+                btnSend.Enabled = true;
+            };
 
             // DialogResult.Cancel makes a click close the modal dialog without extra code.
             var btnCancel = new Button

@@ -602,8 +602,9 @@ namespace VisualSegueEditorv2
                     {
                         if (schedule[day, hour])
                         {
+                            using var brush = new SolidBrush(scheduleColor);
                             graphics.FillRectangle(
-                                new SolidBrush(scheduleColor),
+                                brush,
                                 hour * blockWidth,
                                 day * blockHeight,
                                 blockWidth,
@@ -662,8 +663,9 @@ namespace VisualSegueEditorv2
                         {
                             Color startColor = Color.LimeGreen;
 
+                            using var brush = new SolidBrush(startColor);
                             graphics.FillRectangle(
-                                new SolidBrush(startColor),
+                                brush,
                                 hour * blockWidth,
                                 day * blockHeight,
                                 blockWidth,

@@ -85,9 +85,9 @@ namespace VisualSegueEditorv2
 
                 MessageBox.Show("Settings saved successfully!");
             }
-            catch
+            catch (Exception ex)
             {
-                Console.WriteLine("Could not save the settings.");
+                MessageBox.Show("Could not save the settings: " + ex.Message);
             }
         }
 

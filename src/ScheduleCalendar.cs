@@ -21,6 +21,11 @@ namespace VisualSegueEditorv2
         private Dictionary<DateTime, List<(string Index, string Title, DateTime StartDate, DateTime StopDate)>> episodeSchedule;
         public All_Metadata allMetadata;
         private IContainer components;
+        /// <summary>
+        /// Fonts of the month headers and of the cells, made once and shared by every redraw.
+        /// </summary>
+        private static readonly Font MonthFont = new Font("Segoe UI", 10, FontStyle.Bold);
+        private static readonly Font CellFont = new Font("Segoe UI", 9);
 
         /// <summary>
         /// Rows are read from All_Metadata.Instance and not from the allMetadata argument. Episodes
@@ -187,7 +192,7 @@ namespace VisualSegueEditorv2
                             if (!string.IsNullOrEmpty(txtIndex.Text) && !string.IsNullOrEmpty(txtTitle.Text) && dtpStart.Value <= dtpStop.Value)
                             {
                                 AddEpisode(dtpStart.Value, dtpStop.Value, txtIndex.Text, txtTitle.Text);
-                                GenerateCalendar(new DateTime(2025, 7, 1), 7, 1);
+                                GenerateCalendar(DateTime.Today, 15, 12);
                                 addEpisodeForm.DialogResult = DialogResult.OK;
                                 addEpisodeForm.Close();
                             }
@@ -249,7 +254,9 @@ namespace VisualSegueEditorv2
         private void GenerateCalendar(DateTime startMonth, int numberOfMonths, int monthsBefore)
         {
             // Every call rebuilds the whole grid, so the grid must be redrawn after schedule
-            // changes.
+            // changes. The current cell is let go first: under Mono, clearing the columns while a
+            // day cell is being edited throws.
+            dgvCalendar.CurrentCell = null;
             dgvCalendar.Columns.Clear();
             dgvCalendar.Rows.Clear();
 
@@ -275,7 +282,7 @@ namespace VisualSegueEditorv2
                 // Month header row. Its day cells are grey and get no Tag.
                 int monthRowIndex = dgvCalendar.Rows.Add();
                 dgvCalendar.Rows[monthRowIndex].Cells[0].Value = currentMonth.ToString("MMMM yyyy");
-                dgvCalendar.Rows[monthRowIndex].Cells[0].Style.Font = new Font("Segoe UI", 10, FontStyle.Bold);
+                dgvCalendar.Rows[monthRowIndex].Cells[0].Style.Font = MonthFont;
 
                 for (int col = 1; col < 8; col++)
                 {
@@ -340,7 +347,7 @@ namespace VisualSegueEditorv2
 
             // Set global cell style for better readability
             dgvCalendar.DefaultCellStyle.WrapMode = DataGridViewTriState.True;
-            dgvCalendar.DefaultCellStyle.Font = new Font("Segoe UI", 9);
+            dgvCalendar.DefaultCellStyle.Font = CellFont;
             dgvCalendar.DefaultCellStyle.Padding = new Padding(2, 2, 2, 2);
         }
         private int GetWeekOfMonth(DateTime date)

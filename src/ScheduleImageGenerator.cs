@@ -28,12 +28,14 @@ public class ScheduleImageGenerator
                 Color dayColor = schedule[day, 0] ? Color.Green : Color.Red;
                 // The side marker only reflects hour 0 of that day: green if that hour is set, red
                 // otherwise.
-                g.FillRectangle(new SolidBrush(dayColor), 0, day * 2, 2, 2);
+                using (var brush = new SolidBrush(dayColor))
+                    g.FillRectangle(brush, 0, day * 2, 2, 2);
 
                 for (int hour = 0; hour < 24; hour++)
                 {
                     Color cellColor = schedule[day, hour] ? Color.Green : Color.White;
-                    g.FillRectangle(new SolidBrush(cellColor), 2 + hour * 2, day * 2, 2, 2); // Start filling at x=2 to account for side indicators
+                    using (var brush = new SolidBrush(cellColor))
+                        g.FillRectangle(brush, 2 + hour * 2, day * 2, 2, 2); // Start filling at x=2 to account for side indicators
                 }
             }
         }

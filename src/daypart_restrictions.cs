@@ -530,18 +530,13 @@ namespace VisualSegueEditorv2
 
         private void buttonSaveTemplate_Click(object sender, EventArgs e)
         {
-            // The name of the selected dropdown item decides between update and insert. A
-            // non-blank name means an existing template is selected and is updated in place. With
-            // no selection, ?. yields null, the text box becomes empty and the name prompt below
-            // appears.
-            dynamic selectedTemplate = comboBoxTemplates.SelectedItem;
-            // textBox2 carries the template name to SaveTemplate. It is overwritten on every
-            // save, so anything typed there earlier is lost.
-            textBox2.Text = selectedTemplate?.DisplayName;
-
+            // The name typed into textBox2 decides between update and insert, whatever the
+            // dropdown shows: the name of an existing template updates it in place, any other
+            // name is inserted as a new template, and an empty box brings up the name prompt
+            // below.
             if (!string.IsNullOrWhiteSpace(textBox2.Text))
             {
-                SaveTemplate(textBox2.Text, TemplateData(), true);
+                SaveTemplate(textBox2.Text, TemplateData(), TemplateNameExists(textBox2.Text));
 
             }
             else
@@ -576,16 +571,11 @@ namespace VisualSegueEditorv2
         private void buttonSaveTemplate61Above_Click(object sender, EventArgs e)
         {
             // This handler follows the same update-or-insert rule as buttonSaveTemplate_Click. It
-            // uses textBoxTemplateName6Plus as the name holder.
-            dynamic selectedTemplate = comboBoxTemplates.SelectedItem;
-
-            // The selected item's DisplayName overwrites whatever the user typed into the name
-            // box. A new name can only come from the prompt, and only when nothing is selected.
-            textBoxTemplateName6Plus.Text = selectedTemplate?.DisplayName;
-
+            // uses textBoxTemplateName6Plus as the name holder, which choosing a template fills
+            // with that template's name.
             if (!string.IsNullOrWhiteSpace(textBoxTemplateName6Plus.Text))
             {
-                SaveTemplate(textBoxTemplateName6Plus.Text, TemplateData(), true);
+                SaveTemplate(textBoxTemplateName6Plus.Text, TemplateData(), TemplateNameExists(textBoxTemplateName6Plus.Text));
 
             }
             else

@@ -156,5 +156,20 @@ namespace VisualSegueEditorv2.Tests
             Assert.Equal(1L, row["TueActive"]);
             Assert.Equal(0L, row["D0_H06"]);
         }
+
+        [Fact]
+        public void OtherSaveHandlersInsertATypedNewNameWhileATemplateIsSelected()
+        {
+            SaveNew("Morning", "checkBox_D0_H06");
+            Click(form, "buttonTemplateNew_Click");
+            Get<TextBox>(form, "textBoxTemplateName6Plus").Text = "Evening";
+            Click(form, "buttonSaveTemplate61Above_Click");
+            ((TextBox)typeof(daypart_restrictions).GetField("textBox2", Any).GetValue(form)).Text = "Night";
+            Click(form, "buttonSaveTemplate_Click");
+
+            var rows = (List<Dictionary<string, object>>)Call(form, "ReadTemplates");
+            Assert.Equal(new[] { "Morning", "Evening", "Night" }, rows.Select(r => r["TemplateName"]));
+            Assert.Equal(1L, rows[0]["D0_H06"]);
+        }
     }
 }

@@ -119,6 +119,39 @@ namespace VisualSegueEditorv2.Tests
             Assert.Equal(3, schedule.Count);
         }
 
+        [Fact]
+        public void AddingAnEpisodeOnADayKeepsTheMonthsAroundToday()
+        {
+            AppPaths.MigrateLegacyFiles();
+            using (var form = new Form1())
+            using (var calendar = new ScheduleCalendar(null))
+            using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                calendar.Show();
+                DataGridView grid = calendar.Controls.OfType<DataGridView>().Single();
+                object firstMonth = grid.Rows[0].Cells[0].Value;
+                grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().SelectMany(r => r.Cells.Cast<DataGridViewCell>()).First(c => c.Tag is DateTime);
+                grid.BeginEdit(true);
+
+                // The Add Episode dialog gets a title and its OK inside its modal loop.
+                timer.Tick += (s, e) =>
+                {
+                    Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Add Episode" && f.Visible);
+                    if (dialog == null)
+                        return;
+                    timer.Stop();
+                    dialog.Controls.OfType<TextBox>().Last().Text = "Night News";
+                    dialog.Controls.OfType<Button>().First().PerformClick();
+                };
+                timer.Start();
+                grid.ContextMenuStrip.Items[0].PerformClick();
+
+                Assert.Equal(DateTime.Today.AddMonths(-12).ToString("MMMM yyyy"), firstMonth);
+                Assert.Equal(firstMonth, grid.Rows[0].Cells[0].Value);
+                Assert.Contains(grid.Rows.Cast<DataGridViewRow>(), r => r.Cells.Cast<DataGridViewCell>().Any(c => c.Value is string v && v.Contains("• Night News")));
+            }
+        }
+
         /// <summary>
         /// Lists the file in the main grid the way a loaded file shows, with its Cue column.
         /// </summary>
