@@ -216,6 +216,7 @@ namespace VisualSegueEditorv2
                 menuItemCopyFilename,
                 menuItemRemoveExplorePath,
                 menuItemRemoveAPETag_process,
+                menuItemMoreScanCueValues,
                 menuItemOpenInTrackTool,
                 menuItemOpenInMisc
             ]);

@@ -47,8 +47,8 @@ namespace VisualSegueEditorv2
                 case 16:
                 case 24:
                 case 32:
-                    // Position starts at the end and is moved back before every read. Each Read
-                    // then moves it forward again, so the net step per loop is one frame.
+                    // Position starts at the end; the loop then reads each frame from the last
+                    // one back.
                     stream.Position = stream.Length; // Start at the end
                     byte[] waveData = new byte[bytesPerSample];
                     // Converts dB to a linear peak. For example, -40 dB gives 10^(-40/20) = 0.01,
@@ -61,9 +61,8 @@ namespace VisualSegueEditorv2
 
                     for (long i = totalSamples - 1; i >= 0; i--)
                     {
-                        // Step back one frame before reading. The read advances Position by one
-                        // frame, so without this step the same frame would be read every time.
-                        stream.Position -= bytesPerSample;
+                        // Read moves the stream forward, so the position is set before every read.
+                        stream.Position = i * bytesPerSample;
                         stream.Read(waveData, 0, bytesPerSample);
                         float? amplitude = GetAmplitude(waveData, bitsPerSample, channels, stream.WaveFormat.Encoding);
 
@@ -545,6 +544,8 @@ namespace VisualSegueEditorv2
             {
                 _daypartForm = new daypart_restrictions();
                 _daypartForm.ShowDialogTracked();
+                // A closed modal dialog is only hidden; disposing it lets the next click open a new one.
+                _daypartForm.Dispose();
             }
             else
             {

@@ -60,6 +60,31 @@ namespace VisualSegueEditorv2.Tests
         }
 
         [Fact]
+        public void ToolsMenuOpensTheDialogEachTime()
+        {
+            int shown = 0;
+            using (var main = new Form1())
+            using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                main.Show();
+                timer.Tick += (s, e) =>
+                {
+                    foreach (var open in Application.OpenForms.OfType<daypart_restrictions>().Where(f => f.Visible && !forms.Contains(f)).ToList())
+                    {
+                        shown++;
+                        open.Close();
+                    }
+                };
+                timer.Start();
+                var tools = main.Controls.OfType<MenuStrip>().Single().Items.Cast<ToolStripMenuItem>().Single(i => i.Text.Contains("Tools"));
+                var item = tools.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text.StartsWith("DayPart"));
+                item.PerformClick();
+                item.PerformClick();
+            }
+            Assert.Equal(2, shown);
+        }
+
+        [Fact]
         public void NewClearsNameDaysHoursAndActive()
         {
             Get<TextBox>(form, "textBoxTemplateName6Plus").Text = "Morning";

@@ -346,7 +346,7 @@ namespace VisualSegueEditorv2.Tests
             // The list's menu item scans too, also after a cancel left the flag down.
             Global.ScanningCueFiles = 0;
             Row("two.wav").Cells["ColumnSelect"].Value = true;
-            EditorTests.Call(form, "menuItemMoreScanCueValues_Click", null, EventArgs.Empty);
+            MenuItem(grid.ContextMenuStrip, "Scan Selected File(s) Cue Values").PerformClick();
             Assert.Equal("0", Row("two.wav").Cells["_main_Cue"].Value);
         }
 
@@ -361,6 +361,8 @@ namespace VisualSegueEditorv2.Tests
                 new[] { typeof(BlockAlignReductionStream), typeof(float), typeof(int) }, null).Invoke(form, new object[] { open(), 1.5f, 90000 });
             Assert.InRange(fadeStart.Value, 95, 100);
             Assert.Equal(fadeStart, cue);
+            Assert.InRange(((float?)typeof(Form1).GetMethod("DetectFadeOut", BindingFlags.Instance | BindingFlags.NonPublic, null,
+                new[] { typeof(BlockAlignReductionStream), typeof(float) }, null).Invoke(form, new object[] { open(), -40f })).Value, 95, 101);
             Assert.InRange(((float?)EditorTests.Call(form, "DetectFadeOutPoint", open(), -60f, 1f)).Value, 95, 101);
             using (var reader = new AudioFileReader(path))
             {
