@@ -117,8 +117,8 @@ public partial class Form1 : Form
             int fftSize = 4096;
             int num = 5000;
             // The step aims for about 5000 FFT frames across the song; 2,400,000 samples gives a
-            // step of 480. Fewer than 5000 samples gives a step of 0.
-            int stepSize = item.Length / num;
+            // step of 480. Fewer than 5000 samples gives the smallest step, 1.
+            int stepSize = Math.Max(1, item.Length / num);
             // Only 0 to 3000 Hz is kept, so the image shows the low band.
             Global.sg = new Spectrogram.SpectrogramGenerator(value, fftSize, stepSize, 0.0, 3000.0);
             Global.sg.Add(item);
@@ -130,11 +130,13 @@ public partial class Form1 : Form
             Global.limitsXMax = limits.XRange.Max;
             // The trackbar value sets the spectrogram intensity.
             Bitmap bitmap = Global.sg.GetBitmap(trackBarSpectral_Intensity.Value, false);
+            Global.ms?.Dispose();
             Global.ms = new MemoryStream();
             // The bitmap goes through BMP bytes because ScottPlot.Image is built from a byte
             // array.
             bitmap.Save(Global.ms, System.Drawing.Imaging.ImageFormat.Bmp);
             Global.tempbmp = new ScottPlot.Image(Global.ms.ToArray());
+            bitmap.Dispose();
             new ScottPlot.CoordinateRect(0, Global.SampleMaxLimit_Calculated, 0, 1);
             if (dBSpectralToolStripMenuItem.Checked)
             {

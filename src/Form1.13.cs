@@ -468,37 +468,46 @@ namespace VisualSegueEditorv2
                 {
                     System.IO.FileInfo fi = new System.IO.FileInfo(Audio_Filename1);
                     string FileDataExtension2 = fi.Extension.ToLower();
-                    if (FileDataExtension2 == ".mp3")
+                    try
                     {
-                        Global.pcm = WaveFormatConversionStream.CreatePcmStream(new Mp3FileReader(Audio_Filename1));
-                        Global.stream = new BlockAlignReductionStream(Global.pcm);
-                    }
-                    else if (FileDataExtension2 == ".wav")
-                    {
-                        // Try WaveFileReader first, fallback to MediaFoundationReader if needed
-                        try
+                        if (FileDataExtension2 == ".mp3")
                         {
-                            Global.pcm = new WaveChannel32(new WaveFileReader(Audio_Filename1));
+                            Global.pcm = WaveFormatConversionStream.CreatePcmStream(new Mp3FileReader(Audio_Filename1));
                             Global.stream = new BlockAlignReductionStream(Global.pcm);
                         }
-                        catch (Exception waveFileError)
+                        else if (FileDataExtension2 == ".wav")
                         {
+                            // Try WaveFileReader first, fallback to MediaFoundationReader if needed
                             try
                             {
-                                Global.pcm = new WaveChannel32(new MediaFoundationReader(Audio_Filename1));
+                                Global.pcm = new WaveChannel32(new WaveFileReader(Audio_Filename1));
                                 Global.stream = new BlockAlignReductionStream(Global.pcm);
                             }
-                            catch (Exception mediaFoundationError)
+                            catch (Exception waveFileError)
                             {
-                                throw mediaFoundationError;
+                                try
+                                {
+                                    Global.pcm = new WaveChannel32(new MediaFoundationReader(Audio_Filename1));
+                                    Global.stream = new BlockAlignReductionStream(Global.pcm);
+                                }
+                                catch (Exception mediaFoundationError)
+                                {
+                                    throw mediaFoundationError;
+                                }
                             }
                         }
+                        else
+                        {
+                            // For all other audio formats, use MediaFoundationReader
+                            Global.pcm = new WaveChannel32(new MediaFoundationReader(Audio_Filename1));
+                            Global.stream = new BlockAlignReductionStream(Global.pcm);
+                        }
                     }
-                    else
+                    catch (Exception error)
                     {
-                        // For all other audio formats, use MediaFoundationReader
-                        Global.pcm = new WaveChannel32(new MediaFoundationReader(Audio_Filename1));
-                        Global.stream = new BlockAlignReductionStream(Global.pcm);
+                        // As in the decoding above, a file that can't be decoded is only noted
+                        // here. ReadMono below reports it, and no spectrogram is built from it.
+                        Global.ShowDebug("Error with Incorrect Format - #2: " + error.Message);
                     }
 
                     // The spectrogram is built from a mono copy resampled to 16000 Hz, read from
@@ -516,8 +525,8 @@ namespace VisualSegueEditorv2
                     int stepSize = 5000;
                     // stepCount is the sample count divided by 5000, so a 60 second track read at
                     // 16000 Hz mono gives 960000 / 5000 = 192 steps. A track shorter than 5000
-                    // samples gives 0.
-                    int stepCount = audioAsSingleArray.Length / stepSize;
+                    // samples gives the smallest step, 1.
+                    int stepCount = Math.Max(1, audioAsSingleArray.Length / stepSize);
                     int imageWidth = 800;
                     int imageHeight = 600;
                     var localbmp = new System.Drawing.Bitmap(imageWidth, imageHeight, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
@@ -538,7 +547,7 @@ namespace VisualSegueEditorv2
                         // spectralBaseBitmap usable for the next load of the same file.
                         localbmp = new System.Drawing.Bitmap(spectralBaseBitmap);
                     }
-                    else if (needsSpectral)
+                    else if (needsSpectral && audioAsSingleArray.Length > 0)
                     {
                         // Old spectrogram resources are released before the generator is replaced,
                         // so only one spectrogram is held in memory at a time.
@@ -691,10 +700,17 @@ namespace VisualSegueEditorv2
                 Global.ShowDebug("SECTION 5");
 
                 // If the cue points cannot be read, the method stops here. The play buttons stay
-                // as they were, and the save button stays disabled.
+                // as they were, the save button and the plot stay disabled, and the loading
+                // message, flag and decoders are cleared as at the end of a load.
                 bool cuereadworked = ReadCuePointsOnly(Audio_Filename1, 0) == 1;
                 if (cuereadworked == false)
                 {
+                    label_WelcomeText.Visible = false;
+                    FinishLoadingProgress();
+                    DisposeWave();
+                    if (Global.pcm != null) { Global.pcm.Dispose(); }
+                    if (customWaveViewer1.WaveStream != null) { customWaveViewer1.WaveStream.Dispose(); }
+                    Global.File_1_Loading = 0;
                     return;
                 }
 

@@ -768,8 +768,8 @@ public static int ConvertBytesToNumericValue(byte[] bytes)
             dataX1_plot.IsVisible = false;
             dataX2_plot.IsVisible = false;
 
-            // Grab current X limits
-            double maxx = formsPlot2.Plot.Axes.GetLimits().XRange.Max;
+            // The track's end on the time axis, whatever part of it is zoomed into view
+            double maxx = Global.SampleMaxLimit_Calculated;
 
             // Remove old overlay image
             formsPlot2.Plot.Remove(imgTop);
@@ -1162,8 +1162,8 @@ public static int ConvertBytesToNumericValue(byte[] bytes)
             if (!EnsureSpectralBuilt())
                 return false; // fallback will reload
 
-            // 2) Get current limits
-            double maxx = formsPlot2.Plot.Axes.GetLimits().XRange.Max;
+            // 2) The track's end on the time axis, whatever part of it is zoomed into view
+            double maxx = Global.SampleMaxLimit_Calculated;
 
             // 3) Remove current overlay image only
             formsPlot2.Plot.Remove(imgTop);

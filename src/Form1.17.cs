@@ -15,10 +15,9 @@ namespace VisualSegueEditorv2 {
             dataX1_plot.IsVisible = true;
             dataX2_plot.IsVisible = true;
 
-            // The X range maximum is read before the old image is removed, so the new image spans
-            // the same time axis the plot currently shows; for a 180 s track the image covers
-            // 0..180 on X and 0..1 on Y.
-            double audioLen = formsPlot2.Plot.Axes.GetLimits().XRange.Max;
+            // The image spans the whole track on the time axis, whatever part of it is zoomed into
+            // view; for a 180 s track the image covers 0..180 s on X and 0..1 on Y.
+            double audioLen = Global.SampleMaxLimit_Calculated;
 
             formsPlot2.Plot.Remove(imgTop);
 

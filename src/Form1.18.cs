@@ -345,7 +345,7 @@ namespace VisualSegueEditorv2
                     }
 
                     // Get sampleRate
-                    int sampleRate = Global.special_sample_rate[0];
+                    int sampleRate = Global.special_sample_rate[filename_value];
 
                     // Convert sample rate per second to sample rate per day
                     double sampleRatePerDay = 86400d * sampleRate;
@@ -550,14 +550,14 @@ namespace VisualSegueEditorv2
                                     // Will hold the temporary values
                                     float lowest = float.MaxValue;
                                     float highest = float.MinValue;
-                                    // The step is 6 bytes, two 24-bit values per pass, so this
-                                    // assumes two channels. Mono frames would read past the frame.
+                                    // The step is 6 bytes, two 24-bit values per pass. A mono
+                                    // frame holds one value, which then stands for both.
                                     for (int nLast = bufOff; nLast < bufOff + bytesPerSample; nLast += 6)
                                     {
                                         if (introModeToolStripMenuItem.Checked != true)
                                         {
                                             int value1 = buffer[nLast] | (buffer[nLast + 1] << 8) | (buffer[nLast + 2] << 16);
-                                            int value2 = buffer[nLast + 3] | (buffer[nLast + 4] << 8) | (buffer[nLast + 5] << 16);
+                                            int value2 = nLast + 3 < bufOff + bytesPerSample ? buffer[nLast + 3] | (buffer[nLast + 4] << 8) | (buffer[nLast + 5] << 16) : value1;
                                             // These steps extend the sign bit of a 24-bit value
                                             // into a 32-bit int. Example: 0xFFFFFF becomes -1.
                                             if ((value1 & 0x800000) != 0)
@@ -602,14 +602,14 @@ namespace VisualSegueEditorv2
                                 {
                                     float lowest = float.MaxValue;
                                     float highest = float.MinValue;
-                                    // The 32-bit branch reads IEEE floats two at a time, so it
-                                    // also assumes two channels.
+                                    // The 32-bit branch reads IEEE floats two at a time; a mono
+                                    // frame's one value stands for both.
                                     for (int nLast = bufOff; nLast < bufOff + bytesPerSample; nLast += 8)
                                     {
                                         if (introModeToolStripMenuItem.Checked != true)
                                         {
                                             float normalizedValue1 = BitConverter.ToSingle(buffer, nLast);
-                                            float normalizedValue2 = BitConverter.ToSingle(buffer, nLast + 4);
+                                            float normalizedValue2 = nLast + 4 < bufOff + bytesPerSample ? BitConverter.ToSingle(buffer, nLast + 4) : normalizedValue1;
                                             if (normalizedValue1 < lowest)
                                             {
                                                 lowest = normalizedValue1;
@@ -807,7 +807,6 @@ namespace VisualSegueEditorv2
                         formsPlot2.Plot.Axes.RectifyX();
                         Global.ShowDebug(formsPlot2.Plot.Axes.ToString());
                         var limits = formsPlot2.Plot.Axes.GetLimits();
-                        Global.SampleMaxLimit_Calculated = limits.Right;
                         // Vertical limits are locked to the autoscaled range, so only horizontal
                         // pan and zoom remain.
                         var LockedVertical = new LockedVertical(formsPlot2.Plot.Axes.Left, limits.Bottom, limits.Top);
@@ -816,6 +815,8 @@ namespace VisualSegueEditorv2
                         // The right limit comes from the trimmed length, so the view and boundary
                         // end at the real audio, not the claimed duration.
                         double xMax = dataX2.Length * 16 / sampleRatePerDay;
+                        // The spectral images span the same 0..xMax, the track's end.
+                        Global.SampleMaxLimit_Calculated = xMax;
                         formsPlot2.Plot.Axes.SetLimits(0, xMax, 0, 1);
                         // The boundary stops panning or zooming past 0..xMax in time or 0..1 in
                         // amplitude. The limits are set again after it is added so the view starts

@@ -649,18 +649,23 @@ public partial class Form1 : Form
 
         return max;
     }
-    private void DrawWaveform(float[] waveform, int canvasWidth, int canvasHeight, int penWidth)
+    /// <summary>
+    /// The waveform drawn in lime on black into a new bitmap of the given size, which the caller
+    /// owns; null for a size a Bitmap cannot have.
+    /// </summary>
+    private Bitmap DrawWaveform(float[] waveform, int canvasWidth, int canvasHeight, int penWidth)
     {
         // Zero or negative sizes return early because a Bitmap cannot be created with them.
         if (canvasWidth < 1 || canvasHeight < 1)
-            return;
+            return null;
 
-        using (Graphics graphics = Graphics.FromImage(new Bitmap(canvasWidth, canvasHeight)))
+        Bitmap bitmap = new Bitmap(canvasWidth, canvasHeight);
+        using (Graphics graphics = Graphics.FromImage(bitmap))
+        using (Pen pen = new Pen(System.Drawing.Color.Lime, penWidth))
         {
             // Clear the image
 
             graphics.Clear(System.Drawing.Color.Black);
-            Pen pen = new Pen(System.Drawing.Color.Lime, penWidth);
             pen.StartCap = System.Drawing.Drawing2D.LineCap.Round;
             pen.EndCap = System.Drawing.Drawing2D.LineCap.Round;
 
@@ -676,5 +681,6 @@ public partial class Form1 : Form
                 graphics.DrawLine(pen, x, (canvasHeight / 2) - y1, x + 1, (canvasHeight / 2) - y2);
             }
         }
+        return bitmap;
     }
 }

@@ -388,6 +388,7 @@ namespace VisualSegueEditorv2
             formsPlot2.Plot.Remove(vLine_segue);
             formsPlot2.Plot.Remove(vLineCueMinus);
             formsPlot2.Plot.Remove(vLineHookSpan);
+            formsPlot2.Plot.Remove(vLine_PlayHead);
 
             // The starting X values 1 to 7 are only placeholders. Real positions are assigned from
             // the stored cue values further down, and a line whose value is absent keeps its
@@ -448,7 +449,7 @@ namespace VisualSegueEditorv2
             vLineHookSpan.Label.Text = "vLineHookSpan";
             vLineHookSpan.IsDraggable = true; // allow user to a position by dragging the line
             vLineHookSpan.X1 = 1;
-            vLineHookSpan.X1 = 2;
+            vLineHookSpan.X2 = 2;
 
             // The play head is added last so it is drawn above the cue lines. It is not draggable.
             vLine_PlayHead = this.formsPlot2.Plot.Add.VerticalLine(10, 2);
@@ -958,9 +959,9 @@ namespace VisualSegueEditorv2
                         string formattedTimeqq41 = string.Format("{0:D2}:{1:D2}:{2:D2}.{3:D3}",
                         timeSpan41.Hours, timeSpan41.Minutes, timeSpan41.Seconds, timeSpan41.Milliseconds);
                         itemText_HookStart.Text = formattedTimeqq41;
-                        // float.Parse throws on text that is not a plain number, and that
-                        // exception is not caught in this method.
-                        float HookStart_ms = float.Parse(HookStart1); ;
+                        // Read as every other field is, so decimals and other cultures' separators
+                        // don't stop the load.
+                        float HookStart_ms = ParseCueMs(HookStart1); ;
                         itemText_HookStart.Text = (HookStart_ms / 60 / 1000).ToString();
                         var values4 = ConvertMillisecondsToFormatted(HookStart_ms);
                         values4 = ConvertMillisecondsToFormatted(HookStart_ms);
@@ -1060,10 +1061,10 @@ namespace VisualSegueEditorv2
 
                         vLineHookSpan.X2 = pos5;
                         vLineHookSpan.FillColor = Color.FromARGB(0x4C4D4F50);
-                        if (vLine_hook_start.IsVisible = true)
+                        if (vLine_hook_start.IsVisible == true)
                         {
 
-                            if (vLine_hook_len.IsVisible = true)
+                            if (vLine_hook_len.IsVisible == true)
                             {
 
                                 // The hook span and the play-hook buttons are only enabled when
@@ -1118,6 +1119,12 @@ namespace VisualSegueEditorv2
                     // file handle is not held while the user edits markers.
                     Global.stream.Dispose();
                 }
+                file.Dispose();
+                DisposeWave();
+            }
+            else
+            {
+                // Without cue points the decoder and tag file are released all the same.
                 file.Dispose();
                 DisposeWave();
             }

@@ -332,7 +332,7 @@ namespace VisualSegueEditorv2
             vLineHookSpan.Label.Text = "vLineHookSpan";
             vLineHookSpan.IsDraggable = true;
             vLineHookSpan.X1 = 1;
-            vLineHookSpan.X1 = 2;
+            vLineHookSpan.X2 = 2;
 
             vLine_PlayHead = formsPlot2.Plot.Add.VerticalLine(10);
             vLine_PlayHead.Label.Text = "";
@@ -408,6 +408,10 @@ namespace VisualSegueEditorv2
 
                             case "HookStart":
                                 HookStart = value;
+                                break;
+
+                            case "HookLen":
+                                HookLen = value;
                                 break;
 
                             case "Cue":
@@ -741,7 +745,7 @@ namespace VisualSegueEditorv2
                             TimeSpan timeSpan = TimeSpan.FromMilliseconds(ParseCueMs(TextItem_HookStart));
                             string formattedTime = $"{timeSpan.Hours:D2}:{timeSpan.Minutes:D2}:{timeSpan.Seconds:D2}.{timeSpan.Milliseconds:D3}";
                             itemText_HookStart.Text = formattedTime;
-                            float TextItemInt = float.Parse(TextItem_HookStart);
+                            float TextItemInt = ParseCueMs(TextItem_HookStart);
                             itemText_HookStart.Text = (TextItemInt / 60 / 1000).ToString();
                             string TextItemInt3 = ConvertMillisecondsToFormatted(TextItemInt);
 
@@ -784,9 +788,9 @@ namespace VisualSegueEditorv2
                             // not found, so TextItem will be empty anyway
                         }
                     }
-                    if (HookStart != "")
+                    if (HookLen != "")
                     {
-                        TextItem_HookLen = HookStart;
+                        TextItem_HookLen = HookLen;
                     }
                     if (TextItem_HookLen != "")
                     {
@@ -864,6 +868,11 @@ namespace VisualSegueEditorv2
                 {
                     Global.stream.Dispose();
                 }
+                tagFile1.Dispose();
+                DisposeWave();
+            }
+            else
+            {
                 tagFile1.Dispose();
                 DisposeWave();
             }

@@ -1,4 +1,5 @@
 using System.Reflection;
+using System.Globalization;
 using System.Security.Cryptography;
 using NAudio.Wave;
 using ScottPlot;
@@ -43,6 +44,37 @@ namespace VisualSegueEditorv2.Tests
                 Assert.Equal("Record", Get<TextBox>(form, "textBox_AlbumName").Text);
                 Assert.NotEmpty(Plot(form).GetPlottables<Signal>());
                 Assert.NotNull(Get<ImageRect>(form, "imgTop"));
+
+                // A hook start with decimals, under a culture that writes them with a comma.
+                CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("fr-FR");
+                try
+                {
+                    OpenRow(form, Tag(MakeWav(NewFolder(), "track.wav", 3), ("HookStart", "1500.0"), ("HookLen", "500")));
+                }
+                finally
+                {
+                    Thread.CurrentThread.CurrentCulture = culture;
+                }
+                Assert.Equal("00:00:01.500", Get<TextBox>(form, "itemText_HookStart").Text);
+                Assert.Equal(2000, Get<VerticalLine>(form, "vLine_hook_len").X * MsPerDay, 0);
+            }
+        }
+
+        [Fact]
+        public void AFileThatCannotBeReadEndsItsLoadInEachView()
+        {
+            string bad = Path.Combine(NewFolder(), "bad.wav");
+            File.WriteAllText(bad, "not audio");
+            foreach (bool wave in new[] { true, false })
+            {
+                Form1 form = null;
+                TestSupport.AnswerMessageBoxes(() => form = OpenInEditor(bad, wave));
+                using (form)
+                {
+                    Assert.False(Get<Label>(form, "label_WelcomeText").Visible);
+                    Assert.Equal(0, Global.File_1_Loading);
+                }
             }
         }
 
@@ -72,11 +104,17 @@ namespace VisualSegueEditorv2.Tests
             using (Form1 form = OpenInEditor(Tag(MakeWav(NewFolder(), "track.wav", 2, channels: 2), ("Cue", "500"))))
             {
                 var views = new List<string>();
+                // Zoomed into the first second: each spectral image still spans the whole track.
+                Plot(form).Axes.SetLimitsX(0, 1000 / MsPerDay);
                 foreach (string view in new[] { "spectraldBLevelsToolStripMenuItem_Click", "splitWaveSpectralToolStripMenuItem_Click",
                     "dBLevelsToolStripMenuItem_Click", "spectralToolStripMenuItem_Click" })
                 {
                     Call(form, view, null, EventArgs.Empty);
                     views.Add(Picture(form));
+                    if (view != "dBLevelsToolStripMenuItem_Click")
+                    {
+                        Assert.Equal(2000, Get<ImageRect>(form, "imgTop").Rect.Right * MsPerDay, 0);
+                    }
                 }
                 Assert.Equal(4, views.Distinct().Count());
 
