@@ -814,9 +814,9 @@ namespace VisualSegueEditorv2
             // WASAPI
             try
             {
-                var enumerator = new NAudio.CoreAudioApi.MMDeviceEnumerator();
+                using var enumerator = new NAudio.CoreAudioApi.MMDeviceEnumerator();
                 foreach (var d in enumerator.EnumerateAudioEndPoints(NAudio.CoreAudioApi.DataFlow.Render, NAudio.CoreAudioApi.DeviceState.Active))
-                    if (!string.IsNullOrWhiteSpace(d.FriendlyName)) WASAPIList.Add("WASAPI: " + d.FriendlyName);
+                    using (d) if (!string.IsNullOrWhiteSpace(d.FriendlyName)) WASAPIList.Add("WASAPI: " + d.FriendlyName);
                 if (WASAPIList.Count > 1) rawGroups.Add(WASAPIList);
             }
             catch (Exception ex) { Global.ShowDebug("WASAPI enum failed: " + ex.Message); }
