@@ -1119,15 +1119,10 @@ namespace VisualSegueEditorv2
                     // file handle is not held while the user edits markers.
                     Global.stream.Dispose();
                 }
-                file.Dispose();
-                DisposeWave();
             }
-            else
-            {
-                // Without cue points the decoder and tag file are released all the same.
-                file.Dispose();
-                DisposeWave();
-            }
+            // With or without cue points the decoder and tag file are released.
+            file.Dispose();
+            DisposeWave();
             // The box is checked for any SegueDB value except "-1", including when no SegueDB key
             // was read at all.
             checkBoxCrossFadeSegueDB.Checked = segue_db != "-1";

@@ -868,14 +868,10 @@ namespace VisualSegueEditorv2
                 {
                     Global.stream.Dispose();
                 }
-                tagFile1.Dispose();
-                DisposeWave();
             }
-            else
-            {
-                tagFile1.Dispose();
-                DisposeWave();
-            }
+            // With or without cue points the decoder and tag file are released.
+            tagFile1.Dispose();
+            DisposeWave();
             formsPlot2.Enabled = true;
             return (1);
 
