@@ -84,12 +84,14 @@ namespace VisualSegueEditorv2
         /// <summary>
         /// Reads the first 8 hex digits as one SPL date value, the way v61lower_DecodeHexToDate
         /// reads its first value, and gives its year and its "MMM-dd" day, so that year-day
-        /// reads as the yyyy-MMM-dd dates the rest of the list holds.
+        /// reads as the yyyy-MMM-dd dates the rest of the list holds. The base date (raw 0) is
+        /// no date, and both parts are then null.
         /// </summary>
-        private static (int, string) DecodeSplHex1996(string hex)
+        private static (int?, string?) DecodeSplHex1996(string hex)
         {
             string digits = hex.Replace(" ", "");
             (DateTime date, _) = v61lower_DecodeHexToDate(digits.Substring(0, Math.Min(8, digits.Length)));
+            if (date == new DateTime(1899, 12, 30)) return (null, null);
             return (date.Year, date.ToString("MMM-dd", System.Globalization.CultureInfo.InvariantCulture).ToUpper());
         }
 

@@ -622,6 +622,7 @@ namespace VisualSegueEditorv2
             int processedCounter = 0;
             foreach (DataGridViewRow row in dataGridView.Rows)
             {
+                BlockAlignReductionStream? scanStream = null;
                 try
                 {
                     if (Convert.ToBoolean(row.Cells["ColumnSelect"].Value))
@@ -637,7 +638,7 @@ namespace VisualSegueEditorv2
                             // This field is shared with the waveform viewer. Here it is replaced
                             // for each scanned file and disposed of at the end of that file's
                             // pass.
-                            Global.stream = new BlockAlignReductionStream(new WaveChannel32(new AudioFileReader(fileUri)));    //CSCore was stupid, using NAudio
+                            Global.stream = scanStream = new BlockAlignReductionStream(new WaveChannel32(new AudioFileReader(fileUri)));    //CSCore was stupid, using NAudio
                         
                             if (updateSegue)
                             {
@@ -691,15 +692,19 @@ namespace VisualSegueEditorv2
                                     }
                             }
                             }
-                            // This line is not reached when an exception is thrown after the
-                            // stream was opened. In that case the stream stays in Global.stream
-                            // until the next file replaces it.
+                            // When an exception is thrown after the stream was opened, the catch
+                            // below releases it instead.
                             Global.stream.Dispose();
                             Global.stream = null;
                     }
                 }
                 catch (Exception ex)
                 {
+                    if (scanStream != null)
+                    {
+                        scanStream.Dispose();
+                        Global.stream = null;
+                    }
                     // Display debugging
                     Global.ShowDebug("Error processing file: " + ex.Message);
                 }

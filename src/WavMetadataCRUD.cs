@@ -52,9 +52,20 @@ internal class WavMetadataCRUD
                         // A shorter value is padded with zero bytes up to the stored value's length
                         // (the item's size field, eight bytes before the key), so no byte of the
                         // old value stays behind.
-                        Array.Resize(ref bytesToWrite, Math.Max(bytesToWrite.Length, BitConverter.ToInt32(buffer, position / 2 - 3)));
-                        // Hex offsets are halved to get byte offsets; the new bytes overwrite in
-                        // place, and the file length only grows if they run past its end.
+                        int storedLength = BitConverter.ToInt32(buffer, position / 2 - 3);
+                        if (bytesToWrite.Length > storedLength)
+                        {
+                            // A longer value does not fit in place, so the tag is written again
+                            // with the item resized, keeping its flags (the four bytes before the key).
+                            fileStream.Dispose();
+                            APETag.TAPETag tag = new APETag.TAPETag();
+                            tag.UpdateField(key, bytesToWrite, filePath, BitConverter.ToInt32(buffer, position / 2 + 1));
+                            Global.ShowDebug(tag.WriteTagInFile(filePath) ? "Metadata written successfully." : "Error: the tag could not be written.");
+                            return;
+                        }
+                        Array.Resize(ref bytesToWrite, storedLength);
+                        // Hex offsets are halved to get byte offsets; the new bytes overwrite the
+                        // stored value in place.
                         fileStream.Seek(readStartPosition + (position + keyHex.Length) / 2, SeekOrigin.Begin);
                         fileStream.Write(bytesToWrite, 0, bytesToWrite.Length);
 
