@@ -49,9 +49,8 @@ internal class WavMetadataCRUD
                         // With useHex the value must already be an even-length hex string;
                         // otherwise each character becomes one ASCII byte.
                         byte[] bytesToWrite = StringToByteArray(useHex ? value : BitConverter.ToString(Encoding.ASCII.GetBytes(value)).Replace("-", ""));
-                        // A shorter value is padded with zero bytes up to the stored value's length
-                        // (the item's size field, eight bytes before the key), so no byte of the
-                        // old value stays behind.
+                        // The stored value's length is the item's size field, eight bytes before
+                        // the key.
                         int storedLength = BitConverter.ToInt32(buffer, position / 2 - 3);
                         if (bytesToWrite.Length > storedLength)
                         {
@@ -63,6 +62,8 @@ internal class WavMetadataCRUD
                             Global.ShowDebug(tag.WriteTagInFile(filePath) ? "Metadata written successfully." : "Error: the tag could not be written.");
                             return;
                         }
+                        // A shorter value is padded with zero bytes up to that length, so no byte
+                        // of the old value stays behind.
                         Array.Resize(ref bytesToWrite, storedLength);
                         // Hex offsets are halved to get byte offsets; the new bytes overwrite the
                         // stored value in place.

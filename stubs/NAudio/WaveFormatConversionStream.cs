@@ -56,8 +56,6 @@ namespace NAudio.Wave
 
     internal static class SampleConversion
     {
-        // NAudio.Core's ToSampleProvider rejects WAVE_FORMAT_EXTENSIBLE (e.g. 24-bit WAVs), so such
-        // a source is first presented with its plain PCM / IEEE float equivalent.
         /// <summary>
         /// Writes count float samples as clipped little-endian 16-bit PCM at offset; returns the
         /// bytes written.
@@ -74,6 +72,8 @@ namespace NAudio.Wave
             return count * 2;
         }
 
+        // NAudio.Core's ToSampleProvider rejects WAVE_FORMAT_EXTENSIBLE (e.g. 24-bit WAVs), so such
+        // a source is first presented with its plain PCM / IEEE float equivalent.
         internal static ISampleProvider ToSamples(IWaveProvider source) =>
             (source.WaveFormat.Encoding == WaveFormatEncoding.Extensible ? new StandardFormatView(source) : source).ToSampleProvider();
 
