@@ -310,9 +310,9 @@ namespace VisualSegueEditorv2
             float totalSamples = Global.stream.Length / bytesPerMillisecond;
             // The flag is only ever raised here, never cleared, so it marks that at least one file
             // has loaded.
-            if (newfileloaded_initilised == false)
+            if (newfileloaded_initialised == false)
             {                
-                newfileloaded_initilised = true;
+                newfileloaded_initialised = true;
             }
 
             WaveFormat wfs;

@@ -146,7 +146,7 @@ namespace VisualSegueEditorv2
                 // metadata load is in progress. They are cleared afterwards.
                 Global.ReadingMetadata_NoRefresh = 1;
                 Global.File_1_Loading = 1;
-                if (readCurePointsOnly_gridcheck(fileUri))
+                if (readCuePointsOnly_gridcheck(fileUri))
                 {
                     ReadCuePointsOnly(fileUri, 0);
                 }
@@ -327,7 +327,7 @@ namespace VisualSegueEditorv2
             Global.File_1_Loading=tempstate;
         }
 
-        private void menuItemRemoveExplorePath_Click(object sender, EventArgs e)
+        private void menuItemExplorePath_Click(object sender, EventArgs e)
         {
             if (dataGridView_MAIN_Filelist.SelectedRows.Count > 0)
             {

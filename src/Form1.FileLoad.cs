@@ -131,7 +131,7 @@ namespace VisualSegueEditorv2
                 Global.toolStripProgressBar3Value = 1;
 
                 Global.File_1_Loading = 1;
-                newfileloaded_initilised = false;
+                newfileloaded_initialised = false;
 
                 // The previous wave and stream are released before new readers are opened on the
                 // next file.

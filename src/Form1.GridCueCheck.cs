@@ -12,7 +12,7 @@ namespace VisualSegueEditorv2
 
     public partial class Form1 : Form
     {
-        public bool readCurePointsOnly_gridcheck(string filename)
+        public bool readCuePointsOnly_gridcheck(string filename)
         {
             // Create a variable to store the key-value pair variable from the cure file
             string Cue = "";

@@ -223,9 +223,9 @@ namespace VisualSegueEditorv2
             float sampleSize_stream = (((WaveStream)Global.stream).WaveFormat.BitsPerSample / 8) * ((WaveStream)Global.stream).WaveFormat.Channels;
             var numberOfSamples_stream = Global.stream.Length / sampleSize_stream;
 
-            if (!newfileloaded_initilised)
+            if (!newfileloaded_initialised)
             {
-                newfileloaded_initilised = true;
+                newfileloaded_initialised = true;
             }
 
             int fileSampleRate = (((WaveStream)Global.stream).WaveFormat.SampleRate);
@@ -800,22 +800,22 @@ namespace VisualSegueEditorv2
                             {
                                 int TextItem_HookStart2 = ParseCueMs(TextItem_HookStart);
                                 int TextItem_HookLen2 = ParseCueMs(TextItem_HookLen);
-                                int oveallLength = TextItem_HookStart2 + TextItem_HookLen2;
+                                int overallLength = TextItem_HookStart2 + TextItem_HookLen2;
                                 Global.ShowDebug("HookLen:" + TextItem_HookLen);
 
-                                SetTextitemText_HookLen(oveallLength.ToString());
-                                itemText_HookLen.Text = oveallLength.ToString();
-                                TimeSpan timeSpan = TimeSpan.FromMilliseconds(ParseCueMs(oveallLength.ToString()));
+                                SetTextitemText_HookLen(overallLength.ToString());
+                                itemText_HookLen.Text = overallLength.ToString();
+                                TimeSpan timeSpan = TimeSpan.FromMilliseconds(ParseCueMs(overallLength.ToString()));
                                 string formattedTime = $"{timeSpan.Hours:D2}:{timeSpan.Minutes:D2}:{timeSpan.Seconds:D2}.{timeSpan.Milliseconds:D3}";
                                 itemText_HookLen.Text = formattedTime;
-                                float TextItemInt = float.Parse(oveallLength.ToString());
+                                float TextItemInt = float.Parse(overallLength.ToString());
                                 itemText_HookLen.Text = (TextItemInt / 60 / 1000).ToString();
                                 string TextItemInt3 = ConvertMillisecondsToFormatted(TextItemInt);
 
                                 TextItemInt3 = ConvertMillisecondsToFormatted(TextItemInt);
 
                                 itemText_HookLen.Text = formattedTime;
-                                TextItemInt = ParseCueMs(oveallLength.ToString());
+                                TextItemInt = ParseCueMs(overallLength.ToString());
                                 var fileSize2 = Global.stream.Length;
                                 var durationInMilliseconds2 = Global.stream.TotalTime.TotalMilliseconds;
 

@@ -320,7 +320,7 @@ public partial class Form1 : Form
     void formsPlot2_KeyUp(object? sender, KeyEventArgs e)
     {
         Global.ShowDebug(e.KeyValue.ToString());
-        if (e.KeyValue == DWMWA_TEXT_COLOR & Global.stream != null & output != null)
+        if (e.KeyValue == (int)Keys.Home & Global.stream != null & output != null)
         {
             if (output.PlaybackState == NAudio.Wave.PlaybackState.Playing && customWaveViewer1 != null)
             {
@@ -332,9 +332,8 @@ public partial class Form1 : Form
                 Global.stream.SetPosition(0);
             }
         }
-        // Key code 32 is Space. It toggles between Playing and Paused; a stopped output is left
-        // alone.
-        if (e.KeyValue == 32 & Global.stream != null & output != null)
+        // Space toggles between Playing and Paused; a stopped output is left alone.
+        if (e.KeyValue == (int)Keys.Space & Global.stream != null & output != null)
         {
             if (output.PlaybackState == NAudio.Wave.PlaybackState.Playing)
             {

@@ -214,7 +214,7 @@ namespace VisualSegueEditorv2
                 menuItemEditCueValue,
                 menuItemCopy,
                 menuItemCopyFilename,
-                menuItemRemoveExplorePath,
+                menuItemExplorePath,
                 menuItemRemoveAPETag_process,
                 menuItemMoreScanCueValues,
                 menuItemOpenInTrackTool,
@@ -247,7 +247,7 @@ namespace VisualSegueEditorv2
 
             menuItemCopy.Click += menuItemCopy_Click;
             menuItemCopyFilename.Click += menuItemCopyFilename_Click;
-            menuItemRemoveExplorePath.Click += menuItemRemoveExplorePath_Click;
+            menuItemExplorePath.Click += menuItemExplorePath_Click;
             menuItemRemoveAPETag_process.Click += menuItemRemoveAPETag_process_Click;
             menuItemMoreScanCueValues.Click += menuItemMoreScanCueValues_Click;
             menuItemOpenInTrackTool.Click += menuItemOpenInTrackTool_Click;
@@ -255,7 +255,7 @@ namespace VisualSegueEditorv2
             // The metadata version is read from Settings.ini once, at startup, into shared Global
             // state.
             IniFile iniMetatag = new IniFile("Settings.ini");
-            Global.MetadateVersion = iniMetatag.Read("MetadateVersion", "Main");
+            Global.MetadataVersion = iniMetatag.Read("MetadateVersion", "Main");
         }
 
         #endregion
@@ -279,7 +279,7 @@ namespace VisualSegueEditorv2
         private System.Windows.Forms.ToolStripMenuItem menuItemCopy     = new System.Windows.Forms.ToolStripMenuItem("Copy Filename Path");
         private System.Windows.Forms.ToolStripMenuItem menuItemCopyFilename = new System.Windows.Forms.ToolStripMenuItem("Copy Filename Only");
         private System.Windows.Forms.ToolStripMenuItem menuItemRemoveAPETag_process = new System.Windows.Forms.ToolStripMenuItem("Remove SPL Metadata - Process...");
-        private System.Windows.Forms.ToolStripMenuItem menuItemRemoveExplorePath    = new System.Windows.Forms.ToolStripMenuItem("Explore Path");
+        private System.Windows.Forms.ToolStripMenuItem menuItemExplorePath    = new System.Windows.Forms.ToolStripMenuItem("Explore Path");
         private System.Windows.Forms.ToolStripMenuItem menuItemMoreMetadata  = new System.Windows.Forms.ToolStripMenuItem("Date Metadata...");
         private System.Windows.Forms.ToolStripMenuItem menuItemMoreScanCueValues = new System.Windows.Forms.ToolStripMenuItem("Scan Selected File(s) Cue Values");
         private System.Windows.Forms.ToolStripMenuItem menuItemOpenInTrackTool = new System.Windows.Forms.ToolStripMenuItem("Open in TrackTool");
@@ -296,7 +296,7 @@ namespace VisualSegueEditorv2
         /// <summary>
         /// Set when a newly loaded file has finished its initialisation.
         /// </summary>
-        public bool newfileloaded_initilised = false; // flag for looking for a new file to be loaded, and initilisation being done.
+        public bool newfileloaded_initialised = false; // flag for looking for a new file to be loaded, and initilisation being done.
         #endregion
 
 

@@ -72,8 +72,8 @@ namespace VisualSegueEditorv2
                 Global.AutoPopulateFileListSubFolders = this.checkBoxAutoPopulateSubFolders.Checked == true ? "true" : "false";
                 openForm.SaveSettingsValue("AutoPopulateFileListSubFolders", Global.AutoPopulateFileListSubFolders, "Main");
 
-                Global.MetadateVersion = this.comboBoxMetadataVersion.SelectedItem.ToString();
-                openForm.SaveSettingsValue("MetadateVersion", Global.MetadateVersion, "Main");
+                Global.MetadataVersion = this.comboBoxMetadataVersion.SelectedItem.ToString();
+                openForm.SaveSettingsValue("MetadateVersion", Global.MetadataVersion, "Main");
 
                 Global.SendTelemetry = this.checkBoxSendUserTelemetry.Checked == true ? "true" : "false";
                 openForm.SaveSettingsValue("SendTelemetry", Global.SendTelemetry, "Main");
@@ -115,7 +115,7 @@ namespace VisualSegueEditorv2
             Global.DisplayModeDefault = MyIni.Read("DisplayModeDefault", "Main");
             Global.SpectralDisplayThemeDefault = MyIni.Read("SpectralDisplayThemeDefault", "Main");
             Global.AutoPopulateFileList = MyIni.Read("AutoPopulateFileList", "Main");
-            Global.MetadateVersion = MyIni.Read("MetadateVersion", "Main");
+            Global.MetadataVersion = MyIni.Read("MetadateVersion", "Main");
 
             // If nothing loading from INI file then create value for both object anmd INI file
             if (this.txtDirectoryPath.Text == "")
@@ -163,13 +163,13 @@ namespace VisualSegueEditorv2
             this.comboBoxSpectralDisplayTheme.SelectedItem = Global.SpectralDisplayThemeDefault;
 
 
-            if (Global.MetadateVersion == "")
+            if (Global.MetadataVersion == "")
             {
                 openForm.CreateSettingsValue("MetadateVersion", "Version 6.10 and above", "Main");
-                Global.MetadateVersion = "Version 6.10 and above";
+                Global.MetadataVersion = "Version 6.10 and above";
             }
 
-            this.comboBoxMetadataVersion.SelectedItem = Global.MetadateVersion;
+            this.comboBoxMetadataVersion.SelectedItem = Global.MetadataVersion;
 
             if (Global.AutoPopulateFileList == "")
             {

@@ -158,7 +158,7 @@ internal class Global
     public static int toolStripProgressBar3Value = 0;
     public static int toolStripProgressBar3Maximum = 100;
 
-    public static double strangeWavePerecentCorrection = 100.0;
+    public static double strangeWavePercentCorrection = 100.0;
 
     public static int AbortDrawing = 0;
     public static int CurrentlyDrawing = 0;
@@ -197,7 +197,7 @@ internal class Global
     public static string OutputDevice = "";
     public static string AutoPopulateFileList = "";
     public static string AutoPopulateFileListSubFolders = "";
-    public static string MetadateVersion = "";
+    public static string MetadataVersion = "";
     public static string fileformetadata = "";
 
     public static int ReadingMetadata_NoRefresh = 0;

@@ -31,11 +31,11 @@ namespace VisualSegueEditorv2
         /// <summary>
         /// This value is the GLOBALNET scope. The CONTEXT scope is passed inline as 0x5.
         /// </summary>
-        private const int RESOURCE_SCOPE = 0x2;
+        private const int RESOURCE_GLOBALNET = 0x2;
         private const int RESOURCEDISPLAYTYPE_SERVER = 0x2;
         private const int RESOURCEDISPLAYTYPE_SHARE = 0x3;
-        private const int RESOURCEDISPLAYTYPE_WORKGROUP = 0x9; // Added for workgroup/domain shares
-        private const int RESOURCEUSAGE_CONTAINER = 0x2; // Added for container resources
+        private const int RESOURCEDISPLAYTYPE_DIRECTORY = 0x9;
+        private const int RESOURCEUSAGE_CONTAINER = 0x2;
 
         private System.ComponentModel.IContainer components = null;
         private TreeView treeViewFolders;
@@ -966,7 +966,7 @@ namespace VisualSegueEditorv2
 
                 // Method 1: Enumerate with an empty container (no lpRemoteName)
                 result = WNetOpenEnum(
-                    RESOURCE_SCOPE,           // dwScope = RESOURCE_GLOBALNET (0x2)
+                    RESOURCE_GLOBALNET,           // dwScope = RESOURCE_GLOBALNET (0x2)
                     RESOURCETYPE_DISK,        // dwType = RESOURCETYPE_DISK (0x1)
                     RESOURCEUSAGE_CONTAINER,  // dwUsage = RESOURCEUSAGE_CONTAINER (0x2)
                     ref container,
@@ -1101,10 +1101,10 @@ namespace VisualSegueEditorv2
 
                     LogError($"  Resource {i}: DisplayType={resource.dwDisplayType}, RemoteName={resource.lpRemoteName}");
 
-                    // Accept servers, shares and workgroups that have a remote name
+                    // Accept servers, shares and directories that have a remote name
                     if ((resource.dwDisplayType == RESOURCEDISPLAYTYPE_SERVER ||
                          resource.dwDisplayType == RESOURCEDISPLAYTYPE_SHARE ||
-                         resource.dwDisplayType == RESOURCEDISPLAYTYPE_WORKGROUP) &&
+                         resource.dwDisplayType == RESOURCEDISPLAYTYPE_DIRECTORY) &&
                         !string.IsNullOrEmpty(resource.lpRemoteName))
                     {
                         // Strip the leading backslashes from the UNC path

@@ -318,10 +318,10 @@ namespace VisualSegueEditorv2.Tests
         {
             string file = Tag(MakeWav(dir, "one.wav", 0.5), ("Title", "Song"), ("Artist", "Band"), ("Cue", "1"));
             Load(dir);
-            Assert.False(form.readCurePointsOnly_gridcheck(file));
+            Assert.False(form.readCuePointsOnly_gridcheck(file));
 
             Row("one.wav").Cells["_main_Artist"].Value = "Old";
-            Assert.True(form.readCurePointsOnly_gridcheck(file));
+            Assert.True(form.readCuePointsOnly_gridcheck(file));
             Assert.Equal("Band", Row("one.wav").Cells["_main_Artist"].Value);
             Global.File_1_Loading = 0;
         }
