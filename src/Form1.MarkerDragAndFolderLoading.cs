@@ -51,7 +51,7 @@ public partial class Form1 : Form
         int sampleRate = Global.special_sample_rate[0];
         // 86,400 is the number of seconds in a day. It turns the day-based X coordinate into a
         // sample count, which the later division by the same rate turns back into seconds.
-        double timeUnit = 86400d * sampleRate;
+        double samplesPerDay = 86400d * sampleRate;
 
         Pixel mousePixel = new(e.Location.X, e.Location.Y);
         Coordinates mouseLocation = formsPlot2.Plot.GetCoordinates(mousePixel);
@@ -123,11 +123,11 @@ public partial class Form1 : Form
         if (Global.plot_Meta_Cue_sample_timeplot[0] != (decimal)vLine_cue.X)
         {
             Global.plot_Meta_Cue_sample_timeplot[0] = (decimal)vLine_cue.X;
-            // The plot's X axis is measured in days, so timeUnit and the sample-rate division
+            // The plot's X axis is measured in days, so samplesPerDay and the sample-rate division
             // cancel and this is X × 86,400,000. For example, X = 0.0006944 gives about 60,000 ms
             // (one minute). A zero sample rate makes the result NaN or infinite, and the check
             // below skips it.
-            double millisecondsPosition = ((double)vLine_cue.X * (double)timeUnit / Global.special_sample_rate[0]) * 1000;
+            double millisecondsPosition = (vLine_cue.X * samplesPerDay / Global.special_sample_rate[0]) * 1000;
 
             // Unlike the other markers, a cue at zero or a negative position leaves the text box
             // and Meta_Cue_ms unchanged.
@@ -166,7 +166,7 @@ public partial class Form1 : Form
 
 
             Console.WriteLine(" vLine_overlap");
-            double millisecondsPosition = ((double)vLine_overlap.X * (double)timeUnit / (double)Global.special_sample_rate[0]) * 1000;
+            double millisecondsPosition = (vLine_overlap.X * samplesPerDay / (double)Global.special_sample_rate[0]) * 1000;
                     
             if (!double.IsInfinity(millisecondsPosition))
             {
@@ -186,7 +186,7 @@ public partial class Form1 : Form
         if (Global.plot_Meta_Intro_sample_timeplot[0] != (decimal)vLine_intro.X)
         {
             Global.plot_Meta_Intro_sample_timeplot[0] = (decimal)vLine_intro.X;
-            double millisecondsPosition = ((double)vLine_intro.X * (double)timeUnit / Global.special_sample_rate[0]) * 1000;
+            double millisecondsPosition = (vLine_intro.X * samplesPerDay / Global.special_sample_rate[0]) * 1000;
 
             if (!double.IsInfinity(millisecondsPosition))
             {
@@ -205,7 +205,7 @@ public partial class Form1 : Form
         {
 
             Global.plot_Meta_HookStart_sample_timeplot[0] = (decimal)vLine_hook_start.X;
-            double millisecondsPosition = ((double)vLine_hook_start.X * (double)timeUnit / Global.special_sample_rate[0]) * 1000;
+            double millisecondsPosition = (vLine_hook_start.X * samplesPerDay / Global.special_sample_rate[0]) * 1000;
 
             if (!double.IsInfinity(millisecondsPosition))
             {
@@ -248,7 +248,7 @@ public partial class Form1 : Form
             Global.plot_Meta_HookLen_sample_timeplot[0] = (decimal)vLine_hook_len.X;
 
             Global.ShowDebug(" vLine_hook_len");
-            double millisecondsPosition = ((double)vLine_hook_len.X * (double)timeUnit / Global.special_sample_rate[0]) * 1000;
+            double millisecondsPosition = (vLine_hook_len.X * samplesPerDay / Global.special_sample_rate[0]) * 1000;
 
             // The hook end, like the hook start, only records a value when its text box already
             // holds one.
@@ -274,7 +274,7 @@ public partial class Form1 : Form
         {
 
             Global.plot_Meta_Outro_sample_timeplot[0] = (decimal)vLine_outro.X;
-            double millisecondsPosition = ((double)vLine_outro.X * (double)timeUnit / Global.special_sample_rate[0]) * 1000;
+            double millisecondsPosition = (vLine_outro.X * samplesPerDay / Global.special_sample_rate[0]) * 1000;
 
             if (!double.IsInfinity(millisecondsPosition))
             {
@@ -295,7 +295,7 @@ public partial class Form1 : Form
         {
 
             Global.plot_Meta_Segue_sample_timeplot[0] = (decimal)vLine_segue.X;
-            double millisecondsPosition = ((double)vLine_segue.X * (double)timeUnit / Global.special_sample_rate[0]) * 1000;
+            double millisecondsPosition = (vLine_segue.X * samplesPerDay / Global.special_sample_rate[0]) * 1000;
 
             if (!double.IsInfinity(millisecondsPosition))
             {
@@ -639,13 +639,13 @@ public partial class Form1 : Form
     /// </summary>
     /// <param name="SettingName"></param>
     /// <param name="SettingValue"></param>
-    /// <param name="SegmentName"></param>
-    public void CreateSettingsValue(string SettingName, string SettingValue, string SegmentName)
+    /// <param name="SectionName"></param>
+    public void CreateSettingsValue(string SettingName, string SettingValue, string SectionName)
     {
         try
         {
             var SettingsINI = new IniFile("Settings.ini");
-            SettingsINI.Write(SettingName, SettingValue, SegmentName);
+            SettingsINI.Write(SettingName, SettingValue, SectionName);
 
         }
         catch (Exception ex)
@@ -661,13 +661,13 @@ public partial class Form1 : Form
     /// </summary>
     /// <param name="SettingName"></param>
     /// <param name="SettingValue"></param>
-    /// <param name="SegmentName"></param>
-    public void SaveSettingsValue(string SettingName, string SettingValue, string SegmentName)
+    /// <param name="SectionName"></param>
+    public void SaveSettingsValue(string SettingName, string SettingValue, string SectionName)
     {
         try
         {
             var SettingsINI = new IniFile("Settings.ini");
-            SettingsINI.Write(SettingName, SettingValue, SegmentName);
+            SettingsINI.Write(SettingName, SettingValue, SectionName);
         }
         catch (Exception ex)
         {

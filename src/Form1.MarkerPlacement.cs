@@ -11,7 +11,7 @@ using System.Linq;
 using System.Numerics;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using TagLib; // make sure this is taglibsharp
+using TagLib;
 using Color = System.Drawing.Color;
 using Label = System.Windows.Forms.Label;
 
@@ -34,8 +34,7 @@ namespace VisualSegueEditorv2
         public void formsPlot2_MouseUp(object sender, MouseEventArgs e)
         {
             // Detect right-click
-            MouseButtons rightClick = MouseButtons.Right;
-            if (e.Button == rightClick)
+            if (e.Button == MouseButtons.Right)
             {
                 return;
             }
@@ -45,7 +44,7 @@ namespace VisualSegueEditorv2
             int sample_rate_adj = Global.special_sample_rate[0];
             // Factor that turns a plot X value, counted in days, into samples. At 44100 Hz it is
             // 86400 × 44100 = 3,810,240,000.
-            double audio_hours_adj = (double)60 * 60 * 24 * sample_rate_adj;
+            double samplesPerDay = (double)60 * 60 * 24 * sample_rate_adj;
 
             // determine point where left-click-up occured
             Pixel pixel = new Pixel(e.Location.X, (float)e.Location.Y);
@@ -63,15 +62,12 @@ namespace VisualSegueEditorv2
             // gesture.
             formsPlot2.Interaction.Enable();
 
-            _ = e.X;
-            _ = e.Y;
-
             // The plot's X axis is in days: multiplying by 86400 × rate and dividing by the rate
             // gives seconds, so an X of 0.001 is 86.4 s, or 86400 ms. The next line overwrites
             // this value with X / 60 / rate × 1000, and that result is what the status label
             // shows.
-            new_position_ms = ((double)new_position * audio_hours_adj / Global.special_sample_rate[0]) * 1000;
-            new_position_ms = (((double)new_position / 60 / Global.special_sample_rate[0]) * 1000);
+            new_position_ms = (new_position * samplesPerDay / Global.special_sample_rate[0]) * 1000;
+            new_position_ms = ((new_position / 60 / Global.special_sample_rate[0]) * 1000);
 
             if (!double.IsInfinity(new_position_ms))
             {
@@ -79,15 +75,13 @@ namespace VisualSegueEditorv2
                 toolStripStatusLabel_Cursor.Text = Answer;
             }
 
-            var limits = formsPlot2.Plot.Axes.GetLimits();
-
 
             if (Global.stream != null && output != null)
             {
                 if (output.PlaybackState == PlaybackState.Playing)
                 {
                     // playheadline movement and repositioning
-                    new_position_ms = ((((double)new_position) * audio_hours_adj / Global.special_sample_rate[0]) * 1000);
+                    new_position_ms = ((new_position * samplesPerDay / Global.special_sample_rate[0]) * 1000);
 
                     // A seek only happens when the release X equals the recorded press X. A press
                     // followed by a horizontal drag does not move playback.
@@ -98,31 +92,27 @@ namespace VisualSegueEditorv2
                         mousestartx = e.X;
 
 
-                        int result = (int)Global.stream.CurrentTime.TotalMilliseconds;
-                        int time_diff = int.Parse(result.ToString());
+                        int currentTimeMs = (int)Global.stream.CurrentTime.TotalMilliseconds;
 
 
-                        float chn2 = (float)(Global.stream.WaveFormat.BitsPerSample / 8 * Global.stream.WaveFormat.Channels);
+                        float bytesPerFrame = (float)(Global.stream.WaveFormat.BitsPerSample / 8 * Global.stream.WaveFormat.Channels);
                         int pos;
                         // Turns the stream time reached after the seek into a sample count at the
                         // viewer's own sample rate. For example, 2500 ms at 44100 Hz is 110250
                         // samples.
-                        pos = Convert.ToInt32(((double)customWaveViewer1.WaveStream.WaveFormat.SampleRate * (double)time_diff) / 1000.0);
-                        ScottPlot.AxisLimits vline = formsPlot2.Plot.Axes.GetLimits();
-                        double pos_line = (vline.XRange.Max - vline.XRange.Min);
-                        double pos_cursor = Global.stream.Position - vline.XRange.Min;
+                        pos = Convert.ToInt32(((double)customWaveViewer1.WaveStream.WaveFormat.SampleRate * (double)currentTimeMs) / 1000.0);
+                        ScottPlot.AxisLimits axisLimits = formsPlot2.Plot.Axes.GetLimits();
+                        double pos_line = (axisLimits.XRange.Max - axisLimits.XRange.Min);
 
-                        double mill_inc = (100 / pos_line);
-                        double line_inc = (double)pos_line / this.formsPlot2.Width;
+                        double line_inc = pos_line / this.formsPlot2.Width;
 
                         sample_rate_adj = Global.special_sample_rate[0];
-                        audio_hours_adj = (double)60 * 60 * 24 * sample_rate_adj;
-                        double plottable_inc = 1 / audio_hours_adj;
+                        samplesPerDay = (double)60 * 60 * 24 * sample_rate_adj;
 
                         // Pixel offset of the seek point from the left edge of the plot. The
                         // sample count is converted back to days, the visible minimum is
                         // subtracted, and the result is divided by the days-per-pixel width.
-                        int x_pos = (int)(((pos / audio_hours_adj - vline.XRange.Min) - line_inc / chn2) / line_inc);
+                        int x_pos = (int)(((pos / samplesPerDay - axisLimits.XRange.Min) - line_inc / bytesPerFrame) / line_inc);
 
                         // The cursor picture is hidden and the playhead line shown before the
                         // refresh, so the new playhead draws without the old cursor overlay.
@@ -130,7 +120,7 @@ namespace VisualSegueEditorv2
                         vLine_PlayHead.IsVisible = true;
                         formsPlot2.Refresh();
 
-                        pictureBox_ScottPlot_Mouse_Cursor.Left = (int)x_pos;
+                        pictureBox_ScottPlot_Mouse_Cursor.Left = x_pos;
                         vLine_PlayHead.X = new_position;
                     }
                 }
@@ -145,7 +135,7 @@ namespace VisualSegueEditorv2
 
                 vLine_cue.X = new_position;
 
-                new_position_ms = ((((double)vLine_cue.X) * audio_hours_adj / Global.special_sample_rate[0]) * 1000);
+                new_position_ms = ((vLine_cue.X * samplesPerDay / Global.special_sample_rate[0]) * 1000);
                 if ((!double.IsInfinity(new_position_ms)) && (!double.IsNaN(new_position_ms)))
                 {
                     // Stored as whole milliseconds; casting to int drops the fraction.
@@ -181,7 +171,7 @@ namespace VisualSegueEditorv2
 
                 vLine_overlap.X = new_position;
 
-                new_position_ms = ((((double)vLine_overlap.X) * audio_hours_adj / Global.special_sample_rate[0]) * 1000);
+                new_position_ms = ((vLine_overlap.X * samplesPerDay / Global.special_sample_rate[0]) * 1000);
                 if ((!double.IsInfinity(new_position_ms)) && (!double.IsNaN(new_position_ms)))
                 {
                     Global.Meta_CueOverlap_ms[0] = (int)new_position_ms;
@@ -204,7 +194,7 @@ namespace VisualSegueEditorv2
             {
                 vLine_intro.X = new_position;
 
-                new_position_ms = ((((double)vLine_intro.X) * audio_hours_adj / Global.special_sample_rate[0]) * 1000);
+                new_position_ms = ((vLine_intro.X * samplesPerDay / Global.special_sample_rate[0]) * 1000);
                 if ((!double.IsInfinity(new_position_ms)) && (!double.IsNaN(new_position_ms)))
                 {
                     Global.Meta_Intro_ms[0] = (int)new_position_ms;
@@ -229,7 +219,7 @@ namespace VisualSegueEditorv2
 
                 vLine_hook_start.X = new_position;
 
-                new_position_ms = ((((double)vLine_hook_start.X) * audio_hours_adj / Global.special_sample_rate[0]) * 1000);
+                new_position_ms = ((vLine_hook_start.X * samplesPerDay / Global.special_sample_rate[0]) * 1000);
 
                 vLine_hook_start.IsVisible = true;
 
@@ -319,7 +309,7 @@ namespace VisualSegueEditorv2
             if (buttonSetHookLen.BackColor == Color.Tomato)
             {
                 // Computed from the click position, where the hook line moves below.
-                new_position_ms = ((((double)new_position) * audio_hours_adj / Global.special_sample_rate[0]) * 1000);
+                new_position_ms = ((new_position * samplesPerDay / Global.special_sample_rate[0]) * 1000);
 
                 Answer = ConvertMillisecondsToFormatted(new_position_ms);
 
@@ -377,7 +367,7 @@ namespace VisualSegueEditorv2
 
                 vLine_outro.X = new_position;
 
-                new_position_ms = ((((double)vLine_outro.X) * audio_hours_adj / Global.special_sample_rate[0]) * 1000);
+                new_position_ms = ((vLine_outro.X * samplesPerDay / Global.special_sample_rate[0]) * 1000);
                 if ((!double.IsInfinity(new_position_ms)) && (!double.IsNaN(new_position_ms)))
                 {
                     Global.Meta_Outro_ms[0] = (int)new_position_ms;
@@ -401,7 +391,7 @@ namespace VisualSegueEditorv2
                 itemText_Segue.Text = Answer;
                 vLine_segue.X = new_position;
 
-                new_position_ms = ((((double)vLine_segue.X) * audio_hours_adj / Global.special_sample_rate[0]) * 1000);
+                new_position_ms = ((vLine_segue.X * samplesPerDay / Global.special_sample_rate[0]) * 1000);
                 if ((!double.IsInfinity(new_position_ms)) && (!double.IsNaN(new_position_ms)))
                 {
                     Global.Meta_Segue_ms[0] = (int)new_position_ms;
@@ -441,12 +431,12 @@ namespace VisualSegueEditorv2
                 !settingMode &&
                 !audioPlaying)
             {
-                double newPositionMSdoanle = ((((double)new_position) * audio_hours_adj / Global.special_sample_rate[0]) * 1000);
+                double newPositionMs = ((new_position * samplesPerDay / Global.special_sample_rate[0]) * 1000);
 
                 // Negative positions, from clicks left of the waveform start, are ignored.
-                if (!double.IsInfinity(newPositionMSdoanle) && !double.IsNaN(newPositionMSdoanle) && newPositionMSdoanle >= 0)
+                if (!double.IsInfinity(newPositionMs) && !double.IsNaN(newPositionMs) && newPositionMs >= 0)
                 {
-                    this.playheadPositionMs = newPositionMSdoanle;
+                    this.playheadPositionMs = newPositionMs;
 
                     if (this.vLine_PlayHead != null)
                     {
@@ -456,7 +446,7 @@ namespace VisualSegueEditorv2
 
                     this.playButtonFromPlayhead.Enabled = true;
 
-                    toolStripStatusLabel_Cursor.Text = ConvertMillisecondsToFormatted(newPositionMSdoanle);
+                    toolStripStatusLabel_Cursor.Text = ConvertMillisecondsToFormatted(newPositionMs);
                 }
             }
 
@@ -487,13 +477,9 @@ namespace VisualSegueEditorv2
 
         private void formsPlot2_MouseMove(object sender, MouseEventArgs e)
         {
-            _ = e.X;
-            _ = e.Y;
-
             var pixel = new ScottPlot.Pixel(e.Location.X, e.Location.Y);
             var coords = formsPlot2.Plot.GetCoordinates(pixel);
             double x = coords.X;
-            double y = coords.Y;
 
             string Answer;
             // Holding the left button over a line starts dragging that line. Once
@@ -509,8 +495,6 @@ namespace VisualSegueEditorv2
                 Global.ShowDebug("MouseButtons Down 1");
                 timer1_Tick(sender, e);
             }
-
-            ScottPlot.CoordinateRect rect = formsPlot2.Plot.GetCoordinateRect(e.X, e.Y, 3);
 
             if (PlottableBeingDragged == null)
             {
@@ -608,18 +592,17 @@ namespace VisualSegueEditorv2
 
             // The cursor time depends on bit depth. Depths other than 16, 24 and 32 leave the
             // status text unchanged.
-            int bits_ps = Global.g_BitsPerSample;
-            switch (bits_ps)
+            switch (Global.g_BitsPerSample)
             {
                 case 16:
                     int sample_rate_adj = Global.special_sample_rate_16_24;
-                    double audio_hours_adj = (double)60 * 60 * 24 * sample_rate_adj;
+                    double samplesPerDay = (double)60 * 60 * 24 * sample_rate_adj;
 
                     // Multiplying by 86400 × rate and then dividing by the rate gives seconds. An
                     // X of 0.0005 days is 43.2 s, shown as 43200 ms.
-                    x = x * audio_hours_adj;
+                    x = x * samplesPerDay;
 
-                    double wave_position = ((double)x / Global.special_sample_rate_16_24) * 1000;
+                    double wave_position = (x / Global.special_sample_rate_16_24) * 1000;
                     // A cursor at or left of zero keeps the previous status text.
                     if (wave_position > 0)
                     {
@@ -629,11 +612,11 @@ namespace VisualSegueEditorv2
                     break;
                 case 24:
                     sample_rate_adj = Global.special_sample_rate_16_24;
-                    audio_hours_adj = (double)60 * 60 * 24 * sample_rate_adj;
+                    samplesPerDay = (double)60 * 60 * 24 * sample_rate_adj;
 
-                    x = x * audio_hours_adj;
+                    x = x * samplesPerDay;
 
-                    wave_position = ((double)x / Global.special_sample_rate_16_24) * 1000;
+                    wave_position = (x / Global.special_sample_rate_16_24) * 1000;
                     if (wave_position > 0)
                     {
                         Answer = ConvertMillisecondsToFormatted(wave_position);
@@ -642,11 +625,11 @@ namespace VisualSegueEditorv2
                     break;
                 case 32:
                     sample_rate_adj = Global.special_sample_rate[0];
-                    audio_hours_adj = (double)60 * 60 * 24 * sample_rate_adj;
+                    samplesPerDay = (double)60 * 60 * 24 * sample_rate_adj;
 
-                    x = x * audio_hours_adj;
+                    x = x * samplesPerDay;
 
-                    wave_position = ((double)x / Global.special_sample_rate[0]) * 1000;
+                    wave_position = (x / Global.special_sample_rate[0]) * 1000;
                     if ((!double.IsInfinity(wave_position)) && (wave_position > 0))
                     {
                         Answer = ConvertMillisecondsToFormatted(wave_position);

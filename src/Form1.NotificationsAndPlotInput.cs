@@ -398,14 +398,9 @@ public partial class Form1 : Form
             // Two pixels' worth of axis units either side of the click. A range of 1000 over 500
             // pixels gives a tolerance of 4 units.
             double width = range / formsPlot2.Width * 2;
-            long currentPosition;
-            long startPosition;
-            currentPosition = Global.stream?.Position ?? 0;
-            startPosition = (long)minX;
             Pixel pixel = new Pixel(e.Location.X, e.Location.Y);
             Coordinates pos = formsPlot2.Plot.GetCoordinates(pixel);
             double mouseX = pos.X;
-            double mouseY = pos.Y;
             // Each marker is tested on its own, so every marker within the tolerance of the click
             // is cleared together. Only slot 0 of the metadata arrays is touched.
             if (vLine_cue.X <= mouseX + width && vLine_cue.X >= mouseX - width)
@@ -514,23 +509,19 @@ public partial class Form1 : Form
         // which counts as no version before 8.
         if (double.TryParse(getOSInfo(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double osVersion) && osVersion < 8)
         {
-            var d = e.Delta;
             Pixel pixel = new Pixel(e.Location.X, e.Location.Y);
             Coordinates pos = formsPlot2.Plot.GetCoordinates(pixel);
-            var mouse_x = pos.X;
         }
 
         if (Global.stream != null & output != null)
         {
             // This is bytes per sample frame: 16-bit stereo gives 2 * 2 = 4.
-            int bytesPerPixel = Global.stream.WaveFormat.BitsPerSample / 8 * Global.stream.WaveFormat.Channels;
-            long numPixels = Global.stream.Length / bytesPerPixel;
+            int bytesPerFrame = Global.stream.WaveFormat.BitsPerSample / 8 * Global.stream.WaveFormat.Channels;
+            long numPixels = Global.stream.Length / bytesPerFrame;
 
-            int totalTimeValue;
-            totalTimeValue = (int)(Global.stream.CurrentTime.TotalMilliseconds);
-            int currentTimeValue = int.Parse(totalTimeValue.ToString()); // In case totalTime is in a weird format
+            int currentTimeValue = (int)(Global.stream.CurrentTime.TotalMilliseconds);
 
-            int byteRate = Global.stream.WaveFormat.BitsPerSample / 8 * Global.stream.WaveFormat.Channels;
+            int blockAlign = Global.stream.WaveFormat.BitsPerSample / 8 * Global.stream.WaveFormat.Channels;
             // The sample index is computed from elapsed time. For example, 44100 Hz at 2000 ms
             // gives sample 88200.
             int currentSample = Convert.ToInt32(((double)Global.stream.WaveFormat.SampleRate * currentTimeValue) / 1000.0);
@@ -542,23 +533,18 @@ public partial class Form1 : Form
             minX = currentAxisLimits.XRange.Min;
             maxX = currentAxisLimits.XRange.Max;
             double range = maxX - minX;
-            double currentPosition;
-            double startPosition;
-            currentPosition = Global.stream.Position;
-            startPosition = (long)minX;
-            double percentpos = 100.0 / range;
 
             //the width of the cursor based on the time of the songs
             double scalefactor = range / formsPlot2.Width;
-            int index = Global.special_sample_rate[0];
+            int sampleRate = Global.special_sample_rate[0];
             // Dividing by 86400 times this rate expresses the sample position in days, the unit of
             // a date-time X axis.
-            double sample_rate_per_day = 86400 * (double)index;
+            double sample_rate_per_day = 86400 * (double)sampleRate;
 
             var myvalue = currentSample / sample_rate_per_day;
             // This converts an axis coordinate to a pixel column, using scalefactor (axis units
             // per pixel) and offsetting from the left limit minX.
-            int x = (int)((myvalue - minX - (scalefactor / byteRate)) / scalefactor);
+            int x = (int)((myvalue - minX - (scalefactor / blockAlign)) / scalefactor);
             Global.ShowDebug(x.ToString());
             // Set the canvas
             pictureBox_ScottPlot_Mouse_Cursor.Left = x;

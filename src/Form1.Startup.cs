@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using System.Collections.Generic; // Added for List<T>
+using System.Collections.Generic;
 using NAudio.Wave;
 using System.IO;
 using MySqlConnector;
@@ -68,10 +68,6 @@ namespace VisualSegueEditorv2
                 await BetaManager.InitializeOrExitAsync(VersionNumber, ServerValidation, _mainForm, ApplicationName, ApplicationId);
                 sendBETAFeedbackToolStripMenuItem.Visible = true;
             }
-
-            // Provides your color and transparency
-            Color myColor = new Color(0xB3, 0x4D, 0x4D, 0x4C);
-            _ = Color.FromARGB(0x4C4D4F50);
 
             // Each marker starts at its own x position, 1 to 7, so no two lines sit on top of each
             // other. All of them can be dragged.
@@ -151,9 +147,6 @@ namespace VisualSegueEditorv2
             vLineHookSpan.IsVisible = false;
             vLineCueMinus.IsVisible = false;
             vLine_PlayHead.IsVisible = false;
-            int testOverlapSamples = Global.special_sample_rate[0];
-            DateTime today = DateTime.Today;
-            double seconds = today.ToOADate();
 
             // Only the bottom time axis stays visible. The left, right and top axes are hidden.
             formsPlot2.Plot.Axes.Left.IsVisible = false;

@@ -80,7 +80,7 @@ namespace VisualSegueEditorv2
         public string captureoutput = "";
         #endregion
 
-        #region New variables or old-to-amend
+        #region APE tag data and grid edit mode
         /// <summary>
         /// APE tag data for the file being worked on.
         /// </summary>
@@ -127,7 +127,6 @@ namespace VisualSegueEditorv2
             InitializeDatabase_hashes();
 
             this.Paint += new System.Windows.Forms.PaintEventHandler(this.Form1_Paint);
-            form1 = form1;
             Instance = this;
 
             // add an event listener
