@@ -32,9 +32,8 @@ namespace VisualSegueEditorv2
     {
         public int getZoomMarkerOffset()
         {
-            int Offset = 0;
             Global.ShowDebug("ZoomOffset_Markers");
-            return Offset;
+            return 0;
         }
 
         private void Form1_Resize(object sender, EventArgs e)
@@ -107,9 +106,9 @@ namespace VisualSegueEditorv2
             byte[] intBytes = BitConverter.GetBytes(Convert.ToInt32(num, 16));
 
             string result = "";
-            foreach (byte swag in intBytes)
+            foreach (byte byteValue in intBytes)
             {
-                result += swag.ToString("X2");
+                result += byteValue.ToString("X2");
             }
             return result;
         }
@@ -143,11 +142,11 @@ namespace VisualSegueEditorv2
             try
             {
                 TagLib.File f = TagLib.File.Create(filename);
-                var appleTag = (TagLib.Ape.Tag)f.GetTag(TagTypes.Ape, false);
+                var apeTag = (TagLib.Ape.Tag)f.GetTag(TagTypes.Ape, false);
 
-                if (appleTag != null)
+                if (apeTag != null)
                 {
-                    var item_Add = appleTag.GetItem("XLastPlayed");
+                    var item_Add = apeTag.GetItem("XLastPlayed");
                     if (item_Add != null)
                     {
                         Global.ShowDebug("XLastPlayed: " + item_Add);
@@ -157,7 +156,7 @@ namespace VisualSegueEditorv2
                         Global.ShowDebug("Found no XLastPlayed APE Info");
                     }
 
-                    item_Add = (TagLib.Ape.Item)appleTag.GetItem("FadeSpeed");
+                    item_Add = apeTag.GetItem("FadeSpeed");
                     if (item_Add != null)
                     {
                         Global.ShowDebug("FadeSpeed: " + item_Add);
@@ -167,7 +166,7 @@ namespace VisualSegueEditorv2
                         Global.ShowDebug("Found no item_FadeSpeed APE Info");
                     }
 
-                    item_Add = (TagLib.Ape.Item)appleTag.GetItem("Duration");
+                    item_Add = apeTag.GetItem("Duration");
                     if (item_Add != null)
                     {
                         Global.ShowDebug("Duration: " + item_Add);
@@ -178,13 +177,13 @@ namespace VisualSegueEditorv2
                         Global.ShowDebug("This may mean that the sound has not been played before.");
                     }
 
-                    item_Add = (TagLib.Ape.Item)appleTag.GetItem("Segue");
+                    item_Add = apeTag.GetItem("Segue");
                     if (item_Add == null)
                     {
                         Global.ShowDebug("Found no item_FadeSpeed APE Info");
                     }
 
-                    item_Add = (TagLib.Ape.Item)appleTag.GetItem("Artist");
+                    item_Add = apeTag.GetItem("Artist");
                     if (item_Add != null)
                     {
                         Global.ShowDebug("Artist:" + item_Add);
@@ -195,7 +194,7 @@ namespace VisualSegueEditorv2
                         Global.ShowDebug("Found no item_Category APE Info");
                     }
 
-                    item_Add = appleTag.GetItem("Title");
+                    item_Add = apeTag.GetItem("Title");
                     if (item_Add != null)
                     {
                         Global.ShowDebug("Title:" + item_Add);
@@ -205,7 +204,7 @@ namespace VisualSegueEditorv2
                     {
                         Global.ShowDebug("Found no item_Category APE Info");
                     }
-                    item_Add = appleTag.GetItem("Album");
+                    item_Add = apeTag.GetItem("Album");
                     if (item_Add != null)
                     {
                         Global.ShowDebug("Title:" + item_Add);
@@ -215,7 +214,7 @@ namespace VisualSegueEditorv2
                     {
                         Global.ShowDebug("Found no item_Category APE Info");
                     }
-                    item_Add = appleTag.GetItem("MP3GAIN_MINMAX");
+                    item_Add = apeTag.GetItem("MP3GAIN_MINMAX");
                     if (item_Add != null)
                     {
                         Global.ShowDebug("MP3GAIN_MINMAX:" + item_Add);
@@ -339,18 +338,18 @@ namespace VisualSegueEditorv2
         /// Formats as hh:mm:ss.fff. Example: 3723004 ms gives "01:02:03.004". Whole days are
         /// dropped, so 25 hours shows as "01:00:00.000".
         /// </summary>
-        private static string ConvertMillisecondsToFormatted(double item_Outro_time)
+        private static string ConvertMillisecondsToFormatted(double milliseconds)
         {
             // NaN or infinity would make TimeSpan.FromMilliseconds throw, so they return an empty
             // string instead.
-            if (Double.IsNaN(item_Outro_time) || Double.IsInfinity(item_Outro_time))
+            if (Double.IsNaN(milliseconds) || Double.IsInfinity(milliseconds))
             {
                 Global.ShowDebug("ConvertMillisecondsToFormatted value is NaN - Not a problem. You just clicked on the form without a file being loaded");
                 return "";
             }
             try
             {
-                TimeSpan t = TimeSpan.FromMilliseconds(item_Outro_time);
+                TimeSpan t = TimeSpan.FromMilliseconds(milliseconds);
                 return string.Format("{0:00}:{1:00}:{2:00}.{3:000}", t.Hours, t.Minutes, t.Seconds, t.Milliseconds);
             }
             catch (Exception ex)
@@ -358,7 +357,7 @@ namespace VisualSegueEditorv2
                 Global.ShowDebug(new StackTrace().GetFrame(1).GetMethod().Name);
                 Global.ShowDebug(ex.Message);
                 Global.ShowDebug(ex.StackTrace);
-                Global.ShowDebug(item_Outro_time.ToString());
+                Global.ShowDebug(milliseconds.ToString());
                 Global.ShowDebug("Generic Time stamp had an error: ConvertMillisecondsToFormatted line 3598");
             }
             return "";
@@ -420,16 +419,16 @@ namespace VisualSegueEditorv2
         /// negative input gives just the padding, for example ToBinary(0, 5) gives "00000". Longer
         /// results are never cut.
         /// </summary>
-        public static string ToBinary(Int64 Decimal, int leadingzeros)
+        public static string ToBinary(Int64 value, int leadingzeros)
         {
             Int64 BinaryHolder;
             char[] BinaryArray;
             string BinaryResult = "";
-            while (Decimal > 0)
+            while (value > 0)
             {
-                BinaryHolder = Decimal % 2;
+                BinaryHolder = value % 2;
                 BinaryResult += BinaryHolder;
-                Decimal = Decimal / 2;
+                value = value / 2;
             }
             BinaryArray = BinaryResult.ToCharArray();
             Array.Reverse(BinaryArray);
@@ -447,7 +446,7 @@ namespace VisualSegueEditorv2
             // and 5 for HumanDate[2]. A value wider than its field is not truncated by ToBinary,
             // so the packed string grows past 16 bits and every later nibble shifts.
             string DateBin = ToBinary(Convert.ToInt32(HumanDate[0]), 7) + ToBinary(Convert.ToInt32(HumanDate[1]), 4) + ToBinary(Convert.ToInt32(HumanDate[2]), 5);
-            Global.ShowDebug("DateBin:" + DateBin); // Works
+            Global.ShowDebug("DateBin:" + DateBin);
 
             Global.ShowDebug(ToBinary(Convert.ToInt32(HumanDate[3]), 5));
             Global.ShowDebug(ToBinary(Convert.ToInt32(HumanDate[4]), 6));
@@ -459,16 +458,16 @@ namespace VisualSegueEditorv2
 
             string temp = "";
             string HexResult = "";
-            string Littleendiantemp = DateBin + TimeBin;
-            Global.ShowDebug(Littleendiantemp);
+            string packedBits = DateBin + TimeBin;
+            Global.ShowDebug(packedBits);
             // Walks the 32-bit string four bits at a time. A string shorter than 32 characters
             // throws ArgumentOutOfRangeException from Substring rather than returning "Invalid
             // number".
             for (int i = 0; i < 32; i = i + 4)
             {
                 Global.ShowDebug(i);
-                Global.ShowDebug(Littleendiantemp.Substring(i, 4));
-                switch (Littleendiantemp.Substring(i, 4))
+                Global.ShowDebug(packedBits.Substring(i, 4));
+                switch (packedBits.Substring(i, 4))
                 {
                     case "0000":
                         temp = "0";

@@ -412,8 +412,6 @@ namespace VisualSegueEditorv2
         }
 
 
-        // OLD /audioplay
-
         private void old_audioPlay()
         {
             audioStop();
@@ -738,7 +736,7 @@ namespace VisualSegueEditorv2
             int sampleRate = Global.special_sample_rate[0];
             // The sample rate cancels out, so the result is simply X × 86,400,000. For example, X
             // = 0.0000115741 days gives about 1000 ms.
-            double daysToSampleIndex = sampleRate * (double)TimeSpan.FromDays(1).TotalSeconds;
+            double daysToSampleIndex = sampleRate * TimeSpan.FromDays(1).TotalSeconds;
             double playheadMs = (vLine_PlayHead.X * daysToSampleIndex / sampleRate) * 1000;
 
             // NaN, infinite or negative positions, such as a line dragged left of zero, also fall

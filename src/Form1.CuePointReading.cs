@@ -303,11 +303,10 @@ namespace VisualSegueEditorv2
                 return 0;
             }
 
-            // Despite the name, this is bytes per sample frame (bytes per sample times channels).
+            // This is bytes per sample frame (bytes per sample times channels).
             // The division BitsPerSample / 8 is integer division. WaveChannel32 presents 32-bit
             // float stereo, so this usually comes to 4 * 2 = 8.
-            float bytesPerMillisecond = (Global.stream.WaveFormat.BitsPerSample / 8) * Global.stream.WaveFormat.Channels;
-            float totalSamples = Global.stream.Length / bytesPerMillisecond;
+            float bytesPerFrame = (Global.stream.WaveFormat.BitsPerSample / 8) * Global.stream.WaveFormat.Channels;
             // The flag is only ever raised here, never cleared, so it marks that at least one file
             // has loaded.
             if (newfileloaded_initialised == false)
@@ -333,7 +332,6 @@ namespace VisualSegueEditorv2
                 return 0;
             }
 
-            int sam = wfs.SampleRate;
             // A zero or negative rate would make every marker position below divide by zero or go
             // negative, so the load stops here.
             if (wfs.SampleRate <= 0)
@@ -369,10 +367,9 @@ namespace VisualSegueEditorv2
             }
 
             int sampleRate = wfs.SampleRate;                
-            // This is the same frame-size calculation as bytesPerMillisecond. For 32-bit stereo, 4
+            // This is the same frame-size calculation as bytesPerFrame. For 32-bit stereo, 4
             // * 2 = 8 bytes, so a 3,528,000-byte stream gives 441,000 frames.
             float bytesPerSample = wfs.BitsPerSample / 8 * wfs.Channels;
-            float samples = sl / bytesPerSample;
             Global.bytesPerSample1[specification] = wfs.BitsPerSample / 8 * wfs.Channels;
             Global.samples[specification] = (int)(sl / bytesPerSample);
             Global.streamsamplelength[specification] = sl;
@@ -498,8 +495,8 @@ namespace VisualSegueEditorv2
             String HookStart = "";
             String HookLen = "";
             String segue_db = "";
-            String UserReadDT1 = "";
-            int returned_valued = 0;
+            String metadataText = "";
+            int foundMetadata = 0;
 
 
             // An empty method setting is treated as "internal".
@@ -518,27 +515,26 @@ namespace VisualSegueEditorv2
                 {
                     var djSettings = RadioDjSettings.Load();
                     var djStore = new RadioDjCueStore(djSettings);
-                    UserReadDT1 = djStore.ReadAsTagText(cueTargets.Resolve(filename));
+                    metadataText = djStore.ReadAsTagText(cueTargets.Resolve(filename));
                 }
                 catch (Exception exDj)
                 {
                     Global.ShowDebug("RadioDJ cue read failed for " + filename + ": " + exDj.Message);
                     // Fall back to whatever the file itself holds
-                    UserReadDT1 = Read_TAG_metadata_from_file(filename, "");
+                    metadataText = Read_TAG_metadata_from_file(filename, "");
                 }
             }
             else if (Global.TagMethod == "tag")
             {
-                UserReadDT1 = Read_TAG_metadata_from_file(filename, "");
+                metadataText = Read_TAG_metadata_from_file(filename, "");
             }
             else if (Global.TagMethod == "internal")
             {
-                UserReadDT1 = Read_Internal_metadata_from_file(filename, "");
+                metadataText = Read_Internal_metadata_from_file(filename, "");
             }
             Global.ShowDebug("Output 2:");
-            var id3Tags = new string[0];
             // The internal reader gives null for a file without an APE tag.
-            string[] lines = (UserReadDT1 ?? "").Split('\n');
+            string[] lines = (metadataText ?? "").Split('\n');
             // A key is the run of word characters before "=" or ":", and the value is the rest of
             // the line after optional spaces. For example, "Cue=1500" gives key "Cue" and value
             // "1500". Lines that do not match are ignored.
@@ -552,7 +548,7 @@ namespace VisualSegueEditorv2
                 {
                     // Any single matching line counts as metadata being present, even if none of
                     // its keys is a cue field.
-                    returned_valued = 1;
+                    foundMetadata = 1;
                     Global.ShowDebug("Captured correctly 2:");
                     string key = match.Groups[1].Value.Trim();
                     string tvalue = match.Groups[2].Value.Trim();
@@ -642,7 +638,7 @@ namespace VisualSegueEditorv2
             // Markers are placed when either an APE tag exists or the text source returned at
             // least one key. For each field, the APE item is read first and a non-empty value from
             // the text source replaces it.
-            if ((tag != null) || (returned_valued == 1))
+            if ((tag != null) || (foundMetadata == 1))
             {
                 String Cue = "";
                 // Cue
@@ -667,23 +663,18 @@ namespace VisualSegueEditorv2
                     // The same value is written into the text box several times. The last
                     // assignment, the hh:mm:ss.fff form, is what remains.
                     TimeSpan timeSpan1 = TimeSpan.FromMilliseconds(ParseCueMs(Cue));
-                    string formattedTimeqq = string.Format("{0:D2}:{1:D2}:{2:D2}.{3:D3}",
+                    string formattedTime = string.Format("{0:D2}:{1:D2}:{2:D2}.{3:D3}",
                     timeSpan1.Hours, timeSpan1.Minutes, timeSpan1.Seconds, timeSpan1.Milliseconds);
-                    itemText_Cue.Text = formattedTimeqq;
+                    itemText_Cue.Text = formattedTime;
                     int Cue_ms = ParseCueMs(Cue);
                     var values1 = ConvertMillisecondsToFormatted(Cue_ms);
                     var minutes1 = Cue_ms / 60 / 1000;
                     SetTextitemText_Cue(minutes1.ToString());
                     values1 = ConvertMillisecondsToFormatted(Cue_ms);
                     Cue_ms = ParseCueMs(Cue);
-                    var streamsamples = Global.stream.Length;
-                    var ts111 = Global.stream.TotalTime;
-                    var totalMilliseconds111 = ts111.TotalMilliseconds;
-                    var startmarker111 = Cue_ms / totalMilliseconds111;
                     float BytesPerSample = Global.stream.WaveFormat.BitsPerSample / 8 * Global.stream.WaveFormat.Channels;
                     Global.ShowDebug(sampleRate / BytesPerSample);
                     Global.ShowDebug(Cue_ms * BytesPerSample);
-                    var startmarkersamples = Cue_ms * customWaveViewer1.SamplesPerPixel / bytesPerMillisecond;
                     Global.Meta_Cue_ms[specification] = ParseCueMs(Cue);
                     Global.Meta_Cue_time[specification] = values1.ToString();
                     // The Cue line and its shaded span are only repositioned when Cue is above 0.
@@ -697,9 +688,9 @@ namespace VisualSegueEditorv2
                         // 3,810,240,000 = about 0.000347.
                         double pos1 = Global.Meta_Cue_ms[specification] * sampleRate / 1000;
                         // bytesPerSample1[specification]*samples[specification]
-                        int sr11xsd1 = Global.special_sample_rate[0]; // for now
-                        double makesureover1 = 24d * 60 * 60 * sr11xsd1;
-                        pos1 = pos1 / makesureover1;
+                        int plotSampleRate = Global.special_sample_rate[0];
+                        double samplesPerDay = 24d * 60 * 60 * plotSampleRate;
+                        pos1 = pos1 / samplesPerDay;
                         vLine_cue.X = pos1;
                         // Make the line visible
                         vLine_cue.IsVisible = true;
@@ -736,19 +727,15 @@ namespace VisualSegueEditorv2
                     SetTextitemText_CueOverLap(CueOverlap1);
                     itemText_CueOverLap.Text = CueOverlap1;
                     TimeSpan timeSpan22 = TimeSpan.FromMilliseconds(ParseCueMs(CueOverlap1));
-                    string formattedTimeqq2 = string.Format("{0:D2}:{1:D2}:{2:D2}.{3:D3}",
+                    string formattedTime = string.Format("{0:D2}:{1:D2}:{2:D2}.{3:D3}",
                     timeSpan22.Hours, timeSpan22.Minutes, timeSpan22.Seconds, timeSpan22.Milliseconds);
-                    itemText_CueOverLap.Text = formattedTimeqq2;
+                    itemText_CueOverLap.Text = formattedTime;
                     int CueOverlap_ms = ParseCueMs(CueOverlap1);
                     var values2 = ConvertMillisecondsToFormatted(CueOverlap_ms);
                     var minutes2 = CueOverlap_ms / 60 / 1000;
                     SetTextitemText_CueOverLap(minutes2.ToString());
                     values2 = ConvertMillisecondsToFormatted(CueOverlap_ms);
                     CueOverlap_ms = ParseCueMs(CueOverlap1);
-                    var streamsamples2 = Global.stream.Length;
-                    var ts112 = Global.stream.TotalTime;
-                    var totalMilliseconds112 = ts112.TotalMilliseconds;
-                    var startmarker112 = CueOverlap_ms / totalMilliseconds112;
                     float BytesPerSample2 = Global.stream.WaveFormat.BitsPerSample / 8 * Global.stream.WaveFormat.Channels;
                     Global.ShowDebug(sampleRate / BytesPerSample2);
                     Global.ShowDebug(CueOverlap_ms * BytesPerSample2);
@@ -756,9 +743,9 @@ namespace VisualSegueEditorv2
                     Global.Meta_CueOverlap_time[specification] = values2.ToString();
                     double pos2 = Global.Meta_CueOverlap_ms[specification] * sampleRate / 1000;
                     // bytesPerSample1[specification]*samples[specification]
-                    int sr11xsd2 = Global.special_sample_rate[0]; // for now
-                    double makesureover2 = 24d * 60 * 60 * sr11xsd2;
-                    pos2 = pos2 / makesureover2;
+                    int plotSampleRate = Global.special_sample_rate[0];
+                    double samplesPerDay = 24d * 60 * 60 * plotSampleRate;
+                    pos2 = pos2 / samplesPerDay;
                     // A zero position means the field is unset, so the line is hidden rather than
                     // drawn at the left edge.
                     if (pos2 <= 0)
@@ -796,20 +783,16 @@ namespace VisualSegueEditorv2
                     if (itemText_Intro.Text != "-1")
                     {
                         TimeSpan timeSpan3 = TimeSpan.FromMilliseconds(ParseCueMs(Intro1));
-                        string formattedTimeqq3 = string.Format("{0:D2}:{1:D2}:{2:D2}.{3:D3}",
+                        string formattedTime = string.Format("{0:D2}:{1:D2}:{2:D2}.{3:D3}",
                         timeSpan3.Hours, timeSpan3.Minutes, timeSpan3.Seconds, timeSpan3.Milliseconds);
-                        itemText_Intro.Text = formattedTimeqq3;
+                        itemText_Intro.Text = formattedTime;
                         int Intro_ms = ParseCueMs(Intro1);
                         itemText_Intro.Text = (Intro_ms / 60 / 1000).ToString();
                         var values3 = ConvertMillisecondsToFormatted(Intro_ms);
 
                         values3 = ConvertMillisecondsToFormatted(Intro_ms);
-                        itemText_Intro.Text = formattedTimeqq3;
+                        itemText_Intro.Text = formattedTime;
                         Intro_ms = ParseCueMs(Intro1);
-                        var streamsamples3 = Global.stream.Length;
-                        var ts113 = Global.stream.TotalTime;
-                        var totalMilliseconds113 = ts113.TotalMilliseconds;
-                        var startmarker113 = Intro_ms / totalMilliseconds113;
                         float BytesPerSample3 = Global.stream.WaveFormat.BitsPerSample / 8 * Global.stream.WaveFormat.Channels;
                         Global.ShowDebug(sampleRate / BytesPerSample3);
                         Global.ShowDebug(Intro_ms * BytesPerSample3);
@@ -817,9 +800,9 @@ namespace VisualSegueEditorv2
                         Global.Meta_Intro_time[specification] = values3.ToString();
                         double pos3 = Global.Meta_Intro_ms[specification] * sampleRate / 1000;
                         // bytesPerSample1[specification]*samples[specification]
-                        int sr11xsd3 = Global.special_sample_rate[0]; // for now
-                        double makesureover3 = 24d * 60 * 60 * sr11xsd3;
-                        pos3 = pos3 / makesureover3;
+                        int plotSampleRate = Global.special_sample_rate[0];
+                        double samplesPerDay = 24d * 60 * 60 * plotSampleRate;
+                        pos3 = pos3 / samplesPerDay;
                         if (pos3 <= 0)
                         {
                             vLine_intro.IsVisible = false;
@@ -856,26 +839,22 @@ namespace VisualSegueEditorv2
                     if (itemText_Outro.Text != "-1")
                     {
                         TimeSpan timeSpan31 = TimeSpan.FromMilliseconds(ParseCueMs(Outro1));
-                        string formattedTimeqq31 = string.Format("{0:D2}:{1:D2}:{2:D2}.{3:D3}",
+                        string formattedTime = string.Format("{0:D2}:{1:D2}:{2:D2}.{3:D3}",
                         timeSpan31.Hours, timeSpan31.Minutes, timeSpan31.Seconds, timeSpan31.Milliseconds);
-                        itemText_Outro.Text = formattedTimeqq31;
+                        itemText_Outro.Text = formattedTime;
                         int Outro_ms = ParseCueMs(Outro1);
                         itemText_Outro.Text = (Outro_ms / 60 / 1000).ToString();
                         var values31 = ConvertMillisecondsToFormatted(Outro_ms);
                         values31 = ConvertMillisecondsToFormatted(Outro_ms);
-                        itemText_Outro.Text = formattedTimeqq31;
+                        itemText_Outro.Text = formattedTime;
                         Outro_ms = ParseCueMs(Outro1);
-                        var streamsamples31 = Global.stream.Length;
-                        var ts1131 = Global.stream.TotalTime;
-                        var totalMilliseconds1131 = ts1131.TotalMilliseconds;
-                        var startmarker1131 = Outro_ms / totalMilliseconds1131;
                         Global.Meta_Outro_ms[specification] = ParseCueMs(Outro1);
                         Global.Meta_Outro_time[specification] = values31.ToString();
                         double pos31 = Global.Meta_Outro_ms[specification] * sampleRate / 1000;
                         // bytesPerSample1[specification]*samples[specification]
-                        int sr11xsd31 = Global.special_sample_rate[0]; // for now
-                        double makesureover31 = 24d * 60 * 60 * sr11xsd31;
-                        pos31 = pos31 / makesureover31;
+                        int plotSampleRate = Global.special_sample_rate[0];
+                        double samplesPerDay = 24d * 60 * 60 * plotSampleRate;
+                        pos31 = pos31 / samplesPerDay;
                         if (pos31 <= 0)
                         {
                             vLine_outro.IsVisible = false;
@@ -907,21 +886,17 @@ namespace VisualSegueEditorv2
                 if (Segue1 != "")
                 {
                     TimeSpan timeSpan4 = TimeSpan.FromMilliseconds(ParseCueMs(Segue1));
-                    string formattedTimeqq4 = string.Format("{0:D2}:{1:D2}:{2:D2}.{3:D3}",
+                    string formattedTime = string.Format("{0:D2}:{1:D2}:{2:D2}.{3:D3}",
                     timeSpan4.Hours, timeSpan4.Minutes, timeSpan4.Seconds, timeSpan4.Milliseconds);
-                    itemText_Segue.Text = formattedTimeqq4;
+                    itemText_Segue.Text = formattedTime;
                     int Segue_ms = ParseCueMs(Segue1);
-                    var streamsamples4 = Global.stream.Length;
-                    var ts114 = Global.stream.TotalTime;
-                    var totalMilliseconds114 = ts114.TotalMilliseconds;
-                    var startmarker114 = Segue_ms / totalMilliseconds114;
                     Global.Meta_Segue_ms[specification] = ParseCueMs(Segue1);
                     Global.Meta_Segue_time[specification] = ConvertMillisecondsToFormatted(Segue_ms);
                     double pos4 = Global.Meta_Segue_ms[specification] * sampleRate / 1000;
                     // bytesPerSample1[specification]*samples[specification]
-                    int sr11xsd4 = Global.special_sample_rate[0]; // for now
-                    double makesureover4 = 24d * 60 * 60 * sr11xsd4;
-                    pos4 = pos4 / makesureover4;
+                    int plotSampleRate = Global.special_sample_rate[0];
+                    double samplesPerDay = 24d * 60 * 60 * plotSampleRate;
+                    pos4 = pos4 / samplesPerDay;
                     if (pos4 <= 0)
                     {
                         vLine_segue.IsVisible = false;
@@ -956,28 +931,24 @@ namespace VisualSegueEditorv2
                     if (HookStart1 != "-1")
                     {
                         TimeSpan timeSpan41 = TimeSpan.FromMilliseconds(ParseCueMs(HookStart1));
-                        string formattedTimeqq41 = string.Format("{0:D2}:{1:D2}:{2:D2}.{3:D3}",
+                        string formattedTime = string.Format("{0:D2}:{1:D2}:{2:D2}.{3:D3}",
                         timeSpan41.Hours, timeSpan41.Minutes, timeSpan41.Seconds, timeSpan41.Milliseconds);
-                        itemText_HookStart.Text = formattedTimeqq41;
+                        itemText_HookStart.Text = formattedTime;
                         // Read as every other field is, so decimals and other cultures' separators
                         // don't stop the load.
                         float HookStart_ms = ParseCueMs(HookStart1); ;
                         itemText_HookStart.Text = (HookStart_ms / 60 / 1000).ToString();
                         var values4 = ConvertMillisecondsToFormatted(HookStart_ms);
                         values4 = ConvertMillisecondsToFormatted(HookStart_ms);
-                        itemText_HookStart.Text = formattedTimeqq41;
+                        itemText_HookStart.Text = formattedTime;
                         HookStart_ms = ParseCueMs(HookStart1);
-                        var streamsamples41 = Global.stream.Length;
-                        var ts115 = Global.stream.TotalTime;
-                        var totalMilliseconds115 = ts115.TotalMilliseconds;
-                        var startmarker115 = HookStart_ms / totalMilliseconds115;
                         Global.Meta_HookStart_ms[specification] = ParseCueMs(HookStart1);
                         Global.Meta_HookStart_time[specification] = values4.ToString();
                         double pos41 = Global.Meta_HookStart_ms[specification] * sampleRate / 1000;
                         // bytesPerSample1[specification]*samples[specification]
-                        int sr11xsd41 = Global.special_sample_rate[0]; // for now
-                        double makesureover41 = 24d * 60 * 60 * sr11xsd41;
-                        pos41 = pos41 / makesureover41;
+                        int plotSampleRate = Global.special_sample_rate[0];
+                        double samplesPerDay = 24d * 60 * 60 * plotSampleRate;
+                        pos41 = pos41 / samplesPerDay;
                         vLine_hook_start.X = pos41;
                         // The hook span's left edge follows the hook start, and its right edge is
                         // set from the hook end below.
@@ -1036,26 +1007,22 @@ namespace VisualSegueEditorv2
                         SetTextitemText_HookLen(HookStop_ms.ToString());
                         itemText_HookLen.Text = HookStop_ms.ToString();
                         TimeSpan timeSpan5 = TimeSpan.FromMilliseconds(ParseCueMs(HookStop_ms.ToString()));
-                        string formattedTimeqq5 = string.Format("{0:D2}:{1:D2}:{2:D2}.{3:D3}",
+                        string formattedTime = string.Format("{0:D2}:{1:D2}:{2:D2}.{3:D3}",
                         timeSpan5.Hours, timeSpan5.Minutes, timeSpan5.Seconds, timeSpan5.Milliseconds);
-                        itemText_HookLen.Text = formattedTimeqq5;
-                        float HookLen_ms1 = float.Parse(HookStop_ms.ToString());
-                        itemText_HookLen.Text = (HookLen_ms1 / 60 / 1000).ToString();
-                        var values5 = ConvertMillisecondsToFormatted(HookLen_ms1);
-                        values5 = ConvertMillisecondsToFormatted(HookLen_ms1);
-                        itemText_HookLen.Text = formattedTimeqq5;
-                        HookLen_ms1 = ParseCueMs(HookStop_ms.ToString());
-                        var streamsamples5 = Global.stream.Length;
-                        var ts1151 = Global.stream.TotalTime;
-                        var totalMilliseconds1151 = ts1151.TotalMilliseconds;
-                        var startmarker1151 = HookLen_ms1 / totalMilliseconds1151;
-                        Global.Meta_HookLen_ms[specification] = ParseCueMs(HookLen_ms1.ToString());
+                        itemText_HookLen.Text = formattedTime;
+                        float hookEndMs = float.Parse(HookStop_ms.ToString());
+                        itemText_HookLen.Text = (hookEndMs / 60 / 1000).ToString();
+                        var values5 = ConvertMillisecondsToFormatted(hookEndMs);
+                        values5 = ConvertMillisecondsToFormatted(hookEndMs);
+                        itemText_HookLen.Text = formattedTime;
+                        hookEndMs = ParseCueMs(HookStop_ms.ToString());
+                        Global.Meta_HookLen_ms[specification] = ParseCueMs(hookEndMs.ToString());
                         Global.Meta_HookLen_time[specification] = values5.ToString();
                         double pos5 = Global.Meta_HookLen_ms[specification] * sampleRate / 1000;
                         // bytesPerSample1[specification]*samples[specification]
-                        int sr11xsd5 = Global.special_sample_rate[0]; // for now
-                        double makesureover5 = 24d * 60 * 60 * sr11xsd5;
-                        pos5 = pos5 / makesureover5;
+                        int plotSampleRate = Global.special_sample_rate[0];
+                        double samplesPerDay = 24d * 60 * 60 * plotSampleRate;
+                        pos5 = pos5 / samplesPerDay;
                         vLine_hook_len.X = pos5;
                         vLine_hook_len.IsVisible = true;
 

@@ -120,13 +120,12 @@ namespace VisualSegueEditorv2
             }
 
             // Update DataGridView row
-            string GRabfilename = filename;
             bool needsReload = false;
             foreach (DataGridViewRow row in dataGridView_MAIN_Filelist.Rows)
             {
                 // Rows are matched on the exact full path string, which is case-sensitive. If no
                 // row matches, nothing is updated and the method returns false.
-                if (row.Cells["_main_Full_Path"].Value != null && row.Cells["_main_Full_Path"].Value.ToString() == GRabfilename)
+                if (row.Cells["_main_Full_Path"].Value != null && row.Cells["_main_Full_Path"].Value.ToString() == filename)
                 {
                     if (row.Cells["_main_Title"].Value?.ToString() != mtitle)
                     {

@@ -88,7 +88,7 @@ namespace VisualSegueEditorv2
                 if (Global.stream != null)
                 {
                     outerKey = Global.stream.GetType().Name;
-                    outerT = Global.stream.Position + " bytes / " + ((WaveStream)Global.stream).CurrentTime.TotalMilliseconds.ToString("0") + " ms (len " + Global.stream.Length + ")";
+                    outerT = Global.stream.Position + " bytes / " + Global.stream.CurrentTime.TotalMilliseconds.ToString("0") + " ms (len " + Global.stream.Length + ")";
                 }
                 if (Global.pcm != null)
                 {
@@ -322,30 +322,29 @@ namespace VisualSegueEditorv2
                     if (customWaveViewer1 != null)
                     {
                         var scrubtimevalue = (int)Global.stream.CurrentTime.TotalMilliseconds;
-                        int x = int.Parse(scrubtimevalue.ToString());
                         // BitsPerSample / 8 is integer division done before the multiply. 16-bit
                         // stereo gives 2 × 2 = 4 bytes per frame.
                         float bytesPerSample2 = Global.stream.WaveFormat.BitsPerSample / 8 * Global.stream.WaveFormat.Channels;
-                        var StreamPos = Convert.ToInt32(customWaveViewer1.WaveStream.WaveFormat.SampleRate * (double)x / 1000);
+                        var StreamPos = Convert.ToInt32(customWaveViewer1.WaveStream.WaveFormat.SampleRate * (double)scrubtimevalue / 1000);
 
                         var limits3 = this.formsPlot2.Plot.Axes.GetLimits();
                         double xRange3 = limits3.XRange.Max - limits3.XRange.Min;
-                        double pixelsPerUnit_ws4 = (double)xRange3 / (double)formsPlot2.Width;
+                        double unitsPerPixel = xRange3 / (double)formsPlot2.Width;
                         int sr = Global.special_sample_rate[0];
                         double daySampleRate = 86400.0 * sr;
 
                         // This converts the sample position to axis days, takes it relative to the
                         // visible left edge, and divides by axis units per pixel to get a pixel
-                        // column. The small pixelsPerUnit / bytesPerSample term shifts the cursor
+                        // column. The small unitsPerPixel / bytesPerSample term shifts the cursor
                         // slightly left.
-                        int pos3 = (int)(((StreamPos / daySampleRate) - limits3.XRange.Min - (pixelsPerUnit_ws4 / bytesPerSample2)) / pixelsPerUnit_ws4);
+                        int pos3 = (int)(((StreamPos / daySampleRate) - limits3.XRange.Min - (unitsPerPixel / bytesPerSample2)) / unitsPerPixel);
 
                         pictureBox_ScottPlot_Mouse_Cursor.Visible = false;
                         pictureBox_ScottPlot_Mouse_Cursor.Left = pos3;
                         // Byte position is divided by bytes per frame to give frames, then by
                         // 86400 × sample rate to give days on the plot axis. For 16-bit stereo at
                         // 44100 Hz, 176400 bytes is 44100 frames, which is 1/86400.
-                        vLine_PlayHead.X = (double)(Global.stream.Position / daySampleRate) / bytesPerSample2;
+                        vLine_PlayHead.X = (Global.stream.Position / daySampleRate) / bytesPerSample2;
                         vLine_PlayHead.IsVisible = true;
 
 
@@ -428,23 +427,23 @@ namespace VisualSegueEditorv2
                 }
                 else if (output.PlaybackState != PlaybackState.Playing)
                 {
-                    bool isStreamNoLongerSet = false;
+                    bool isStreamAtEnd = false;
                     try
                     {
                         // The track counts as ended once the position is within one second of the
                         // end. For 16-bit stereo at 44100 Hz that is the last 176400 bytes.
-                        isStreamNoLongerSet = Global.stream != null &&
+                        isStreamAtEnd = Global.stream != null &&
                             !(Global.stream.Position < (Global.stream.Length - Global.stream.WaveFormat.AverageBytesPerSecond));
                     }
                     catch
                     {
-                        isStreamNoLongerSet = true;
+                        isStreamAtEnd = true;
                     }
 
                     // The playback UI is reset only once per stop: the device is stopped, Stopped
                     // was set to 1, and the stream is at its end. Stopped is cleared immediately
                     // so later ticks do not rewind again.
-                    if ((output.PlaybackState.ToString() == "Stopped") && (Global.Stopped == 1) && isStreamNoLongerSet)
+                    if ((output.PlaybackState.ToString() == "Stopped") && (Global.Stopped == 1) && isStreamAtEnd)
                     {
                         Global.Stopped = 0;
                         playButton.BackColor = SystemColors.ButtonFace;
