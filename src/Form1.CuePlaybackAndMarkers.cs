@@ -415,17 +415,17 @@ namespace VisualSegueEditorv2
         }
         public void pictureBox_CueMarker_Click(object sender, EventArgs e)
         {
-            int outsampleRate = Global.special_sample_rate[0];//was 44100;
-            double duration = (86400d * outsampleRate);//was 44100;
+            int outsampleRate = Global.special_sample_rate[0];
+            double duration = (86400d * outsampleRate);
             if (Global.stream != null)
             {
                 // For the 32-bit stream built by WaveChannel32, this is the byte size of one frame
                 // (all channels of one sample). For example, 32-bit stereo gives 32/8*2 = 8 bytes.
-                float bytesPerMillisecond = Global.stream.WaveFormat.BitsPerSample / (float)8 * (float)Global.stream.WaveFormat.Channels;
+                float bytesPerFrame = Global.stream.WaveFormat.BitsPerSample / (float)8 * (float)Global.stream.WaveFormat.Channels;
                 // The x position is the frame count divided by (86400 * sample rate). For example,
                 // at 44100 Hz, byte 352800 / 8 = 44100 frames, which gives x = 44100 /
                 // (86400*44100).
-                vLine_cue.X = ((double)Global.stream.Position / duration) / bytesPerMillisecond;//convert to Xaxis position. The 4 is for byte size being 2 bytes per channel times 2 channels.
+                vLine_cue.X = ((double)Global.stream.Position / duration) / bytesPerFrame;//convert to Xaxis position. The 4 is for byte size being 2 bytes per channel times 2 channels.
                 vLineCueMinus.X1 = 0;
                 vLineCueMinus.X2 = vLine_cue.X;
                 vLine_cue.IsVisible = true;
@@ -438,7 +438,7 @@ namespace VisualSegueEditorv2
                 // Multiplying x back by duration recovers the frame count, and dividing by the
                 // rate gives seconds. In the example above, 44100 frames / 44100 * 1000 = 1000 ms.
                 // The result is only right when special_sample_rate matches the stream's rate.
-                double newcue = (((double)vLine_cue.X * duration) / (double)Global.special_sample_rate[0]) * 1000;
+                double newcue = ((vLine_cue.X * duration) / (double)Global.special_sample_rate[0]) * 1000;
                 // A sample rate of 0 makes duration 0 and the result infinite, so nothing is
                 // stored in that case.
                 if (!double.IsInfinity(newcue))
@@ -452,18 +452,18 @@ namespace VisualSegueEditorv2
         }
         private void pictureBox_OverlapMarker_Click(object sender, EventArgs e)
         {
-            int outsampleRate = Global.special_sample_rate[0];//was 44100;
-            double duration = (86400d * outsampleRate);//was 44100;
+            int outsampleRate = Global.special_sample_rate[0];
+            double duration = (86400d * outsampleRate);
             if (Global.stream != null)
             {
-                float bytesPerMillisecond = Global.stream.WaveFormat.BitsPerSample / (float)8 * (float)Global.stream.WaveFormat.Channels;
-                vLine_overlap.X = (((double)Global.stream.Position / duration) / bytesPerMillisecond);//convert to Xaxis position. 
+                float bytesPerFrame = Global.stream.WaveFormat.BitsPerSample / (float)8 * (float)Global.stream.WaveFormat.Channels;
+                vLine_overlap.X = (((double)Global.stream.Position / duration) / bytesPerFrame);//convert to Xaxis position. 
                 vLine_overlap.IsVisible = true;
                 formsPlot2.Refresh();
                 button_APE_SaveData.BackColor = Color.LightPink;
                 button_APE_SaveData.Enabled = true;
                 int ix = 0;
-                double newcue = (((double)vLine_overlap.X * duration) / (double)Global.special_sample_rate[0]) * 1000;
+                double newcue = ((vLine_overlap.X * duration) / (double)Global.special_sample_rate[0]) * 1000;
                 if (!double.IsInfinity(newcue))
                 {
                     Global.Meta_CueOverlap_ms[ix] = (int)newcue;
@@ -474,18 +474,18 @@ namespace VisualSegueEditorv2
 
         private void pictureBox_IntroMarker_Click(object sender, EventArgs e)
         {
-            int outsampleRate = Global.special_sample_rate[0];//was 44100;
-            double duration = (86400d * outsampleRate);//was 44100;
+            int outsampleRate = Global.special_sample_rate[0];
+            double duration = (86400d * outsampleRate);
             if (Global.stream != null)
             {
-                float bytesPerMillisecond = Global.stream.WaveFormat.BitsPerSample / (float)8 * (float)Global.stream.WaveFormat.Channels;
-                vLine_intro.X = (((double)Global.stream.Position / duration) / bytesPerMillisecond);//convert to Xaxis position. 
+                float bytesPerFrame = Global.stream.WaveFormat.BitsPerSample / (float)8 * (float)Global.stream.WaveFormat.Channels;
+                vLine_intro.X = (((double)Global.stream.Position / duration) / bytesPerFrame);//convert to Xaxis position. 
                 vLine_intro.IsVisible = true;
                 formsPlot2.Refresh();
                 button_APE_SaveData.BackColor = Color.LightPink;
                 button_APE_SaveData.Enabled = true;
                 int ix = 0;
-                double newcue = (((double)vLine_intro.X * duration) / (double)Global.special_sample_rate[0]) * 1000;
+                double newcue = ((vLine_intro.X * duration) / (double)Global.special_sample_rate[0]) * 1000;
                 if (!double.IsInfinity(newcue))
                 {
                     Global.Meta_Intro_ms[ix] = (int)newcue;
@@ -496,13 +496,13 @@ namespace VisualSegueEditorv2
 
         private void pictureBox_HookMarker_Click(object sender, EventArgs e)
         {
-            int outsampleRate = Global.special_sample_rate[0];//was 44100;
-            double duration = (86400d * outsampleRate);//was 44100;
+            int outsampleRate = Global.special_sample_rate[0];
+            double duration = (86400d * outsampleRate);
             if (Global.stream != null)
             {
-                float bytesPerMillisecond = Global.stream.WaveFormat.BitsPerSample / (float)8 * (float)Global.stream.WaveFormat.Channels;
+                float bytesPerFrame = Global.stream.WaveFormat.BitsPerSample / (float)8 * (float)Global.stream.WaveFormat.Channels;
                 vLineHookSpan.IsVisible = false;
-                vLine_hook_start.X = (((double)Global.stream.Position / duration) / bytesPerMillisecond);//convert to Xaxis position. 
+                vLine_hook_start.X = (((double)Global.stream.Position / duration) / bytesPerFrame);//convert to Xaxis position. 
                 vLine_hook_start.IsVisible = true;
                 vLineHookSpan.X1 = vLine_hook_start.X;
                 // The span is only shown when the start lies before the current end, so a start
@@ -531,7 +531,7 @@ namespace VisualSegueEditorv2
                     vLine_hook_len.IsVisible = true;
                     // The span is redrawn from the current playhead so it begins at the new hook
                     // start.
-                    vLineHookSpan.X1 = ((double)Global.stream.Position / duration) / bytesPerMillisecond;//convert to Xaxis position. 
+                    vLineHookSpan.X1 = ((double)Global.stream.Position / duration) / bytesPerFrame;//convert to Xaxis position. 
                     vLineHookSpan.X2 = vLine_hook_len.X;
 
 
@@ -540,7 +540,7 @@ namespace VisualSegueEditorv2
                 button_APE_SaveData.BackColor = Color.LightPink;
                 button_APE_SaveData.Enabled = true;
                 int ix = 0;
-                double newcue = (((double)vLine_hook_start.X * duration) / (double)Global.special_sample_rate[0]) * 1000;
+                double newcue = ((vLine_hook_start.X * duration) / (double)Global.special_sample_rate[0]) * 1000;
                 if (!double.IsInfinity(newcue))
                 {
                     // This overwrites the start set in the default block above with the value
@@ -552,12 +552,12 @@ namespace VisualSegueEditorv2
         }
         private void pictureBox_HookLenMarker_Click(object sender, EventArgs e)
         {
-            int outsampleRate = Global.special_sample_rate[0];//was 44100;
-            double duration = (86400d * outsampleRate);//was 44100;
+            int outsampleRate = Global.special_sample_rate[0];
+            double duration = (86400d * outsampleRate);
             if (Global.stream != null)
             {
-                float bytesPerMillisecond = Global.stream.WaveFormat.BitsPerSample / (float)8 * (float)Global.stream.WaveFormat.Channels;
-                vLine_hook_len.X = (((double)Global.stream.Position / duration) / bytesPerMillisecond);//convert to Xaxis position. 
+                float bytesPerFrame = Global.stream.WaveFormat.BitsPerSample / (float)8 * (float)Global.stream.WaveFormat.Channels;
+                vLine_hook_len.X = (((double)Global.stream.Position / duration) / bytesPerFrame);//convert to Xaxis position. 
                 vLine_hook_len.IsVisible = true;
                 vLineHookSpan.X2 = vLine_hook_len.X;
                 // The span is only shown when the new end lies after the start.
@@ -570,7 +570,7 @@ namespace VisualSegueEditorv2
                 button_APE_SaveData.BackColor = Color.LightPink;
                 button_APE_SaveData.Enabled = true;
                 int ix = 0;
-                double newcue = (((double)vLine_hook_len.X * duration) / (double)Global.special_sample_rate[0]) * 1000;
+                double newcue = ((vLine_hook_len.X * duration) / (double)Global.special_sample_rate[0]) * 1000;
                 if (!double.IsInfinity(newcue))
                 {
                     Global.Meta_HookLen_ms[ix] = (int)newcue;
@@ -580,18 +580,18 @@ namespace VisualSegueEditorv2
         }
         private void pictureBox_OutroMarker_Click(object sender, EventArgs e)
         {
-            int outsampleRate = Global.special_sample_rate[0];//was 44100;
-            double duration = (86400d * outsampleRate);//was 44100;
+            int outsampleRate = Global.special_sample_rate[0];
+            double duration = (86400d * outsampleRate);
             if (Global.stream != null)
             {
-                float bytesPerMillisecond = Global.stream.WaveFormat.BitsPerSample / (float)8 * (float)Global.stream.WaveFormat.Channels;
-                vLine_outro.X = (((double)Global.stream.Position / duration) / bytesPerMillisecond);//convert to Xaxis position. 
+                float bytesPerFrame = Global.stream.WaveFormat.BitsPerSample / (float)8 * (float)Global.stream.WaveFormat.Channels;
+                vLine_outro.X = (((double)Global.stream.Position / duration) / bytesPerFrame);//convert to Xaxis position. 
                 vLine_outro.IsVisible = true;
                 formsPlot2.Refresh();
                 button_APE_SaveData.BackColor = Color.LightPink;
                 button_APE_SaveData.Enabled = true;
                 int ix = 0;
-                double newcue = (((double)vLine_outro.X * duration) / (double)Global.special_sample_rate[0]) * 1000;
+                double newcue = ((vLine_outro.X * duration) / (double)Global.special_sample_rate[0]) * 1000;
                 if (!double.IsInfinity(newcue))
                 {
                     Global.Meta_Outro_ms[ix] = (int)newcue;
@@ -602,18 +602,18 @@ namespace VisualSegueEditorv2
 
         private void pictureBox_SegueMarker_Click(object sender, EventArgs e)
         {
-            int outsampleRate = Global.special_sample_rate[0];//was 44100;
-            double duration = (86400d * outsampleRate);//was 44100;
+            int outsampleRate = Global.special_sample_rate[0];
+            double duration = (86400d * outsampleRate);
             if (Global.stream != null)
             {
-                float bytesPerMillisecond = Global.stream.WaveFormat.BitsPerSample / (float)8 * (float)Global.stream.WaveFormat.Channels;
-                vLine_segue.X = (((double)Global.stream.Position / duration) / bytesPerMillisecond);//convert to Xaxis position. 
+                float bytesPerFrame = Global.stream.WaveFormat.BitsPerSample / (float)8 * (float)Global.stream.WaveFormat.Channels;
+                vLine_segue.X = (((double)Global.stream.Position / duration) / bytesPerFrame);//convert to Xaxis position. 
                 vLine_segue.IsVisible = true;
                 formsPlot2.Refresh();
                 button_APE_SaveData.BackColor = Color.LightPink;
                 button_APE_SaveData.Enabled = true;
                 int ix = 0;
-                double newcue = (((double)vLine_segue.X * duration) / (double)Global.special_sample_rate[0]) * 1000;
+                double newcue = ((vLine_segue.X * duration) / (double)Global.special_sample_rate[0]) * 1000;
                 if (!double.IsInfinity(newcue))
                 {
                     Global.Meta_Segue_ms[ix] = (int)newcue;
@@ -765,9 +765,9 @@ namespace VisualSegueEditorv2
             {
                 try
                 {
-                int outsampleRate = Global.special_sample_rate[0];//was 44100;
+                int outsampleRate = Global.special_sample_rate[0];
 
-            double duration = (86400d * outsampleRate);//was 44100;
+            double duration = (86400d * outsampleRate);
                     TimeSpan newts = ParseTimeString(itemText_Cue.Text);
                     int ix = 0;
                     Global.Meta_Cue_ms[ix] = checked((int)newts.TotalMilliseconds);
@@ -777,7 +777,7 @@ namespace VisualSegueEditorv2
                     // marker clicks use.
                     double newpixel = ((double)Global.Meta_Cue_ms[ix] * (double)Global.special_sample_rate[ix]) / 1000;//convert to Xaxis position.
                     vLine_cue.IsVisible = true;
-                    vLine_cue.X = (double)newpixel/duration;
+                    vLine_cue.X = newpixel/duration;
                     vLineCueMinus.IsDraggable = false;
                     vLineCueMinus.IsVisible = true;
                     vLineCueMinus.X1 = 0d;

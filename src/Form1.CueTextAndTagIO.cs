@@ -475,11 +475,11 @@ namespace VisualSegueEditorv2
 
                     Global.Meta_Segue_ms[I] = checked((int)timeSpan.TotalMilliseconds);
                     Global.Meta_Segue_time[I] = timeSpan.ToString();
-                    double f0_segueLenSamples = ((double)Global.Meta_Segue_ms[I] * Global.special_sample_rate[I]) / 1000.0;
+                    double f0_segueSample = ((double)Global.Meta_Segue_ms[I] * Global.special_sample_rate[I]) / 1000.0;
 
 
                     vLine_segue.IsVisible = true;
-                    vLine_segue.X = f0_segueLenSamples / f0_durationInSamples;
+                    vLine_segue.X = f0_segueSample / f0_durationInSamples;
                     label_Name_Segue.BackColor = Color.LightPink;
                 }
                 catch
@@ -1014,7 +1014,6 @@ namespace VisualSegueEditorv2
         /// </summary>
         private string Read_TAG_metadata_from_file(string filename, string tag)
         {
-            string returnvalue = "";
 
             captureoutput = "";
             Process proc = new Process();
@@ -1071,11 +1070,8 @@ namespace VisualSegueEditorv2
             {
                 Global.ShowDebug("Output 4: tag.exe");
 
-                // Get the full result as a string
-                string result = captureoutput;
-
                 // Split the result into lines
-                string[] lines = result.Split('\n');
+                string[] lines = captureoutput.Split('\n');
 
                 // Regular expression to capture key-value pairs
                 // Handles spaces in the value and can include numbers
@@ -1092,7 +1088,7 @@ namespace VisualSegueEditorv2
                     }
                 }
             }
-            return returnvalue;
+            return "";
         }
 
         private void button2_Click(object sender, EventArgs e)
@@ -1122,18 +1118,18 @@ namespace VisualSegueEditorv2
 
                     // Small files are read from offset 0, and bytesRead limits the hex to what was
                     // actually read.
-                    long bytesToRead = Math.Max(0, fs.Length - 4096);
+                    long readStartPosition = Math.Max(0, fs.Length - 4096);
 
-                    fs.Seek(bytesToRead, SeekOrigin.Begin);
+                    fs.Seek(readStartPosition, SeekOrigin.Begin);
 
                     byte[] buffer = new byte[4096];
 
                     // Convert the keyword to hex
-                    string keywordAsAscii = BitConverter.ToString(System.Text.Encoding.ASCII.GetBytes(keyword)).Replace("-", "");
+                    string keywordHex = BitConverter.ToString(System.Text.Encoding.ASCII.GetBytes(keyword)).Replace("-", "");
 
                     // Read the buffer content into a string
                     int bytesRead = fs.Read(buffer, 0, 4096);
-                    string searchString = "0000000000" + keywordAsAscii + "00";
+                    string searchString = "0000000000" + keywordHex + "00";
                     string bufferContent = BitConverter.ToString(buffer, 0, bytesRead).Replace("-", "");
 
                     // Find the last occurrence of the keyword
@@ -1170,16 +1166,16 @@ namespace VisualSegueEditorv2
             {
                 using (FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read))
                 {
-                    long bytesToRead = Math.Max(0, fs.Length - 4096);
-                    fs.Seek(bytesToRead, SeekOrigin.Begin);
+                    long readStartPosition = Math.Max(0, fs.Length - 4096);
+                    fs.Seek(readStartPosition, SeekOrigin.Begin);
 
                     byte[] buffer = new byte[4096];
 
                     // Convert the keyword to hex
-                    string keywordAsAscii = BitConverter.ToString(System.Text.Encoding.ASCII.GetBytes(keyword)).Replace("-", "");
+                    string keywordHex = BitConverter.ToString(System.Text.Encoding.ASCII.GetBytes(keyword)).Replace("-", "");
 
                     int bytesRead = fs.Read(buffer, 0, 4096);
-                    string searchString = "00000002" + keywordAsAscii + "00";
+                    string searchString = "00000002" + keywordHex + "00";
                     string bufferContent = BitConverter.ToString(buffer, 0, bytesRead).Replace("-", "");
 
                     int lastIndex = bufferContent.LastIndexOf(searchString);
@@ -1241,8 +1237,7 @@ namespace VisualSegueEditorv2
         static string RemoveHexSequence(string hexString, string sequenceToRemove)
         {
             // Use Regex to remove the sequence, ignoring case
-            string cleanedHexString = Regex.Replace(hexString, sequenceToRemove, "", RegexOptions.IgnoreCase);
-            return cleanedHexString;
+            return Regex.Replace(hexString, sequenceToRemove, "", RegexOptions.IgnoreCase);
         }
     }
 }

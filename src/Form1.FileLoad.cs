@@ -14,8 +14,7 @@ namespace VisualSegueEditorv2
 {
     public partial class Form1 : Form
     {
-        // Legacy file loader.
-        private void LoadFilesFromListView_old()
+        private void LoadSelectedFile()
         {
             // Output errors are swallowed so a device that fails to stop does not block loading
             // the next file. Output is cleared either way.
@@ -122,9 +121,6 @@ namespace VisualSegueEditorv2
                 textBox_ArtistName.Text = "";
                 textBox_AlbumName.Text = "";
 
-                System.IO.FileInfo fi_new = new System.IO.FileInfo(Audio_Filename1);
-                string FileDataExtension = fi_new.Extension.ToLower();
-
                 Global.ShowDebug("SECTION 2");
                 resetAllButtonsToDefault();
                 Global.CurrentlyLoadFile = Audio_Filename1;
@@ -150,7 +146,6 @@ namespace VisualSegueEditorv2
                     Global.stream = null;
 
                     DisposeWave();
-                    string? filetocheck2 = Audio_Filename1;
                     Audio_Filename1.ToString();
                     this.customWaveViewer1.Dispose();
                 }
@@ -456,7 +451,6 @@ namespace VisualSegueEditorv2
                 Global.File_1_Loading = 0;
                 ScottPlot.AxisLimits xLimits;
                 xLimits = formsPlot2.Plot.Axes.GetLimits();
-                bool fullsongchecked = introModeToolStripMenuItem.Checked;
 
                 Global.ShowDebug("SECTION 4");
 
@@ -522,11 +516,11 @@ namespace VisualSegueEditorv2
                         doSpectralCode = 1;
 
                     int fftSize = 2048;
-                    int stepSize = 5000;
-                    // stepCount is the sample count divided by 5000, so a 60 second track read at
-                    // 16000 Hz mono gives 960000 / 5000 = 192 steps. A track shorter than 5000
+                    int targetFrameCount = 5000;
+                    // stepSize is the sample count divided by 5000, so a 60 second track read at
+                    // 16000 Hz mono gives 960000 / 5000 = a step of 192. A track shorter than 5000
                     // samples gives the smallest step, 1.
-                    int stepCount = Math.Max(1, audioAsSingleArray.Length / stepSize);
+                    int stepSize = Math.Max(1, audioAsSingleArray.Length / targetFrameCount);
                     int imageWidth = 800;
                     int imageHeight = 600;
                     var localbmp = new System.Drawing.Bitmap(imageWidth, imageHeight, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
@@ -554,7 +548,7 @@ namespace VisualSegueEditorv2
                         DisposeSpectralResources(true);
                         // Frequencies above 3000 Hz are left out of the image, so the full bitmap
                         // height covers 0 to 3000 Hz.
-                        Global.sg = new Spectrogram.SpectrogramGenerator(sampleRate, fftSize, stepCount, maxFreq: 3000);
+                        Global.sg = new Spectrogram.SpectrogramGenerator(sampleRate, fftSize, stepSize, maxFreq: 3000);
                         Global.sg.Add(audioAsSingleArray);
 
                         // Each checked colormap overrides the one set before it. If more than one
@@ -747,8 +741,6 @@ namespace VisualSegueEditorv2
             playheadPositionMs = -1;
             if (vLine_PlayHead != null) vLine_PlayHead.X = 0;
             playButtonFromPlayhead.Enabled = true;
-
-            var padding = new ScottPlot.PixelPadding(0, 0, 20, 0);
 
 
             // A render failure is logged and not thrown, so the rest of the reset and stream

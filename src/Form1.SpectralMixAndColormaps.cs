@@ -606,12 +606,11 @@ namespace VisualSegueEditorv2 {
 
         private void dataGridView_MAIN_Filelist_CellDoubleClick(object sender, DataGridViewCellEventArgs e) {
             if (e.RowIndex > -1) {
-                DataGridViewRow newDataRow = new DataGridViewRow();
-                newDataRow = dataGridView_MAIN_Filelist.Rows[e.RowIndex];
+                DataGridViewRow clickedRow = dataGridView_MAIN_Filelist.Rows[e.RowIndex];
                 // The grid is disabled while the file loads so a second double-click cannot start
                 // another load midway. A header double-click gives RowIndex -1 and is ignored.
                 dataGridView_MAIN_Filelist.Enabled = false;
-                global_File_selected = newDataRow.Cells["_main_Full_Path"].Value.ToString();
+                global_File_selected = clickedRow.Cells["_main_Full_Path"].Value.ToString();
                 LoadFilesFromListView();
                 dataGridView_MAIN_Filelist.Enabled = true;
             }

@@ -103,9 +103,7 @@ namespace VisualSegueEditorv2
     byte[] keywordBytes = Encoding.ASCII.GetBytes(keyword);
 
     // Convert bytes to hexadecimal string representation
-    string hexKeyword = BitConverter.ToString(keywordBytes).Replace("-", "");
-
-    return hexKeyword;
+    return BitConverter.ToString(keywordBytes).Replace("-", "");
 }
 
 /// <summary>
@@ -179,8 +177,7 @@ public static int ConvertBytesToNumericValue(byte[] bytes)
         /// </summary>
         public static string ConvertNumericValueToASCII(int numericValue)
         {
-            byte[] bytes = BitConverter.GetBytes(numericValue);
-            return Encoding.ASCII.GetString(bytes);
+            return Encoding.ASCII.GetString(BitConverter.GetBytes(numericValue));
         }
         public static string ConvertHexValueToASCII(string hexValue)
         {
@@ -414,7 +411,7 @@ public static int ConvertBytesToNumericValue(byte[] bytes)
                     {
                         // Find the end pattern after the value
 
-                        int endPatternIndex = IndexOfByteArray_new(binaryBuffer, endPattern, startIndex + 2);
+                        int endPatternIndex = IndexOfByteArray(binaryBuffer, endPattern, startIndex + 2);
 
                         if (endPatternIndex != -1)
                         {
@@ -447,7 +444,7 @@ public static int ConvertBytesToNumericValue(byte[] bytes)
 
         }
 
-        public static int IndexOfByteArray_new(byte[] source, byte[] pattern, int startIndex)
+        public static int IndexOfByteArray(byte[] source, byte[] pattern, int startIndex)
         {
             // A startIndex past the end simply returns -1. A negative startIndex makes the
             // indexing throw.
@@ -852,10 +849,10 @@ public static int ConvertBytesToNumericValue(byte[] bytes)
 
              
 
-                // --- 1) Make sure cache exists for current Global.sg/colormap ---
+                // Make sure cache exists for current Global.sg/colormap
                 RefreshSpectralCache();   // builds spectralBaseBitmap once per change
 
-                // --- 2) Apply alpha on a COPY only (base stays alpha=1) ---
+                // Apply alpha on a COPY only (base stays alpha=1)
                 var alphaBmp = BlendSpectralForMix(spectralBaseBitmap);
 
                 try { Global.tempbmp?.Dispose(); } catch { }
@@ -948,9 +945,9 @@ public static int ConvertBytesToNumericValue(byte[] bytes)
         /// </summary>
         private void ApplyWaveAlpha()
         {
-            double maxAlpha = MixWaveAlpha();
-            if (dataX1_plot != null) dataX1_plot.Color = dataX1_plot.Color.WithAlpha(maxAlpha);
-            if (dataX2_plot != null) dataX2_plot.Color = dataX2_plot.Color.WithAlpha(maxAlpha);
+            double waveAlpha = MixWaveAlpha();
+            if (dataX1_plot != null) dataX1_plot.Color = dataX1_plot.Color.WithAlpha(waveAlpha);
+            if (dataX2_plot != null) dataX2_plot.Color = dataX2_plot.Color.WithAlpha(waveAlpha);
         }
 
         /// <summary>
@@ -1045,8 +1042,7 @@ public static int ConvertBytesToNumericValue(byte[] bytes)
             // twice on every render.
             if (_tickRelabelSubscribed) return;
 
-            var rm = formsPlot2.Plot.RenderManager;
-            rm.RenderStarting += (s, e) =>
+            formsPlot2.Plot.RenderManager.RenderStarting += (s, e) =>
             {
                 var ticks = formsPlot2.Plot.Axes.Bottom.TickGenerator.Ticks;
                 for (int i = 0; i < ticks.Length; i++)
@@ -1113,12 +1109,12 @@ public static int ConvertBytesToNumericValue(byte[] bytes)
 
             // FFT size and step size
             const int fftSize = 2048;
-            int hop = 5000;
-            // Despite its name, this value is passed as the generator's step size. Example:
+            int targetFrameCount = 5000;
+            // The step size is the sample count divided by targetFrameCount. Example:
             // 1,600,000 samples / 5000 = 320 samples per step, so the image width stays near 5000
             // columns whatever the file length.
-            int overlap = y.Length / hop;
-            if (overlap < 1) overlap = 1;
+            int stepSize = y.Length / targetFrameCount;
+            if (stepSize < 1) stepSize = 1;
 
             // dispose old spectral resources including the base bitmap
             DisposeSpectralResources(includeBaseBitmap: true);
@@ -1127,7 +1123,7 @@ public static int ConvertBytesToNumericValue(byte[] bytes)
             Global.sg = new Spectrogram.SpectrogramGenerator(
                 sampleRate,
                 fftSize,
-                overlap,
+                stepSize,
                 0, 3000,
                 null,
                 0,
@@ -1158,20 +1154,20 @@ public static int ConvertBytesToNumericValue(byte[] bytes)
             if (dataX1_plot == null || dataX2_plot == null)
                 return false;
 
-            // 1) Ensure Global.sg/spectralBaseBitmap exist for THIS file
+            // Ensure Global.sg/spectralBaseBitmap exist for THIS file
             if (!EnsureSpectralBuilt())
                 return false; // fallback will reload
 
-            // 2) The track's end on the time axis, whatever part of it is zoomed into view
+            // The track's end on the time axis, whatever part of it is zoomed into view
             double maxx = Global.SampleMaxLimit_Calculated;
 
-            // 3) Remove current overlay image only
+            // Remove current overlay image only
             formsPlot2.Plot.Remove(imgTop);
 
-            // 4) Make the spectral occupy half the height (split view expectations)
+            // Make the spectral occupy half the height (split view expectations)
             CoordinateRect halfRect = new CoordinateRect(0, maxx, 0, 0.5);
 
-            // 5) Apply current mix/alpha and send the spectral image behind the waveform
+            // Apply current mix/alpha and send the spectral image behind the waveform
             try { Global.tempbmp?.Dispose(); } catch { }
             Global.tempbmp = BlendSpectralForMix(spectralBaseBitmap);
             imgTop = formsPlot2.Plot.Add.ImageRect(Global.tempbmp, halfRect);
@@ -1182,10 +1178,10 @@ public static int ConvertBytesToNumericValue(byte[] bytes)
             dataX1_plot.IsVisible = true;
             dataX2_plot.IsVisible = true;
 
-            // 6) Enforce split axis layout
+            // Enforce split axis layout
             ApplySplitLayout();
 
-            // 7) Re-draw overlay lines on top
+            // Re-draw overlay lines on top
             refresh_v_lines();
             formsPlot2.Refresh();
 

@@ -92,10 +92,9 @@ public partial class Form1 : Form
             // Tick positions are OLE Automation dates from DateTimeTicksBottom, so FromOADate
             // turns each into a clock label with milliseconds, e.g. 00:01:05.250.
             var ticks = formsPlot2.Plot.Axes.Bottom.TickGenerator.Ticks;
-            ScottPlot.Tick[] array = ticks;
-            for (int i = 0; i < array.Length; i++)
+            for (int i = 0; i < ticks.Length; i++)
             {
-                DateTime dateTime = DateTime.FromOADate(array[i].Position);
+                DateTime dateTime = DateTime.FromOADate(ticks[i].Position);
                 string label = dateTime.ToString("HH:mm:ss.fff");
                 // Tick is rebuilt rather than edited, keeping the position and changing only the
                 // label.
@@ -105,23 +104,21 @@ public partial class Form1 : Form
         ScottPlot.AxisLimits limits = formsPlot2.Plot.Axes.GetLimits();
         if (dBSpectralToolStripMenuItem.Checked || spectralToolStripMenuItem.Checked)
         {
-            (double[] monoSamples, int sampleRate) tuple = ReadMono(Audio_Filename1, 16000.0, 1);
-            double[] item = tuple.monoSamples;
-            int value = tuple.sampleRate;
+            var (monoSamples, sampleRate) = ReadMono(Audio_Filename1, 16000.0, 1);
             // An empty read ends the whole update, so the plot stays disabled and markers are not
             // read.
-            if (item.Length == 0)
+            if (monoSamples.Length == 0)
             {
                 return;
             }
             int fftSize = 4096;
-            int num = 5000;
+            int targetFrameCount = 5000;
             // The step aims for about 5000 FFT frames across the song; 2,400,000 samples gives a
             // step of 480. Fewer than 5000 samples gives the smallest step, 1.
-            int stepSize = Math.Max(1, item.Length / num);
+            int stepSize = Math.Max(1, monoSamples.Length / targetFrameCount);
             // Only 0 to 3000 Hz is kept, so the image shows the low band.
-            Global.sg = new Spectrogram.SpectrogramGenerator(value, fftSize, stepSize, 0.0, 3000.0);
-            Global.sg.Add(item);
+            Global.sg = new Spectrogram.SpectrogramGenerator(sampleRate, fftSize, stepSize, 0.0, 3000.0);
+            Global.sg.Add(monoSamples);
             Global.sg.SetColormap(Spectrogram.Colormap.Viridis);
             // The generator holds large buffers, so a collection is forced before the bitmap is
             // built.
@@ -137,7 +134,6 @@ public partial class Form1 : Form
             bitmap.Save(Global.ms, System.Drawing.Imaging.ImageFormat.Bmp);
             Global.tempbmp = new ScottPlot.Image(Global.ms.ToArray());
             bitmap.Dispose();
-            new ScottPlot.CoordinateRect(0, Global.SampleMaxLimit_Calculated, 0, 1);
             if (dBSpectralToolStripMenuItem.Checked)
             {
                 // The image spans 0 to SampleMaxLimit_Calculated on x and 0 to 1 on y, so it lines
@@ -176,7 +172,6 @@ public partial class Form1 : Form
         button_APE_SaveData.ForeColor = default(Color);
         label_WelcomeText.Visible = false;
         formsPlot2.Enabled = true;
-        new ScottPlot.PixelPadding(0f, 0f, 20f, 0f);
         try
         {
             // A failed refresh is logged rather than thrown, so the loaded file stays selected.
@@ -190,6 +185,6 @@ public partial class Form1 : Form
 
     private void LoadFilesFromListView()
     {
-        LoadFilesFromListView_old();
+        LoadSelectedFile();
     }
 }
