@@ -136,7 +136,7 @@ public partial class Form1 : Form
     public TimeSpan GetEndFadePointByAveraging(AudioFileReader reader, sbyte silenceThreshold = -40, int factor = 10, float fadeThreshold = 0.9f)
     {
         var originalPosition = reader.Position;
-        // Read on AudioFileReader fills floats, so bytesRead below is a count of floats. For
+        // Read on AudioFileReader fills floats, so samplesRead below is a count of floats. For
         // stereo, the interleaved buffer holds 2 seconds.
         var buffer = new float[reader.WaveFormat.SampleRate * 4];
         List<float> samples = new();
@@ -145,19 +145,19 @@ public partial class Form1 : Form
         // Read the entire file and compute averaged values
         while (!endOfFileReached)
         {
-            int bytesRead = reader.Read(buffer, 0, buffer.Length);
-            if (bytesRead == 0)
+            int samplesRead = reader.Read(buffer, 0, buffer.Length);
+            if (samplesRead == 0)
             {
                 endOfFileReached = true;
             }
 
             // Each group of factor consecutive floats is averaged into one value, with channels
             // mixed together. The last group of a read may be shorter, and count covers that.
-            for (int i = 0; i < bytesRead; i += factor)
+            for (int i = 0; i < samplesRead; i += factor)
             {
                 float average = 0;
                 int count = 0;
-                for (int j = i; j < i + factor && j < bytesRead; j++)
+                for (int j = i; j < i + factor && j < samplesRead; j++)
                 {
                     average += Math.Abs(buffer[j]);
                     count++;
@@ -175,38 +175,37 @@ public partial class Form1 : Form
         samples.Reverse();
 
         // Count consecutive values that stay above the fade threshold of the previous value
-        int endIndex = 0;
+        int runLength = 0;
         // The number of groups from the start of the file to the end of the group where the run
         // is completed; it stays 0 when no run is completed.
         int endGroup = 0;
-        // maxValue holds the previous group's value, not a running maximum. It starts at 0, so the
-        // first nonzero group always passes.
-        float maxValue = 0;
+        // This starts at 0, so the first nonzero group always passes.
+        float previousValue = 0;
         const int minSilenceCount = 10;
         for (int i = 0; i < samples.Count; i++)
         {
             float currentValue = samples[i];
             // With fadeThreshold 0.9, a group passes when it exceeds 90% of the group before it.
             // For example, after 0.5 it must exceed 0.45.
-            if (currentValue > maxValue * fadeThreshold)
+            if (currentValue > previousValue * fadeThreshold)
             {
-                endIndex++;
+                runLength++;
             }
             else
             {
-                endIndex = 0;
+                runLength = 0;
             }
 
             // The scan stops at the tenth passing group in a row. Any failing group resets the
             // run.
-            if (endIndex >= minSilenceCount)
+            if (runLength >= minSilenceCount)
             {
                 endGroup = samples.Count - i;
                 break;
             }
             else
             {
-                maxValue = currentValue;
+                previousValue = currentValue;
             }
         }
 
@@ -236,19 +235,19 @@ public partial class Form1 : Form
 
         while (!endOfFileReached)
         {
-            int bytesRead = reader.Read(buffer, 0, buffer.Length);
+            int samplesRead = reader.Read(buffer, 0, buffer.Length);
             // The final read returns 0, so count stays 0, no entry is added and the loop ends.
-            if (bytesRead == 0) endOfFileReached = true;
+            if (samplesRead == 0) endOfFileReached = true;
 
             double sumDb = 0;
             int count = 0;
-            for (int i = 0; i < bytesRead; i += reader.WaveFormat.Channels)
+            for (int i = 0; i < samplesRead; i += reader.WaveFormat.Channels)
             {
-                float sampleMax = buffer[i];
+                float firstChannel = buffer[i];
                 // Only the first two channels are read. The sum is divided by the full channel
                 // count.
-                float sampleMin = reader.WaveFormat.Channels > 1 ? buffer[i + 1] : 0.0f;
-                float averageSampleValue = (Math.Abs(sampleMax) + Math.Abs(sampleMin)) / Math.Max(1, reader.WaveFormat.Channels);
+                float secondChannel = reader.WaveFormat.Channels > 1 ? buffer[i + 1] : 0.0f;
+                float averageSampleValue = (Math.Abs(firstChannel) + Math.Abs(secondChannel)) / Math.Max(1, reader.WaveFormat.Channels);
                 // A zero average maps to the -80 dB floor instead of taking Log10(0).
                 double dB = averageSampleValue > 0 ? 20 * Math.Log10(averageSampleValue) : -80;
 
@@ -297,16 +296,16 @@ public partial class Form1 : Form
 
         while (!endOfFileReached)
         {
-            int bytesRead = reader.Read(buffer, 0, buffer.Length);
-            if (bytesRead == 0) endOfFileReached = true;
+            int samplesRead = reader.Read(buffer, 0, buffer.Length);
+            if (samplesRead == 0) endOfFileReached = true;
 
             double sumDb = 0;
             int count = 0;
-            for (int i = 0; i < bytesRead; i += reader.WaveFormat.Channels)
+            for (int i = 0; i < samplesRead; i += reader.WaveFormat.Channels)
             {
-                float sampleMax = buffer[i];
-                float sampleMin = reader.WaveFormat.Channels > 1 ? buffer[i + 1] : 0.0f;
-                float averageSampleValue = (Math.Abs(sampleMax) + Math.Abs(sampleMin)) / Math.Max(1, reader.WaveFormat.Channels);
+                float firstChannel = buffer[i];
+                float secondChannel = reader.WaveFormat.Channels > 1 ? buffer[i + 1] : 0.0f;
+                float averageSampleValue = (Math.Abs(firstChannel) + Math.Abs(secondChannel)) / Math.Max(1, reader.WaveFormat.Channels);
                 double dB = averageSampleValue > 0 ? 20 * Math.Log10(averageSampleValue) : -80;
 
                 // Normalize dB to 0-255
@@ -457,8 +456,8 @@ public partial class Form1 : Form
         {
             // This is the end index of the chunk, clamped to the array. The last chunk may be
             // shorter than a full segment.
-            int remainingBytes = Math.Min(index + bytesPerSegment, waveData.Length);
-            byte[] chunkData = new byte[remainingBytes - index];
+            int chunkEnd = Math.Min(index + bytesPerSegment, waveData.Length);
+            byte[] chunkData = new byte[chunkEnd - index];
             Array.Copy(waveData, index, chunkData, 0, chunkData.Length);
 
             // Calculate the average amplitude of this segment
@@ -558,7 +557,7 @@ public partial class Form1 : Form
                 float db = 20 * (float)Math.Log10(rmsLevel);
                 // The position is already past the block, so this is the block's end time. For
                 // example, 88200 bytes at 176400 bytes per second gives 500 ms.
-                float currentTimeMs = (float)(stream.Position / (float)stream.WaveFormat.AverageBytesPerSecond * 1000);
+                float currentTimeMs = stream.Position / (float)stream.WaveFormat.AverageBytesPerSecond * 1000;
 
                 // Detect fade-out point
                 if (db < thresholdDb && fadeOutPoint == -1)
@@ -639,7 +638,6 @@ public partial class Form1 : Form
                 int bitsPerSample = Global.stream.WaveFormat.BitsPerSample;
                 int channels = Global.stream.WaveFormat.Channels;
                 int bytesPerSample = (bitsPerSample / 8) * channels;
-                int sampleRate = Global.stream.WaveFormat.SampleRate;
 
                 switch (bitsPerSample)
                 {
@@ -764,7 +762,7 @@ public partial class Form1 : Form
                                 sample = BitConverter.ToSingle(buffer, 0) / 1.0;  // Normalized float sample
                             }
 
-                            samples[sampleIndex] = (double)Math.Abs(sample);  // Take absolute value of the sample
+                            samples[sampleIndex] = Math.Abs(sample);  // Take absolute value of the sample
                             sampleIndex++;
 
                             // Process in chunks of averageWindowSizeInSamples
@@ -874,7 +872,7 @@ public partial class Form1 : Form
                                 sample = BitConverter.ToSingle(buffer, 0) / 1.0;  // Normalized float sample
                             }
 
-                            samples[sampleIndex] = (double)Math.Abs(sample);  // Take absolute value of the sample
+                            samples[sampleIndex] = Math.Abs(sample);  // Take absolute value of the sample
                             sampleIndex++;
                             fadeEndIndex++;
 

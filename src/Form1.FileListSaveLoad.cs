@@ -197,13 +197,12 @@ namespace VisualSegueEditorv2
             dialog.Filter = "JSON files|*.json";
             // Serialization waits until a file is chosen, but the records are built first and are
             // thrown away if the dialog is cancelled.
-            var saveFileDialog = dialog;
-            if (saveFileDialog.ShowDialog() == DialogResult.OK)
+            if (dialog.ShowDialog() == DialogResult.OK)
             {
                 // Integer dictionary keys become JSON property names, and the deserializer turns
                 // them back into ints on load.
                 string serializedJson = JsonSerializer.Serialize(json, new JsonSerializerOptions { WriteIndented = true });
-                File.WriteAllText(saveFileDialog.FileName, serializedJson);
+                File.WriteAllText(dialog.FileName, serializedJson);
             }
         }
 
@@ -211,11 +210,10 @@ namespace VisualSegueEditorv2
         {
             OpenFileDialog dialog = new OpenFileDialog();
             dialog.Filter = "JSON files|*.json";
-            var openFileDialog = dialog;
-            if (openFileDialog.ShowDialog() != DialogResult.OK)
+            if (dialog.ShowDialog() != DialogResult.OK)
                 return;
 
-            string jsonText = File.ReadAllText(openFileDialog.FileName);
+            string jsonText = File.ReadAllText(dialog.FileName);
             // An empty or malformed file makes Deserialize throw; it is reported and the current
             // list is left as it is. Only a literal "null" document reaches the null check below.
             FileListJson json;
@@ -267,8 +265,8 @@ namespace VisualSegueEditorv2
                 string hexElement = null;
                 if (rec.OriginalRestrictionsHexID.HasValue)
                 {
-                    if (restrictionsDict.TryGetValue(rec.OriginalRestrictionsHexID.Value, out var fouundHex))
-                        hexElement = fouundHex;
+                    if (restrictionsDict.TryGetValue(rec.OriginalRestrictionsHexID.Value, out var foundHex))
+                        hexElement = foundHex;
                 }
 
                 string tagSystemElement = null;

@@ -57,7 +57,6 @@ namespace VisualSegueEditorv2
                     Global.ShowDebug($"Threshold (linear): {amplitudeThreshold}");
 
                     bool foundNonZeroSample = false;
-                    int consecutiveFadeOutCount = 0; // Add a counter for consecutive fade-out detections
 
                     for (long i = totalSamples - 1; i >= 0; i--)
                     {
@@ -84,15 +83,10 @@ namespace VisualSegueEditorv2
                         // the fade. Frames below it are treated as the fade tail.
                         if (foundNonZeroSample && amplitude >= amplitudeThreshold)
                         {
-                            consecutiveFadeOutCount++; // Increment the counter
                             Global.ShowDebug($"Fade-out detected at sample index: {i}");
 
                             // Return the timestamp in milliseconds
                             return (float)i / (float)stream.WaveFormat.SampleRate * 1000;
-                        }
-                        else
-                        {
-                            consecutiveFadeOutCount = 0; // Reset the counter
                         }
                     }
 
@@ -504,9 +498,9 @@ namespace VisualSegueEditorv2
                                        MessageBoxIcon.Information
                                        );
                                     aborted = true;
-                                    // This exits the cell loop before line 438, so the failed cell
+                                    // This exits the cell loop before the clearing below, so the failed cell
                                     // keeps its green mark and is retried on the next save. The
-                                    // outer loop is left by the check at line 441.
+                                    // outer loop is left by the if (aborted) check after the cell loop.
                                     break;
                                 }
                                 // Continuing also skips the clearing below, so the failed cell
@@ -800,8 +794,7 @@ namespace VisualSegueEditorv2
                             Write_TAG_metadata_to_file("SegueDB", crossfadeValue, fullPath, "update");
 
                             // Update main file list
-                            string newCrossfade = (crossfadeValue == "1") ? "1" : "-1";
-                            row.Cells["_main_SegueDB"].Value = newCrossfade;
+                            row.Cells["_main_SegueDB"].Value = crossfadeValue;
                         }
                     }
                 }

@@ -663,9 +663,7 @@ namespace VisualSegueEditorv2
                     {
                         if (schedule[day, hour])
                         {
-                            Color startColor = Color.LimeGreen;
-
-                            using var brush = new SolidBrush(startColor);
+                            using var brush = new SolidBrush(Color.LimeGreen);
                             graphics.FillRectangle(
                                 brush,
                                 hour * blockWidth,

@@ -168,7 +168,7 @@ namespace VisualSegueEditorv2
                     string RValue = "";
 
 
-                    bool[,] hexData = new bool[7, 24];
+                    bool[,] hourGrid = new bool[7, 24];
 
                     for (int i = 0; i < 7; i++)
                     {
@@ -240,13 +240,13 @@ namespace VisualSegueEditorv2
                                     {
                                         dayHours.Add(hourValue);
 
-                                        hexData[i, hourValue] = true;
+                                        hourGrid[i, hourValue] = true;
                                     }
                                 }
                             }
                         }
                     }
-                    Global.tempColumnDayPartImage = GenerateScheduleImage(hexData);
+                    Global.tempColumnDayPartImage = GenerateScheduleImage(hourGrid);
 
                     // Interpret start and end times in bytes 8 to 15
 
@@ -307,26 +307,26 @@ namespace VisualSegueEditorv2
 
                     // START YEARMONTH
 
-                    byte[] startPeriodByteszz = restrictions.Skip(0).Take(8).ToArray();
+                    byte[] dateBytes = restrictions.Skip(0).Take(8).ToArray();
 
 
-                    // Concatenate the bytes into a single string representing the starthex values
+                    // Concatenate the bytes into a single string holding both dates
 
-                    string Fullstarthex = BitConverter.ToString(startPeriodByteszz).Replace("-", " ");
+                    string dateHex = BitConverter.ToString(dateBytes).Replace("-", " ");
 
 
 
-                    Global.ShowDebug("Hex: " + Fullstarthex);
+                    Global.ShowDebug("Hex: " + dateHex);
 
 
                     // All-zero date bytes skip the fixed-layout decode and leave the dates empty.
                     // The ReadDatesByHex pass below still runs on the same bytes.
-                    if (Fullstarthex != "00 00 00 00 00 00 00 00")
+                    if (dateHex != "00 00 00 00 00 00 00 00")
                     {
 
                         // START YEARMONTH
 
-                        (DateTime startDate, DateTime endDate) = v61lower_DecodeHexToDate(Fullstarthex);
+                        (DateTime startDate, DateTime endDate) = v61lower_DecodeHexToDate(dateHex);
 
                         // Access the resulting variables
                         Global.ShowDebug("Start Date: " + startDate.ToString("yyyy-MMM-dd"));
@@ -359,7 +359,7 @@ namespace VisualSegueEditorv2
 
                     // START DYNAMIC
 
-                    dynamic result = ReadDatesByHex(Fullstarthex, 0);
+                    dynamic result = ReadDatesByHex(dateHex, 0);
                     if (result != null)
                     {
                         IDictionary<string, object> dict = (IDictionary<string, object>)result;
@@ -396,7 +396,7 @@ namespace VisualSegueEditorv2
 
 
                     // END YEARMONTH
-                    dynamic endresult = ReadDatesByHex(Fullstarthex, 1);
+                    dynamic endresult = ReadDatesByHex(dateHex, 1);
 
 
                     if (endresult != null)
@@ -609,13 +609,13 @@ namespace VisualSegueEditorv2
 
                     Global.ShowDebug(hex73);
 
-                    bool[,] resultesthex = ProcessTimeRangesv6lower(hex73);
+                    bool[,] timeRangeGrid = ProcessTimeRangesv6lower(hex73);
 
-                    string tempprocesshex = ConvertScheduleToHex(resultesthex);
+                    string scheduleHex = ConvertScheduleToHex(timeRangeGrid);
 
                     // The string compared here is 168 "01" tokens, one for each of the 7×24 cells,
                     // so it matches only when every hour of every day is allowed.
-                    if (tempprocesshex == "01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01")
+                    if (scheduleHex == "01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01 01")
                     {
 
                         // An image of the fully open week is built once and reused for later
@@ -627,7 +627,7 @@ namespace VisualSegueEditorv2
                         else
                         {
 
-                            Global.tempColumnDayPartImage = GenerateScheduleImageFromHex(resultesthex);
+                            Global.tempColumnDayPartImage = GenerateScheduleImageFromHex(timeRangeGrid);
                             Global.tempColumnDayPartImage_norestrictions = Global.tempColumnDayPartImage;
 
                             Global.tempColumnDayPartImage_norestrictions_made = "done";
@@ -639,7 +639,7 @@ namespace VisualSegueEditorv2
 
                         // Any restricted week gets a freshly generated image every time, with no
                         // caching.
-                        Global.tempColumnDayPartImage = GenerateScheduleImageFromHex(resultesthex);
+                        Global.tempColumnDayPartImage = GenerateScheduleImageFromHex(timeRangeGrid);
                     }
 
 

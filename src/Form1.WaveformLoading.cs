@@ -65,32 +65,32 @@ namespace VisualSegueEditorv2
                     int bytesPerSample = waveStream.WaveFormat.BitsPerSample / 8;
                     // Length is a byte count, not a sample count, so every threshold and ratio
                     // below is measured in bytes of decoded audio.
-                    long originalSampleCount = waveStream.Length;
+                    long totalBytes = waveStream.Length;
 
                     int channels = waveStream.WaveFormat.Channels;
-                    Global.ShowDebug("Original SampleCount: " + originalSampleCount);
-                    long def = 100000000;
-                    long twogb = 500000000;
-                    long threegb = 1000000000;
-                    long opointfivegb = 1500000000;
-                    long fourgb = 2000000000;
-                    if (originalSampleCount > fourgb)
+                    Global.ShowDebug("Original SampleCount: " + totalBytes);
+                    long hundredMillionBytes = 100000000;
+                    long fiveHundredMillionBytes = 500000000;
+                    long oneBillionBytes = 1000000000;
+                    long oneAndAHalfBillionBytes = 1500000000;
+                    long twoBillionBytes = 2000000000;
+                    if (totalBytes > twoBillionBytes)
                     {
                         downsamplingFactor = 16;
                     }
-                    if (originalSampleCount > opointfivegb)
+                    if (totalBytes > oneAndAHalfBillionBytes)
                     {
                         downsamplingFactor = 8;
                     }
-                    if (originalSampleCount > threegb)
+                    if (totalBytes > oneBillionBytes)
                     {
                         downsamplingFactor = 4;
                     }
-                    else if (originalSampleCount > twogb)
+                    else if (totalBytes > fiveHundredMillionBytes)
                     {
                         downsamplingFactor = 2;
                     }
-                    else if (originalSampleCount > def)
+                    else if (totalBytes > hundredMillionBytes)
                     {
                         downsamplingFactor = 1;
                     }
@@ -98,12 +98,12 @@ namespace VisualSegueEditorv2
                     // caller's argument and the tiered values chosen above. Example: 500,000,000
                     // bytes / 5000 = 100,000, and / 1000 = 100, so every 100th frame is kept.
                     int TARGET_SAMPLE_COUNT = 5000;
-                    downsamplingFactor = ((int)((double)originalSampleCount / TARGET_SAMPLE_COUNT)) / 1000;
+                    downsamplingFactor = ((int)((double)totalBytes / TARGET_SAMPLE_COUNT)) / 1000;
                     // Files under 5,000,000 bytes give a step of 0. The clamp keeps the loop below
                     // from never advancing and keeps the returned rate from dividing by zero.
                     if (downsamplingFactor < 1) { downsamplingFactor = 1; };
                     Global.ShowDebug(downsamplingFactor.ToString());
-                    Global.ShowDebug(originalSampleCount.ToString());
+                    Global.ShowDebug(totalBytes.ToString());
                     Global.ShowDebug(TARGET_SAMPLE_COUNT.ToString());
                     List<double> samplesMono = new List<double>();
                     // The buffer holds one second of frames, so each read covers at most one
@@ -114,18 +114,13 @@ namespace VisualSegueEditorv2
                     int oldvalue = 0;
                     int progressBarValue = 0;
 
-                    double multiplier2 = multiplier;
-                    if (waveStream.WaveFormat.Encoding == WaveFormatEncoding.IeeeFloat)
-                    {
-                        multiplier2 = multiplier;
-                    }
                     int loopcount = 0;
                     while ((bytesRead = waveStream.Read(buffer, 0, buffer.Length)) > 0)
                     {
                         loopcount++;
                         // Percent of bytes consumed so far. Example: position 25,000,000 of
                         // 100,000,000 bytes gives 25.
-                        progressBarValue = (int)((100d / originalSampleCount) * waveStream.Position);
+                        progressBarValue = (int)((100d / totalBytes) * waveStream.Position);
                         // The bar is touched only when the percentage changes. Each update pumps
                         // the message loop, so doing it on every read would slow the load down.
                         if (progressBarValue != oldvalue)
@@ -183,7 +178,7 @@ namespace VisualSegueEditorv2
                             // Channels are averaged rather than summed, so a mono result stays in
                             // the same -1 to 1 range before it is multiplied.
                             double finalsample = sampleSum / channels;
-                            samplesMono.Add(finalsample * multiplier2);
+                            samplesMono.Add(finalsample * multiplier);
                         }
                     }
                     waveStream.Dispose();
@@ -286,7 +281,6 @@ namespace VisualSegueEditorv2
                     GC.Collect();
                     GC.WaitForPendingFinalizers();
 
-                    // Get bits per sample & number of channels
                     try
                     {
                         // Setting Position fails on streams that cannot seek. The load is then
@@ -299,12 +293,8 @@ namespace VisualSegueEditorv2
                         ShowNotification("Can't load the file for some reason. #1");
                         return;
                     }
-                    var bits = Global.stream.WaveFormat.BitsPerSample;
-                    var channels = Global.stream.WaveFormat.Channels;
 
-                    // This is where we will store the current sample [all channels]
                     var bytesPerSample = Global.stream.WaveFormat.BitsPerSample / 8 * Global.stream.WaveFormat.Channels;
-                    var sample = new byte[bytesPerSample];
 
                     // Set position to 0
                     Global.stream.Position = 0;
@@ -321,7 +311,6 @@ namespace VisualSegueEditorv2
 
                     // Show loading screen
                     Global.wavepeakloaded = 0;
-                    int loadvar = Global.QuitLoadingFile;
                     Console.WriteLine("Global.QuitLoadingFile" + Global.QuitLoadingFile.ToString());
 
                     Console.WriteLine("Global.QuitLoadingFile" + Global.QuitLoadingFile.ToString());
@@ -350,9 +339,6 @@ namespace VisualSegueEditorv2
                     // Convert sample rate per second to sample rate per day
                     double sampleRatePerDay = 86400d * sampleRate;
 
-                    // Get the date for today
-                    DateTime dateTime = DateTime.Today;
-                    dateTime.ToOADate();
                     formsPlot2.Plot.Clear();
                     // The axis spans the whole stream with y fixed to 0..1, the same range the
                     // peak data uses in LoadWaveToMemory.
@@ -400,7 +386,6 @@ namespace VisualSegueEditorv2
                     var channels = Global.stream.WaveFormat.Channels;
                     var bytesPerSample = Global.stream.WaveFormat.BitsPerSample / 8 * Global.stream.WaveFormat.Channels;
 
-                    var sample = new byte[bytesPerSample];
                     switch (bits)
                     {
                         case 16:
@@ -432,7 +417,6 @@ namespace VisualSegueEditorv2
                     try
                     {
 
-                        sample = new byte[bytesPerSample];
                         if (Global.stream.Position != 0)
                         {
                             Global.stream.Position = 0;
@@ -474,8 +458,7 @@ namespace VisualSegueEditorv2
                         toolStripProgressBar2.Maximum = 100;
                         toolStripProgressBar2.Value = 0;
                         Global.wavepeakloaded = 0;
-                        int perfectvalue = 0;
-                        int loadvar = Global.QuitLoadingFile;
+                        int lastProgressPercent = 0;
                         Global.ShowDebug("Global.QuitLoadingFile: " + Global.QuitLoadingFile.ToString());
 
                         // Create a buffer of 65536 samples for our reader
@@ -486,7 +469,7 @@ namespace VisualSegueEditorv2
                         float minValue = float.MaxValue;
                         float maxValue = float.MinValue;
                         int count = 0;
-                        bool balllocate = false;
+                        bool loadAborted = false;
                         // The loop ends when totalSamples frames are consumed or a read returns 0.
                         // With the 10-minute fallback, a longer stream is cut at 10 minutes.
                         while (pos < totalSamples)
@@ -510,9 +493,6 @@ namespace VisualSegueEditorv2
                                 // The offset of the current sample we're at.
                                 var bufOff = r * bytesPerSample;
 
-                                // This is the amount we move through the buffer
-                                var requiredBytes = bytesPerSample;
-
                                 // Will hold the normalized values of the current sample
                                 float sampleMinValue = 0;
                                 float sampleMaxValue = 0;
@@ -530,14 +510,14 @@ namespace VisualSegueEditorv2
                                     // instant.
                                     for (int nLast = bufOff; nLast < bufOff + bytesPerSample; nLast += 2)
                                     {
-                                        short sample_min = BitConverter.ToInt16(buffer, nLast);
-                                        if (sample_min < minSample)
+                                        short sampleValue = BitConverter.ToInt16(buffer, nLast);
+                                        if (sampleValue < minSample)
                                         {
-                                            minSample = sample_min;
+                                            minSample = sampleValue;
                                         }
-                                        if (sample_min > maxSample)
+                                        if (sampleValue > maxSample)
                                         {
-                                            maxSample = sample_min;
+                                            maxSample = sampleValue;
                                         }
                                     }
 
@@ -655,19 +635,19 @@ namespace VisualSegueEditorv2
                                     if (count == samplesPerPixel || pos == totalSamples)
                                     {
                                         // Notify that something is hapopening
-                                        int newvalue1 = System.Convert.ToInt32((((float)100) / totalSamples) * pos);
-                                        if (newvalue1 > perfectvalue)
+                                        int progressPercent = System.Convert.ToInt32((((float)100) / totalSamples) * pos);
+                                        if (progressPercent > lastProgressPercent)
                                         {
 
                                             UpdateProgress2();
 
-                                            perfectvalue++;
+                                            lastProgressPercent++;
 
                                             toolStripProgressBar2.Minimum = 0;
                                             toolStripProgressBar2.Maximum = 100;
-                                            if (newvalue1 < 0) { newvalue1 = 0; }
-                                            if (newvalue1 > 100) { newvalue1 = 100; }
-                                            toolStripProgressBar2.Value = newvalue1;
+                                            if (progressPercent < 0) { progressPercent = 0; }
+                                            if (progressPercent > 100) { progressPercent = 100; }
+                                            toolStripProgressBar2.Value = progressPercent;
                                             System.Windows.Forms.Application.DoEvents();
                                         }
 
@@ -682,7 +662,7 @@ namespace VisualSegueEditorv2
                                         // two past the value recorded at the last finished load.
                                         if (Global.QuitLoadingFile > (Global.oldloadcount + 1))
                                         {
-                                            balllocate = true;
+                                            loadAborted = true;
                                             // This break leaves only the inner frame loop. The
                                             // flag is checked right after it to leave the read
                                             // loop as well.
@@ -691,7 +671,7 @@ namespace VisualSegueEditorv2
                                     }
                                 }
                             }
-                            if (balllocate == true)
+                            if (loadAborted == true)
                             {
                                 Array.Clear(dataX1, 0, dataX1.Length);
                                 Array.Clear(dataX2, 0, dataX2.Length);
@@ -717,10 +697,6 @@ namespace VisualSegueEditorv2
                         // Convert sample rate per second to sample rate per day
                         double sampleRatePerDay = 86400d * sampleRate;
 
-                        // Get the date for today
-                        DateTime dateTime = DateTime.Today;
-
-                        dateTime.ToOADate();
                         // Reset builds a fresh plot. The tick-relabel flag is cleared so
                         // HookTickRelabel attaches again to the new plot.
                         formsPlot2.Reset();
@@ -801,8 +777,8 @@ namespace VisualSegueEditorv2
                         dataX2_plot = formsPlot2.Plot.Add.Signal(dataX2, 1);
                         // Each point's period is 16 frames expressed in days, matching the
                         // OLE-date time axis.
-                        dataX1_plot.Data.Period = 16 / sampleRatePerDay;
-                        dataX2_plot.Data.Period = 16 / sampleRatePerDay;
+                        dataX1_plot.Data.Period = samplesPerPixel / sampleRatePerDay;
+                        dataX2_plot.Data.Period = samplesPerPixel / sampleRatePerDay;
                         formsPlot2.Plot.Axes.AutoScale();
                         formsPlot2.Plot.Axes.RectifyX();
                         Global.ShowDebug(formsPlot2.Plot.Axes.ToString());
@@ -814,7 +790,7 @@ namespace VisualSegueEditorv2
                         formsPlot2.Plot.Axes.Rules.Add(LockedVertical);
                         // The right limit comes from the trimmed length, so the view and boundary
                         // end at the real audio, not the claimed duration.
-                        double xMax = dataX2.Length * 16 / sampleRatePerDay;
+                        double xMax = dataX2.Length * samplesPerPixel / sampleRatePerDay;
                         // The spectral images span the same 0..xMax, the track's end.
                         Global.SampleMaxLimit_Calculated = xMax;
                         formsPlot2.Plot.Axes.SetLimits(0, xMax, 0, 1);
