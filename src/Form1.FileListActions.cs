@@ -745,11 +745,10 @@ namespace VisualSegueEditorv2
         {
             int bitsPerSample = stream.WaveFormat.BitsPerSample;
             int channels = stream.WaveFormat.Channels;
-            // This is bytes per frame, covering every channel, so totalSamples counts frames
-            // rather than single-channel samples. Example: 16 bits stereo is 16 / 8 * 2 = 4 bytes,
+            // A frame holds one sample for every channel. Example: 16 bits stereo is 16 / 8 * 2 = 4 bytes,
             // so a 1,764,000-byte stream holds 441000 frames.
-            int bytesPerSample = bitsPerSample / 8 * channels;
-            long totalSamples = stream.Length / bytesPerSample;
+            int bytesPerFrame = bitsPerSample / 8 * channels;
+            long totalFrames = stream.Length / bytesPerFrame;
 
             switch (bitsPerSample)
             {
@@ -757,24 +756,24 @@ namespace VisualSegueEditorv2
                 case 24:
                 case 32:
                     // The buffer holds one frame, so each read gives one amplitude per frame.
-                    byte[] buffer = new byte[bytesPerSample];
+                    byte[] buffer = new byte[bytesPerFrame];
                     float? maxAmplitude = null, minAmplitude = null;
 
                     // Read the first samples to find the maximum amplitude
                     stream.Position = 0;
                     for (int i = 0; i < samplesToReadAtEnd; i++)
                     {
-                        stream.Read(buffer, 0, bytesPerSample);
+                        stream.Read(buffer, 0, bytesPerFrame);
                         var currentAmplitude = GetAmplitude(buffer, bitsPerSample, channels, stream.WaveFormat.Encoding);
                         if (!maxAmplitude.HasValue || currentAmplitude > maxAmplitude)
                             maxAmplitude = currentAmplitude;
                     }
 
                     // Read the last samples to find the minimum amplitude
-                    stream.Position = totalSamples * bytesPerSample - samplesToReadAtEnd * bytesPerSample;
+                    stream.Position = totalFrames * bytesPerFrame - samplesToReadAtEnd * bytesPerFrame;
                     for (int i = 0; i < samplesToReadAtEnd; i++)
                     {
-                        stream.Read(buffer, 0, bytesPerSample);
+                        stream.Read(buffer, 0, bytesPerFrame);
                         var currentAmplitude = GetAmplitude(buffer, bitsPerSample, channels, stream.WaveFormat.Encoding);
                         if (!minAmplitude.HasValue || currentAmplitude < minAmplitude)
                             minAmplitude = currentAmplitude;
@@ -794,7 +793,7 @@ namespace VisualSegueEditorv2
                             // The cue is the start of the tail window in seconds. Example: 441000
                             // frames at 44100 Hz with a 44100-frame window gives (441000 - 44100)
                             // / 44100 = 9 seconds.
-                            float cuePoint = (float)(totalSamples - samplesToReadAtEnd) / stream.WaveFormat.SampleRate;
+                            float cuePoint = (float)(totalFrames - samplesToReadAtEnd) / stream.WaveFormat.SampleRate;
                             return (percentageDecrease, cuePoint);
                         }
                     }

@@ -220,16 +220,15 @@ namespace VisualSegueEditorv2
                 throw new InvalidOperationException("Not a correct audio file type.");
             }
 
-            float sampleSize_stream = (((WaveStream)Global.stream).WaveFormat.BitsPerSample / 8) * ((WaveStream)Global.stream).WaveFormat.Channels;
-            var numberOfSamples_stream = Global.stream.Length / sampleSize_stream;
+            float sampleSize_stream = (Global.stream.WaveFormat.BitsPerSample / 8) * Global.stream.WaveFormat.Channels;
 
             if (!newfileloaded_initialised)
             {
                 newfileloaded_initialised = true;
             }
 
-            int fileSampleRate = (((WaveStream)Global.stream).WaveFormat.SampleRate);
-            Global.special_sample_rate[index] = ((WaveStream)Global.stream).WaveFormat.SampleRate;
+            int fileSampleRate = (Global.stream.WaveFormat.SampleRate);
+            Global.special_sample_rate[index] = Global.stream.WaveFormat.SampleRate;
 
             // ADD A FEW LINES AND SET THINGS UP
 
@@ -245,13 +244,8 @@ namespace VisualSegueEditorv2
 
             }
 
-            int sampleRate = customWaveViewer1.WaveStream.WaveFormat.SampleRate;
 
-            float bytesPerSample_stream = (((WaveStream)Global.stream).WaveFormat.BitsPerSample / 8) * ((WaveStream)Global.stream).WaveFormat.Channels;
-            var numberOfSamples_stream3 = Global.stream.Length / bytesPerSample_stream;
-
-
-            Global.bytesPerSample1[index] = (((WaveStream)Global.stream).WaveFormat.BitsPerSample / 8) * ((WaveStream)Global.stream).WaveFormat.Channels;
+            Global.bytesPerSample1[index] = (Global.stream.WaveFormat.BitsPerSample / 8) * Global.stream.WaveFormat.Channels;
 
             Global.samples[index] = (int)((Global.stream.Length) / sampleSize_stream);
 
@@ -374,7 +368,6 @@ namespace VisualSegueEditorv2
                 string output2 = Read_TAG_metadata_from_file(filename.ToString(), "");
                 Global.ShowDebug("Output 2:");
 
-                string[] infoLines = new string[0];
                 string[] infoLines2 = output2.Split('\n');
 
                 // Regex pattern to capture key-value pairs
@@ -468,15 +461,9 @@ namespace VisualSegueEditorv2
                     TextItemInt3 = ConvertMillisecondsToFormatted(TextItemInt);
 
                     TextItemInt = ParseCueMs(TextItem);
-                    var fileSize2 = Global.stream.Length;
-                    var durationInMilliseconds2 = Global.stream.TotalTime.TotalMilliseconds;
-
-                    var samplesPerMillisecond2 = TextItemInt / durationInMilliseconds2;
-                    float bytesPerSample = ((WaveStream)Global.stream).WaveFormat.BitsPerSample / 8 * ((WaveStream)Global.stream).WaveFormat.Channels;
+                    float bytesPerSample = Global.stream.WaveFormat.BitsPerSample / 8 * Global.stream.WaveFormat.Channels;
                     Global.ShowDebug((fileSampleRate / bytesPerSample));
                     Global.ShowDebug((TextItemInt * bytesPerSample));
-                    var OffsetPosn = (TextItemInt * customWaveViewer1.SamplesPerPixel);
-                    var WouldBePosn = OffsetPosn / sampleSize_stream;
 
                     Global.Meta_Cue_ms[index] = ParseCueMs(TextItem);
                     Global.Meta_Cue_time[index] = TextItemInt3.ToString();
@@ -533,11 +520,7 @@ namespace VisualSegueEditorv2
                         TextItemInt3 = ConvertMillisecondsToFormatted(TextItemInt);
 
                         TextItemInt = ParseCueMs(TextItem_CueOverLap);
-                        var fileSize2 = Global.stream.Length;
-                        var durationInMilliseconds2 = Global.stream.TotalTime.TotalMilliseconds;
-
-                        var samplesPerMillisecond2 = TextItemInt / durationInMilliseconds2;
-                        float bytesPerSample = ((WaveStream)Global.stream).WaveFormat.BitsPerSample / 8 * ((WaveStream)Global.stream).WaveFormat.Channels;
+                        float bytesPerSample = Global.stream.WaveFormat.BitsPerSample / 8 * Global.stream.WaveFormat.Channels;
                         Global.ShowDebug((fileSampleRate / bytesPerSample));
                         Global.ShowDebug((TextItemInt * bytesPerSample));
 
@@ -591,11 +574,7 @@ namespace VisualSegueEditorv2
 
                             itemText_Intro.Text = formattedTime;
                             TextItemInt = ParseCueMs(TextItem_intro1);
-                            var fileSize2 = Global.stream.Length;
-                            var durationInMilliseconds2 = Global.stream.TotalTime.TotalMilliseconds;
-
-                            var samplesPerMillisecond2 = TextItemInt / durationInMilliseconds2;
-                            float bytesPerSample = ((WaveStream)Global.stream).WaveFormat.BitsPerSample / 8 * ((WaveStream)Global.stream).WaveFormat.Channels;
+                            float bytesPerSample = Global.stream.WaveFormat.BitsPerSample / 8 * Global.stream.WaveFormat.Channels;
                             Global.ShowDebug((fileSampleRate / bytesPerSample));
                             Global.ShowDebug((TextItemInt * bytesPerSample));
 
@@ -652,10 +631,6 @@ namespace VisualSegueEditorv2
 
                             itemText_Outro.Text = formattedTime;
                             TextItemInt = ParseCueMs(TextItem_Outro);
-                            var fileSize2 = Global.stream.Length;
-                            var durationInMilliseconds2 = Global.stream.TotalTime.TotalMilliseconds;
-
-                            var samplesPerMillisecond2 = TextItemInt / durationInMilliseconds2;
 
                             Global.Meta_Outro_ms[index] = ParseCueMs(TextItem_Outro);
                             Global.Meta_Outro_time[index] = TextItemInt3.ToString();
@@ -698,10 +673,6 @@ namespace VisualSegueEditorv2
                         string formattedTime = $"{timeSpan.Hours:D2}:{timeSpan.Minutes:D2}:{timeSpan.Seconds:D2}.{timeSpan.Milliseconds:D3}";
                         itemText_Segue.Text = formattedTime;
                         int TextItemInt = ParseCueMs(TextItem_Segue);
-                        var fileSize2 = Global.stream.Length;
-                        var durationInMilliseconds2 = Global.stream.TotalTime.TotalMilliseconds;
-
-                        var samplesPerMillisecond2 = TextItemInt / durationInMilliseconds2;
 
                         Global.Meta_Segue_ms[index] = ParseCueMs(TextItem_Segue);
                         Global.Meta_Segue_time[index] = ConvertMillisecondsToFormatted(TextItemInt);
@@ -753,10 +724,6 @@ namespace VisualSegueEditorv2
 
                             itemText_HookStart.Text = formattedTime;
                             TextItemInt = ParseCueMs(TextItem_HookStart);
-                            var fileSize2 = Global.stream.Length;
-                            var durationInMilliseconds2 = Global.stream.TotalTime.TotalMilliseconds;
-
-                            var samplesPerMillisecond2 = TextItemInt / durationInMilliseconds2;
 
                             Global.Meta_HookStart_ms[index] = ParseCueMs(TextItem_HookStart);
                             Global.Meta_HookStart_time[index] = TextItemInt3.ToString();
@@ -816,10 +783,6 @@ namespace VisualSegueEditorv2
 
                                 itemText_HookLen.Text = formattedTime;
                                 TextItemInt = ParseCueMs(overallLength.ToString());
-                                var fileSize2 = Global.stream.Length;
-                                var durationInMilliseconds2 = Global.stream.TotalTime.TotalMilliseconds;
-
-                                var samplesPerMillisecond2 = TextItemInt / durationInMilliseconds2;
 
                                 Global.Meta_HookLen_ms[index] = ParseCueMs(TextItemInt.ToString());
                                 Global.Meta_HookLen_time[index] = TextItemInt3.ToString();

@@ -45,18 +45,16 @@ namespace VisualSegueEditorv2
 
 
 
-            // A to G hold, in order, Cue, CueOverlap, Intro, HookStart, HookLen, Outro and Segue,
-            // as the switch and the grid columns below show. FolderName holds the track length.
-            string A = "";
-            string B = "";
-            string C = "";
-            string D = "";
-            string E = "";
-            string F = "";
-            string G = "";
+            string Cue = "";
+            string CueOverlap = "";
+            string Intro = "";
+            string HookStart = "";
+            string HookLen = "";
+            string Outro = "";
+            string Segue = "";
             string Artisttag = "";
             string AlbumTag = "";
-            string FolderName = "";
+            string trackLength = "";
             string Title = "";
             string SegueDB="";
 
@@ -74,7 +72,7 @@ namespace VisualSegueEditorv2
             toolStripProgressBar2.Maximum = Global.wavepeakloadedMax = Files.Length;
             toolStripProgressBar2.Value = Global.wavepeakloaded = 0;
 
-            foreach (string y in Files)
+            foreach (string filePath in Files)
             {
             // Retries land here. Both the switch to the tag reader and the empty-restrictions
             // retry run the while loop again for the same file. They set DoNotCountExtra to "1" so
@@ -115,23 +113,23 @@ namespace VisualSegueEditorv2
                     // LoadDirectoryAbort can become true while this loop runs.
                     Application.DoEvents();
                     // Proceed Looping through the files, even though we ignore blank or unnneded fields.
-                    FileInfo fi = new FileInfo(y);
+                    FileInfo fi = new FileInfo(filePath);
 
                     // Cleared on every pass, retries included, so no value from the previous file
                     // or attempt reaches this row.
                     Global.startdate = "";
                     Global.enddate = "";
                     Artisttag = "";
-                    FolderName = "";
+                    trackLength = "";
                     Title = "";
                     AlbumTag = "";
-                    A = "";
-                    B = "";
-                    C = "";
-                    D = "";
-                    E = "";
-                    F = "";
-                    G = "";
+                    Cue = "";
+                    CueOverlap = "";
+                    Intro = "";
+                    HookStart = "";
+                    HookLen = "";
+                    Outro = "";
+                    Segue = "";
                     SegueDB = "";
 
 
@@ -299,15 +297,15 @@ namespace VisualSegueEditorv2
                             
                             Artisttag = "";
                             AlbumTag = "";
-                            FolderName = "";
+                            trackLength = "";
                             Title = "";
-                            A = "";
-                            B = "";
-                            C = "";
-                            D = "";
-                            E = "";
-                            F = "";
-                            G = "";
+                            Cue = "";
+                            CueOverlap = "";
+                            Intro = "";
+                            HookStart = "";
+                            HookLen = "";
+                            Outro = "";
+                            Segue = "";
                             SegueDB = "";
                             // Reset for each file so a "yes" left by an earlier file cannot mark
                             // this one as bad tag data.
@@ -353,9 +351,7 @@ namespace VisualSegueEditorv2
                             Global.restrictionsHEX = "";
                             Global.ShowDebug("Output 1:");
 
-                           string[] lines = null;
-                            lines = new string[0];
-                            lines = metadataOut.Split('\n');
+                            string[] lines = metadataOut.Split('\n');
                             // The key is the run of word characters directly before an '=' or ':',
                             // and the value is the rest of the line. "Intro: 00:12.3" gives key
                             // "Intro" and value "00:12.3". Lines without such a separator are
@@ -389,31 +385,31 @@ namespace VisualSegueEditorv2
                                     // value. If neither reader can open the file, it gets no row
                                     // at all.
                                     case "Duration":
-                                        FolderName = value;
+                                        trackLength = value;
                                         break;
                                     case "Intro":
-                                        C = value;
+                                        Intro = value;
                                         break;
                                     case "HookStart":
-                                        D = value;
+                                        HookStart = value;
                                         break;
                                     case "HookLen":
-                                        E = value;
+                                        HookLen = value;
                                         break;
                                     case "Outro":
-                                        F = value;
+                                        Outro = value;
                                         break;
                                     case "Segue":
-                                        G = value;
+                                        Segue = value;
                                         break;
                                     case "SegueDB":
                                         SegueDB = value;
                                         break;
                                     case "Cue":
-                                        A = value;
+                                        Cue = value;
                                         break;
                                     case "CueOverlap":
-                                        B = value;
+                                        CueOverlap = value;
                                         break;
                                     case "XLastScheduledHex":
                                         Global.ShowDebug($"XLastScheduledHex: {value}");
@@ -428,8 +424,7 @@ namespace VisualSegueEditorv2
                                         Global.ShowDebug($"XLastPlayed: {value}");
                                         break;
                                     case "XRestrictions":
-                                        var foo = value.Length;
-                                        Global.ShowDebug($"{foo}");
+                                        Global.ShowDebug($"{value.Length}");
                                         Global.ShowDebug($"{value}");
                                         break;
                                     case "XRestrictionsHex":
@@ -437,10 +432,9 @@ namespace VisualSegueEditorv2
                                         Global.ShowDebug($"{fi.FullName.ToString()}");
                                            Global.restrictionsBytes = HexStringToByteArray(value);
                                                 Global.restrictionsHEX = value.ToString();
-                                                int byteCount = Global.restrictionsBytes.Length;
 
                                             
-                                                Global.ShowDebug(byteCount.ToString());
+                                                Global.ShowDebug(Global.restrictionsBytes.Length.ToString());
                                                 Global.ShowDebug(value);
                                             
                                                 // Fewer than 28 bytes never reach
@@ -511,38 +505,38 @@ namespace VisualSegueEditorv2
 
 
                                 // fill title, artist and album from the file's tags when missing
-                                TagLib.File gettitle;
+                                TagLib.File tagFile;
                                 // TagLib only fills fields the metadata text left empty. Create
                                 // throws on a format it cannot read; that lands in the outer
                                 // catch, before any row is added.
-                                gettitle = TagLib.File.Create(fi.FullName.ToString());
+                                tagFile = TagLib.File.Create(fi.FullName.ToString());
                                 if (Title == "")
                                 {
-                                    Title = gettitle.Tag.Title;
+                                    Title = tagFile.Tag.Title;
                                     
                                 }
                                 if (Artisttag == "")
                                 {
-                                    Artisttag = gettitle.Tag.FirstArtist;
+                                    Artisttag = tagFile.Tag.FirstArtist;
                                     
                                 }
                                 if (AlbumTag == "")
                                 {
-                                    AlbumTag = gettitle.Tag.Album;
+                                    AlbumTag = tagFile.Tag.Album;
                                     
 
                                 }
-                                gettitle.Dispose();
+                                tagFile.Dispose();
 
                                 // AudioFileReader is tried first and Media Foundation second. The
                                 // length is written as hours:minutes:seconds.tenths, so 3 min
                                 // 25.678 s becomes "00:03:25.6".
                                 try
                                 {
-                                    using (var reader = new WaveChannel32(new AudioFileReader(y)))
+                                    using (var reader = new WaveChannel32(new AudioFileReader(filePath)))
                                     {
                                         TimeSpan totalTime = reader.TotalTime;
-                                        FolderName = $"{totalTime.Hours:D2}:{totalTime.Minutes:D2}:{totalTime.Seconds:D2}.{totalTime.Milliseconds / 100}";
+                                        trackLength = $"{totalTime.Hours:D2}:{totalTime.Minutes:D2}:{totalTime.Seconds:D2}.{totalTime.Milliseconds / 100}";
                                         reader.Dispose();
                                     }
                                     
@@ -551,16 +545,16 @@ namespace VisualSegueEditorv2
                                 {
                                     try
                                     {
-                                        using (var reader = new WaveChannel32(new MediaFoundationReader(y)))
+                                        using (var reader = new WaveChannel32(new MediaFoundationReader(filePath)))
                                         {
                                             TimeSpan totalTime = reader.TotalTime;
-                                            FolderName = $"{totalTime.Hours:D2}:{totalTime.Minutes:D2}:{totalTime.Seconds:D2}.{totalTime.Milliseconds / 100}";
+                                            trackLength = $"{totalTime.Hours:D2}:{totalTime.Minutes:D2}:{totalTime.Seconds:D2}.{totalTime.Milliseconds / 100}";
                                             reader.Dispose();
                                         }
                                     }
                                     catch (Exception ex1)
                                     {
-                                        Global.ShowDebug($"Skipping file (unsupported format): {y} - {ex1.Message}");
+                                        Global.ShowDebug($"Skipping file (unsupported format): {filePath} - {ex1.Message}");
                                         Global.FileError = "Unsupported format: " + ex1.Message;   
                                         // Leaving the while loop, as every other failed file
                                         // does, still runs UpdateProgress1, the TagMethod reset
@@ -633,13 +627,13 @@ namespace VisualSegueEditorv2
                                     dataGridView_MAIN_Filelist.Rows[fillRowIndex].Cells["ColumnDayPartImage"].Value = Global.tempColumnDayPartImage;
                                     dataGridView_MAIN_Filelist.Rows[fillRowIndex].Cells["ColumnDateFrom"].Value = pickerdatestart;
                                     dataGridView_MAIN_Filelist.Rows[fillRowIndex].Cells["ColumnDateTo"].Value = pickerdateend;
-                                    dataGridView_MAIN_Filelist.Rows[fillRowIndex].Cells["_main_Cue"].Value = A;
-                                    dataGridView_MAIN_Filelist.Rows[fillRowIndex].Cells["_main_Overlap"].Value = B;
-                                    dataGridView_MAIN_Filelist.Rows[fillRowIndex].Cells["_main_Intro"].Value = C;
-                                    dataGridView_MAIN_Filelist.Rows[fillRowIndex].Cells["_main_HookStart"].Value = D;
-                                    dataGridView_MAIN_Filelist.Rows[fillRowIndex].Cells["_main_HookLength"].Value = E;
-                                    dataGridView_MAIN_Filelist.Rows[fillRowIndex].Cells["_main_Outro"].Value = F;
-                                    dataGridView_MAIN_Filelist.Rows[fillRowIndex].Cells["_main_Segue"].Value = G;
+                                    dataGridView_MAIN_Filelist.Rows[fillRowIndex].Cells["_main_Cue"].Value = Cue;
+                                    dataGridView_MAIN_Filelist.Rows[fillRowIndex].Cells["_main_Overlap"].Value = CueOverlap;
+                                    dataGridView_MAIN_Filelist.Rows[fillRowIndex].Cells["_main_Intro"].Value = Intro;
+                                    dataGridView_MAIN_Filelist.Rows[fillRowIndex].Cells["_main_HookStart"].Value = HookStart;
+                                    dataGridView_MAIN_Filelist.Rows[fillRowIndex].Cells["_main_HookLength"].Value = HookLen;
+                                    dataGridView_MAIN_Filelist.Rows[fillRowIndex].Cells["_main_Outro"].Value = Outro;
+                                    dataGridView_MAIN_Filelist.Rows[fillRowIndex].Cells["_main_Segue"].Value = Segue;
                                     dataGridView_MAIN_Filelist.Rows[fillRowIndex].Cells["_main_SegueDB"].Value = SegueDB;
 
 
@@ -658,7 +652,7 @@ namespace VisualSegueEditorv2
                                 dataGridView_MAIN_Filelist.Rows[fillRowIndex].Cells["_main_Title"].Value = Title; 
                                 dataGridView_MAIN_Filelist.Rows[fillRowIndex].Cells["_main_Artist"].Value = Artisttag;
                                 dataGridView_MAIN_Filelist.Rows[fillRowIndex].Cells["_main_Album"].Value = AlbumTag;
-                                dataGridView_MAIN_Filelist.Rows[fillRowIndex].Cells["_main_Length"].Value = FolderName;
+                                dataGridView_MAIN_Filelist.Rows[fillRowIndex].Cells["_main_Length"].Value = trackLength;
 
                                 
                                 dataGridView_MAIN_Filelist.Rows[fillRowIndex].Cells["_main_Filename"].Value = fi.Name.ToString();
@@ -852,12 +846,12 @@ namespace VisualSegueEditorv2
         /// }. A 10-byte pattern whose last byte is at offset 1033 gives start "1024" and end
         /// "1034".
         /// </summary>
-        public static string[] readRIFFWAVE_XML_Tag(string jsFile, string match)
+        public static string[] readRIFFWAVE_XML_Tag(string filePath, string match)
         {
 
             byte[] matching = StringToByteArray(match);
             string[] xpacketGPS = new string[4] { "0", "", "", "" };
-            using (FileStream stream = new FileStream(jsFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            using (FileStream stream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     int matchedCount = 0;
                     int b;

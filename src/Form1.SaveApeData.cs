@@ -56,8 +56,8 @@ namespace VisualSegueEditorv2
                     return;
                 }
 
-                FileInfo mp3_fileInfo = new FileInfo(fileSelected);
-                string readExtensionName = mp3_fileInfo.Extension.TrimStart('.');
+                FileInfo fileInfo = new FileInfo(fileSelected);
+                string readExtensionName = fileInfo.Extension.TrimStart('.');
                 if (allowedExtensions.Contains(readExtensionName, StringComparer.OrdinalIgnoreCase))
                 {
                     Global.ShowDebug("File extension is allowed.");
@@ -133,7 +133,6 @@ namespace VisualSegueEditorv2
                             Global.ShowDebug("End of test:");
                             Write_TAG_metadata_to_file("Cue", Math.Round(TimeSpan.Parse(hhmmssfff_cue).TotalMilliseconds).ToString(), fileSelected, "update");
                             Write_TAG_metadata_to_file("CueDB", Math.Round(TimeSpan.Parse(hhmmssfff_cue).TotalMilliseconds).ToString(), fileSelected, "update");
-                            string tags_Cue = Math.Round(TimeSpan.Parse(hhmmssfff_cue).TotalMilliseconds).ToString();
                             UpdateARowOnFileList(fileSelected, "_main_Cue", Meta_Cue_ms[0].ToString());
                         }
                     }
@@ -162,7 +161,6 @@ namespace VisualSegueEditorv2
                             Global.ShowDebug("answer Milliseconds:" + (TimeSpan.Parse(hhmmssfff_cueoverlap).TotalMilliseconds).ToString());
                             Global.ShowDebug("End of test:");
                             Write_TAG_metadata_to_file("CueOverlap", Math.Round(TimeSpan.Parse(hhmmssfff_cueoverlap).TotalMilliseconds).ToString(), fileSelected, "update");
-                            string tags_CueOverlap = Math.Round(TimeSpan.Parse(hhmmssfff_cueoverlap).TotalMilliseconds).ToString();
                             UpdateARowOnFileList(fileSelected, "_main_Overlap", Meta_CueOverlap_ms[0].ToString());
                         }
                     }
@@ -193,7 +191,6 @@ namespace VisualSegueEditorv2
                                 Global.ShowDebug("answer Milliseconds:" + (TimeSpan.Parse(hhmmssfff_intro).TotalMilliseconds).ToString());
                                 Global.ShowDebug("End of test:");
                                 Write_TAG_metadata_to_file("Intro", Math.Round(TimeSpan.Parse(hhmmssfff_intro).TotalMilliseconds).ToString(), fileSelected, "update");
-                                string tags_intro = Math.Round(TimeSpan.Parse(hhmmssfff_intro).TotalMilliseconds).ToString();
                                 UpdateARowOnFileList(fileSelected, "_main_Intro", Meta_Intro_ms[0].ToString());
                             }
                         }
@@ -241,7 +238,6 @@ namespace VisualSegueEditorv2
                                     Global.ShowDebug("answer Milliseconds:" + (TimeSpan.Parse(hhmmssfff_hookstart).TotalMilliseconds).ToString());
                                     Global.ShowDebug("End of test:");
                                     Write_TAG_metadata_to_file("HookStart", Math.Round(TimeSpan.Parse(hhmmssfff_hookstart).TotalMilliseconds).ToString(), fileSelected, "update");
-                                    string tags_hookstart = Math.Round(TimeSpan.Parse(hhmmssfff_hookstart).TotalMilliseconds).ToString();
                                     UpdateARowOnFileList(fileSelected, "_main_HookStart", Meta_HookStart_ms[0].ToString());
 
                                     if (IsValidTimeFormat(itemText_HookLen.Text))
@@ -254,7 +250,6 @@ namespace VisualSegueEditorv2
                                         int tags_hooklen_2 = Convert.ToInt32(Math.Round(TimeSpan.Parse(hhmmssfff_hooklen).TotalMilliseconds).ToString()) - Convert.ToInt32(Math.Round(TimeSpan.Parse(hhmmssfff_hookstart).TotalMilliseconds).ToString());
                                         Write_TAG_metadata_to_file("HookLen", tags_hooklen_2.ToString(), fileSelected, "update");
                                         UpdateARowOnFileList(fileSelected, "_main_HookLength", tags_hooklen_2.ToString());
-                                        string tags_hooklen = tags_hooklen_2.ToString();
                                     }
                                 }
                                 else
@@ -342,7 +337,6 @@ namespace VisualSegueEditorv2
                                 Global.ShowDebug("End of test:");
                                 Write_TAG_metadata_to_file("Outro", Math.Round(TimeSpan.Parse(hhmmssfff_outro).TotalMilliseconds).ToString(), fileSelected, "update");
                                 UpdateARowOnFileList(fileSelected, "_main_Outro", Meta_Outro_ms[0].ToString());
-                                string tags_outro = Math.Round(TimeSpan.Parse(hhmmssfff_outro).TotalMilliseconds).ToString();
                             }
                         }
                         else
@@ -385,7 +379,6 @@ namespace VisualSegueEditorv2
                             Global.ShowDebug("End of test:");
                             Write_TAG_metadata_to_file("Segue", Math.Round(TimeSpan.Parse(hhmmssfff_segue).TotalMilliseconds).ToString(), fileSelected, "update");
                             UpdateARowOnFileList(fileSelected, "_main_Segue", Meta_Segue_ms[0].ToString());
-                            string tags_segue = Math.Round(TimeSpan.Parse(hhmmssfff_segue).TotalMilliseconds).ToString();
                         }
                     }
                     else
@@ -442,10 +435,9 @@ namespace VisualSegueEditorv2
 
                 formsPlot2.Enabled = false;
                 Global.ShowDebug(output_String);
-                string input_temp = global_File_selected;
                 // The file is released before the fix rewrites it; the reload below opens it anew.
                 Global.stream?.Dispose();
-                SearchAndReplaceHexValues(input_temp, "5100000002000000585265737472696374696F6E73", "4900000002000002585265737472696374696F6E73");
+                SearchAndReplaceHexValues(global_File_selected, "5100000002000000585265737472696374696F6E73", "4900000002000002585265737472696374696F6E73");
                 Global.ShowDebug("Done with the fix");
                 formsPlot2.Enabled = true;
                 reloadWaveFile();

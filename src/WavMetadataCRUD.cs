@@ -34,18 +34,10 @@ internal class WavMetadataCRUD
 
                 if (position != -1)
                 {
-                    // The value is taken to end before the next four zero bytes; if none follow,
-                    // the write is skipped.
+                    // The write is skipped unless four zero bytes follow the key.
                     int nextNullHex = hexData.IndexOf("00000000", position + keyHex.Length);
                     if (position + keyHex.Length >= 0 && nextNullHex != -1)
                     {
-                        // Two hex characters are dropped before the zero run, so the extracted
-                        // text stops one byte short of it.
-                        string after = hexData.Substring(position + keyHex.Length, Math.Max(0, nextNullHex - position - keyHex.Length - 2));
-
-                        string keyHex2 = "4150455441474558D0070000";
-                        string result = RemoveHexSequence(after, keyHex2);
-
                         // With useHex the value must already be an even-length hex string;
                         // otherwise each character becomes one ASCII byte.
                         byte[] bytesToWrite = StringToByteArray(useHex ? value : BitConverter.ToString(Encoding.ASCII.GetBytes(value)).Replace("-", ""));
@@ -130,8 +122,8 @@ internal class WavMetadataCRUD
     private static string UpdateMetadata(string existingMetadata, string key, string value, bool isHex)
     {
         string newValue = isHex ? value : AsciiToHex(value);
-        string keyHex2 = "4150455441474558D0070000";
-        existingMetadata = RemoveHexSequence(existingMetadata, keyHex2);
+        string apeHeaderHex = "4150455441474558D0070000";
+        existingMetadata = RemoveHexSequence(existingMetadata, apeHeaderHex);
 
         // Produces the same framing WriteMetadata searches for: five zero bytes, key, one zero
         // byte, value, then two zero bytes.
