@@ -50,7 +50,6 @@ namespace VisualSegueEditorv2
             // the rest are skipped, and the success box does not appear.
             try
             {
-                var MyIni = new IniFile("Settings.ini");
 
                 Global.LastFolderLocation = this.txtDirectoryPath.Text;
                 openForm.SaveSettingsValue("LastFolderLocation",Global.LastFolderLocation, "Main");

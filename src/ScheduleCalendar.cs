@@ -39,10 +39,9 @@ namespace VisualSegueEditorv2
 
             PopulateFromAllMetadata();
 
-            DateTime currentDate = DateTime.Today;
             // Starts 12 months before today's month and draws 15 months: 12 earlier months, the
             // current month and 2 after it.
-            GenerateCalendar(currentDate, 15, 12);
+            GenerateCalendar(DateTime.Today, 15, 12);
         }
         private void ShowPreviousMonths(int numberOfMonths)
         {
@@ -260,9 +259,9 @@ namespace VisualSegueEditorv2
             dgvCalendar.Columns.Clear();
             dgvCalendar.Rows.Clear();
 
-            // Add "Week" column with increased width
+            // Add the "Week" column and set its width
             dgvCalendar.Columns.Add("Week", "Week");
-            dgvCalendar.Columns[0].Width = 150; // Increased width for the week column
+            dgvCalendar.Columns[0].Width = 150; // Width of the week column
             dgvCalendar.Columns[0].SortMode = DataGridViewColumnSortMode.NotSortable;
 
             // Add days of the week columns
@@ -331,8 +330,7 @@ namespace VisualSegueEditorv2
                             if (episodeSchedule.ContainsKey(currentDate))
                             {
                                 string episodeInfo = string.Join("\n", episodeSchedule[currentDate].Select(e => $"• {e.Title}"));
-                                DataGridViewCell cell = weekRowData.Cells[col + 1];
-                                cell.Value += episodeInfo;
+                                weekRowData.Cells[col + 1].Value += episodeInfo;
                             }
 
                             // The day counter moves on only for filled cells, so padding cells do

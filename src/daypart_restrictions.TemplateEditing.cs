@@ -27,9 +27,7 @@ namespace VisualSegueEditorv2
                             IDictionary<string, object> record = new ExpandoObject();
                             for (int i = 0; i < reader.FieldCount; i++)
                             {
-                                var fieldName = reader.GetName(i);
-                                var value = reader.GetValue(i);
-                                record[fieldName] = value;
+                                record[reader.GetName(i)] = reader.GetValue(i);
                             }
                             return record;
                         }

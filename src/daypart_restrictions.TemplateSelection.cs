@@ -53,9 +53,9 @@ namespace VisualSegueEditorv2
                 for (int hour = 0; hour < 24; hour++)
                 {
                     // Day 0 gives D0 and hour 5 gives H05, so the control name is checkBox_D0_H05.
-                    string dayLetter = $"D{day}";
+                    string dayCode = $"D{day}";
                     string hh = $"H{hour:D2}";
-                    string ctl = $"checkBox_{dayLetter}_{hh}";
+                    string ctl = $"checkBox_{dayCode}_{hh}";
 
                     // The search is recursive, so cells inside panels or group boxes are found
                     // too; a name with no matching checkbox is skipped and that hour is left as it
@@ -63,7 +63,7 @@ namespace VisualSegueEditorv2
                     if (Controls.Find(ctl, true).FirstOrDefault() is CheckBox cb)
                     {
                         // dynamic data has keys D0_H00 … D6_H23
-                        string key = $"{dayLetter}_{hh}";
+                        string key = $"{dayCode}_{hh}";
                         // dynamic → IDictionary<string,object> lookup
                         var dict = (IDictionary<string, object>)data;
                         // A key absent from the row leaves the cell unchanged rather than clearing
