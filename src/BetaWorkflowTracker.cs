@@ -1,4 +1,3 @@
-// Helpers/BetaWorkflowTracker.cs
 using System;
 using System.Collections.Generic;
 using System.Linq;

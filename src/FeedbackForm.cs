@@ -422,7 +422,7 @@ namespace VisualSegueEditorv2
         private void LoadSessionContext()
         {
             sessionData = GetSessionData();
-            LoadSessionData();
+            ShowSessionData();
         }
 
         /// <summary>
@@ -457,7 +457,7 @@ namespace VisualSegueEditorv2
             };
         }
 
-        private void LoadSessionData()
+        private void ShowSessionData()
         {
             try
             {

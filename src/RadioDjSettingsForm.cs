@@ -214,16 +214,16 @@ namespace VisualSegueEditorv2
             // Save and Cancel are right-aligned in a 430 px client width. Here right = 416, so
             // Cancel sits at 326 and Save at 228.
             const int right = 430 - pad;
-            int buttonLeft2 = right - 90;
-            int buttonLeft1 = buttonLeft2 - 8 - 90;
+            int cancelLeft = right - 90;
+            int saveLeft = cancelLeft - 8 - 90;
 
-            btnSave = new Button { Text = "Save", Location = new Point(buttonLeft1, buttonsTop), Size = new Size(90, 28) };
+            btnSave = new Button { Text = "Save", Location = new Point(saveLeft, buttonsTop), Size = new Size(90, 28) };
             btnSave.Click += btnSave_Click;
 
             btnCancel = new Button
             {
                 Text = "Cancel",
-                Location = new Point(buttonLeft2, buttonsTop),
+                Location = new Point(cancelLeft, buttonsTop),
                 Size = new Size(90, 28),
                 DialogResult = DialogResult.Cancel
             };

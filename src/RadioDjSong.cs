@@ -9,7 +9,7 @@ namespace VisualSegueEditorv2
     internal sealed class RadioDjSong
     {
         // The cue markers this app edits, by their RadioDJ names.
-        private static readonly string[] EditableMarkerKeys = { "sta", "int", "hin", "hou", "out", "xta" };
+        private static readonly string[] EditableMarkerKeys = { RadioDjCueTimes.KeyStart, RadioDjCueTimes.KeyIntro, RadioDjCueTimes.KeyHookIn, RadioDjCueTimes.KeyHookOut, RadioDjCueTimes.KeyOutro, RadioDjCueTimes.KeyStartNext };
 
         private RadioDjCueTimes? _parsedCues;
         private bool? _hasDetailedCues;
@@ -35,7 +35,7 @@ namespace VisualSegueEditorv2
                 if (!_hasDetailedCues.HasValue)
                 {
                     RadioDjCueTimes cues = ParsedCues;
-                    _hasDetailedCues = cues.Has("int") || cues.Has("hin") || cues.Has("out");
+                    _hasDetailedCues = cues.Has(RadioDjCueTimes.KeyIntro) || cues.Has(RadioDjCueTimes.KeyHookIn) || cues.Has(RadioDjCueTimes.KeyOutro);
                 }
                 return _hasDetailedCues.Value;
             }
@@ -73,12 +73,12 @@ namespace VisualSegueEditorv2
             return $"{(int)t.TotalMinutes}:{t.Seconds:D2}.{t.Milliseconds:D3}";
         }
 
-        public string CueDisplay => MarkerTime("sta");
-        public string IntroDisplay => MarkerTime("int");
-        public string HookStartDisplay => MarkerTime("hin");
-        public string HookEndDisplay => MarkerTime("hou");
-        public string OutroDisplay => MarkerTime("out");
-        public string SegueDisplay => MarkerTime("xta");
+        public string CueDisplay => MarkerTime(RadioDjCueTimes.KeyStart);
+        public string IntroDisplay => MarkerTime(RadioDjCueTimes.KeyIntro);
+        public string HookStartDisplay => MarkerTime(RadioDjCueTimes.KeyHookIn);
+        public string HookEndDisplay => MarkerTime(RadioDjCueTimes.KeyHookOut);
+        public string OutroDisplay => MarkerTime(RadioDjCueTimes.KeyOutro);
+        public string SegueDisplay => MarkerTime(RadioDjCueTimes.KeyStartNext);
 
         // Probed from the filesystem at most once per RadioDjSong instance.
         public bool FileExists

@@ -146,7 +146,7 @@ namespace VisualSegueEditorv2
         }
 
         /// <summary>
-        /// Slots are added whether they are empty or not, and slot 01 is the most recent folder
+        /// Empty slots are skipped, and slot 01 is the most recent folder
         /// because SaveRecentDirectory writes newest first.
         /// </summary>
         private void LoadRecentDirectories()
@@ -248,14 +248,14 @@ namespace VisualSegueEditorv2
         /// <summary>
         /// Writes to Settings.ini. Failures are reported through Global.ShowDebug and not rethrown.
         /// </summary>
-        public void CreateSettingsValue(string SettingName, string SettingValue, string SegmentName)
+        public void CreateSettingsValue(string SettingName, string SettingValue, string SectionName)
         {
             try
             {
                 IniFile iniFile = new IniFile("Settings.ini"); // Use the default settings file
 
-                // Write the setting value to the ini file, under the specified segment
-                iniFile.Write(SettingName, SettingValue, SegmentName);
+                // Write the setting value to the ini file, under the specified section
+                iniFile.Write(SettingName, SettingValue, SectionName);
             }
             catch
             {
@@ -264,14 +264,14 @@ namespace VisualSegueEditorv2
 
         }
 
-        public void SaveSettingsValue(string SettingName, string SettingValue, string SegmentName)
+        public void SaveSettingsValue(string SettingName, string SettingValue, string SectionName)
         {
             try
             {
                 IniFile iniFile = new IniFile("Settings.ini"); // Use the default settings file
 
-                // Write the setting value to the ini file, under the specified segment
-                iniFile.Write(SettingName, SettingValue, SegmentName);
+                // Write the setting value to the ini file, under the specified section
+                iniFile.Write(SettingName, SettingValue, SectionName);
             }
             catch
             {
@@ -964,7 +964,7 @@ namespace VisualSegueEditorv2
                 int result = 0;
                 int count = 0;
 
-                // Method 1: Enumerate with an empty container (no lpRemoteName)
+                // Enumerate with an empty container (no lpRemoteName)
                 result = WNetOpenEnum(
                     RESOURCE_GLOBALNET,           // dwScope = RESOURCE_GLOBALNET (0x2)
                     RESOURCETYPE_DISK,        // dwType = RESOURCETYPE_DISK (0x1)
@@ -985,7 +985,7 @@ namespace VisualSegueEditorv2
                     LogError($"WNetOpenEnum (GLOBALNET) failed with code: {result}");
                 }
 
-                // Method 2: If GLOBALNET found nothing, try RESOURCE_CONTEXT (0x5)
+                // If GLOBALNET found nothing, try RESOURCE_CONTEXT (0x5)
                 if (count == 0)
                 {
                     LogError("Trying RESOURCE_CONTEXT scope...");
