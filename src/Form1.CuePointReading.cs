@@ -303,10 +303,6 @@ namespace VisualSegueEditorv2
                 return 0;
             }
 
-            // This is bytes per sample frame (bytes per sample times channels).
-            // The division BitsPerSample / 8 is integer division. WaveChannel32 presents 32-bit
-            // float stereo, so this usually comes to 4 * 2 = 8.
-            float bytesPerFrame = (Global.stream.WaveFormat.BitsPerSample / 8) * Global.stream.WaveFormat.Channels;
             // The flag is only ever raised here, never cleared, so it marks that at least one file
             // has loaded.
             if (newfileloaded_initialised == false)
@@ -367,7 +363,7 @@ namespace VisualSegueEditorv2
             }
 
             int sampleRate = wfs.SampleRate;                
-            // This is the same frame-size calculation as bytesPerFrame. For 32-bit stereo, 4
+            // This is bytes per sample frame (bytes per sample times channels). For 32-bit stereo, 4
             // * 2 = 8 bytes, so a 3,528,000-byte stream gives 441,000 frames.
             float bytesPerSample = wfs.BitsPerSample / 8 * wfs.Channels;
             Global.bytesPerSample1[specification] = wfs.BitsPerSample / 8 * wfs.Channels;

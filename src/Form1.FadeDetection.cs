@@ -220,7 +220,7 @@ public partial class Form1 : Form
         return TimeSpan.FromMilliseconds(endFadePointMs);
     }
 
-    public static double PrintAverageDbPerQuarterSecond(AudioFileReader reader)
+    public static double DetectFadeOutByQuarterSecondDb(AudioFileReader reader)
     {
         double fadeOutMilliseconds = 0;
 

@@ -673,7 +673,7 @@ namespace VisualSegueEditorv2
                                 // Create Segue Point
                                 using (var reader = new AudioFileReader(fileUri))
                                 {
-                                    var segueCue = PrintAverageDbPerQuarterSecond(reader);
+                                    var segueCue = DetectFadeOutByQuarterSecondDb(reader);
                                     // segueCue is treated as milliseconds, so dividing by 1000
                                     // gives seconds. Example: 200500 gives 200.5 s, shown as 3
                                     // minutes and 20.50 seconds.
