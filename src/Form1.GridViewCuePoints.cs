@@ -630,7 +630,6 @@ namespace VisualSegueEditorv2
                             TextItemInt3 = ConvertMillisecondsToFormatted(TextItemInt);
 
                             itemText_Outro.Text = formattedTime;
-                            TextItemInt = ParseCueMs(TextItem_Outro);
 
                             Global.Meta_Outro_ms[index] = ParseCueMs(TextItem_Outro);
                             Global.Meta_Outro_time[index] = TextItemInt3.ToString();
@@ -723,7 +722,6 @@ namespace VisualSegueEditorv2
                             TextItemInt3 = ConvertMillisecondsToFormatted(TextItemInt);
 
                             itemText_HookStart.Text = formattedTime;
-                            TextItemInt = ParseCueMs(TextItem_HookStart);
 
                             Global.Meta_HookStart_ms[index] = ParseCueMs(TextItem_HookStart);
                             Global.Meta_HookStart_time[index] = TextItemInt3.ToString();
